@@ -105,6 +105,12 @@ namespace SyvoVel
         }
 
         /// <summary>
+        /// the handlers registered with MySerialPort.DataReceived, which Mono never raises:
+        /// PollSerialPort calls them while data wait in the port
+        /// </summary>
+        SerialDataReceivedEventHandler PollHandler;
+
+        /// <summary>
         /// backing field for SerialPortData
         /// </summary>
         internal string m_SerialPortData = "";
@@ -174,6 +180,10 @@ namespace SyvoVel
         /// </summary>
         public enum EnumAccessMode
         {
+            /// <summary>
+            /// no mode raised by a code yet (the start mode)
+            /// </summary>
+            Unknown = 0,
             /// <summary>
             /// the normal mode allows read only
             /// </summary>
@@ -293,6 +303,34 @@ namespace SyvoVel
             Initialize();
 
             GUI = gui;
+
+            Thread poll = new Thread(PollSerialPort);
+            poll.IsBackground = true;
+            poll.Start();
+        }
+
+        /// <summary>
+        /// calls the DataReceived handlers whenever the open serial port holds data
+        /// </summary>
+        private void PollSerialPort()
+        {
+            while (true)
+            {
+                try
+                {
+                    SerialPort port = MySerialPort;
+                    SerialDataReceivedEventHandler handler = PollHandler;
+                    if (port != null && handler != null && port.IsOpen && 0 < port.BytesToRead)
+                    {
+                        handler(port, null);
+                        continue;
+                    }
+                }
+                catch (Exception)
+                {
+                }
+                Thread.Sleep(20);
+            }
         }
         
         /// <summary>
@@ -489,6 +527,7 @@ namespace SyvoVel
                     if (taken = SerialPortLock.WaitOne(0))
                     {
                         MySerialPort.DataReceived -= MySerialPort_DataReceived;
+                        PollHandler -= MySerialPort_DataReceived;
                         MySerialPort.Close();
                     }
                 }
@@ -808,6 +847,7 @@ namespace SyvoVel
                         {
                             // unregister event triggered by received data
                             MySerialPort.DataReceived -= MySerialPort_FlowDataReceived;
+                            PollHandler -= MySerialPort_FlowDataReceived;
 
                             stopped = Send("?");
                         }
@@ -900,6 +940,7 @@ namespace SyvoVel
                             MySerialPort.StopBits = StopBits.One;
 
                             MySerialPort.DataReceived += callback;
+                            PollHandler += callback;
 
                             MySerialPort.Open();
                             success = MySerialPort.IsOpen;
@@ -983,6 +1024,7 @@ namespace SyvoVel
                                         // Only the normal handler is removed here. The flow
                                         // handler is removed only in FlowChart_Stop.
                                         MySerialPort.DataReceived -= MySerialPort_DataReceived;
+                                        PollHandler -= MySerialPort_DataReceived;
                                     }
                                     MySerialPort.Close();
                                 }

@@ -1078,7 +1078,14 @@ namespace SyvoVel
 
 				// Opens the file with its associated program. This also happens when the separator
 				// dialog was cancelled or writing failed, so the file may be empty or partial.
-				Process.Start(filename);
+				// Without an associated program (Mono without a desktop) the file is left as written.
+				try
+				{
+					Process.Start(filename);
+				}
+				catch (Exception)
+				{
+				}
 			}
 		}
 		#endregion Helper - Export

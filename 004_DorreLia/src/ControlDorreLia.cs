@@ -228,6 +228,8 @@ namespace DorreLia
 
                 ValidPage validPage = null;
                 IPage page = null;
+                // A reconnect (the host's Cancel in the connection dialog) builds the menu anew.
+                DeviceMenu.Items.Clear();
                 // Row 0 of every matrix row is read to build the menu. The first null page stops
                 // the scan, and later rows are not listed.
                 for (uint index = 0; index < MaxRows; index++)
@@ -267,9 +269,6 @@ namespace DorreLia
             try
             {
                 m_Device.disconnect();
-
-                // Disconnecting also disposes this control, so it must not be used afterwards.
-                base.Dispose();
             }
             catch (Exception e)
             {
@@ -434,7 +433,10 @@ namespace DorreLia
                 }
                 // The file is opened with its associated program even when the separator dialog
                 // was cancelled. In that case it only contains what the writer has flushed.
-                Process.Start(pathFile);
+                // Without an associated program (Mono without xdg-open) Process.Start throws;
+                // the file is written then all the same.
+                try { Process.Start(pathFile); }
+                catch (System.ComponentModel.Win32Exception) { }
             }
         }
         /// <summary>

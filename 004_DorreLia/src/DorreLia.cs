@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Resources;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using BRIBEVIO.Helper;
 
 namespace DorreLia
 {

@@ -11,7 +11,7 @@ namespace aquadataPlugin
     /// Each public write call opens its own COM port session, addresses the meter, sends its
     /// telegrams and closes the port again in a finally block, so no port stays open between calls.
     /// </summary>
-    internal class AquadataCommunicator
+    internal partial class AquadataCommunicator
     {
         public int ConnectionType;
 
@@ -394,13 +394,13 @@ namespace aquadataPlugin
                     do
                     {
                         intAttempts++;
-                        bolSuccess = setDeviceTime(mbsMBus, aicDeviceParameter.MBusAdresse,
+                        bolSuccess = setDeviceTime(mbsMBus, intPrimaryAddress,
                                                         aicDeviceParameter.MbusSekundaeradresse, dtmStandardTime);
                     } while (!bolSuccess && intAttempts < 3);
 
                     if (!bolSuccess)
                     {
-                        throw new Exception(objRes.getString("Schreibfehler") + "\r\n" + objRes.getString("MBusKommFehlgeschlagen"));
+                        throw new Exception(objRes.getString("schreibfehler") + "\r\n" + objRes.getString("MBusKommFehlgeschlagen"));
                     }
                 }
             }
@@ -444,7 +444,7 @@ namespace aquadataPlugin
                 mbsMBus = initCOMPort(Port, BusSpeed, TimeoutOffset, Timeout, TimeoutByte, Deadtime, Retries);
                 intPrimaryAddress = initConnection(mbsMBus, aicDeviceParameter.MBusAdresse, aicDeviceParameter.MbusSekundaeradresse);
 
-                if (!setLockBit(mbsMBus, aicDeviceParameter.MBusAdresse,
+                if (!setLockBit(mbsMBus, intPrimaryAddress,
                         aicDeviceParameter.MbusSekundaeradresse, true))
                     throw new Exception(objRes.getString("schreibfehler") + objRes.getString("Sperrbit"));
             }
@@ -532,7 +532,7 @@ namespace aquadataPlugin
 					}
 					else
 					{
-						throw new Exception(objRes.getString("schreibfehler") + objRes.getString("MBusadresseSekundär"));
+						throw new Exception(objRes.getString("schreibfehler") + objRes.getString("MbusMedium"));
 					}
 				}
 

@@ -6,6 +6,8 @@ using PluginInterface;
 using System.Collections.Generic;
 using System.Reflection;
 using System.IO;
+using BRIBEVIO.Helper;
+using GalvoRix;
 
 namespace AquaReader
 {
@@ -20,7 +22,6 @@ namespace AquaReader
 				InitializeComponent();
 				
 				_araDevice = new AquaReaderAdministrator(TIMEOUT_BETWEEN_REQUESTS);
-				_araDevice.UseFIFO = UseFIFO;
 				_araDevice.ErrorEvent += new ErrorEventHandler(Device_ErrorEvent);
 			   
 				// The serializer must be told every concrete DataPoint type that can appear in the
@@ -61,7 +62,7 @@ namespace AquaReader
 		/// <summary>
 		/// The settings file is read from the folder that holds this assembly.
 		/// </summary>
-		private static String CONFIGFILE = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\AquaReader.xml";
+		private static String CONFIGFILE = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "AquaReader.xml");
 
 		private static int TIMEOUT_BETWEEN_REQUESTS = 100;
 
@@ -74,6 +75,7 @@ namespace AquaReader
 		public override void Initialize(int intConnectionCategory, int intConnectionType, string strDeviceName, int intBaudRate, int intTimeoutOffset, int intPrimaryAddress, int intSecondaryAddress, string strVersionByte, string strManufacturer)
 		{
 			_araDevice.ConnectionType = intConnectionType;
+			_araDevice.UseFIFO = UseFIFO;
 			_araDevice.COMPort = strDeviceName;
 			// Any rate below 300, including 0, falls back to 2400.
 			_araDevice.BusSpeed = intBaudRate >= 300 ? (uint)intBaudRate : 2400;
@@ -150,7 +152,7 @@ namespace AquaReader
 		{
 			// Together with level 3, this forces a new password prompt for any protected action
 			// after reconnecting.
-			_strPassword = null;
+			_strPassword = "";
 			_intAccessLevel = 3;
 		}
 

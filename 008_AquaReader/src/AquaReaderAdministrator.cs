@@ -947,7 +947,7 @@ namespace AquaReader {
         /// the port.
         /// </summary>
         private MBUSRACXCTRLLib.MBusRacX initialiseCOMPort(){            
-            MBUSRACXCTRLLib.MBusRacX mbsMBus = (MBUSRACXCTRLLib.MBusRacX)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("BCB08C0E-F731-11D1-B7BF-68EE05C11005")));
+            MBUSRACXCTRLLib.MBusRacX mbsMBus = new MBUSRACXCTRLLib.MBusRacX();
 
             mbsMBus.COMTimeoutOffset = this.TimeoutOffset;
             mbsMBus.COMTimeout = this.Timeout;

@@ -96,7 +96,8 @@ namespace AquaReader
 
         private void initControl()
         {
-            _epcControl.ErrorCode = _ercError;
+            if (_ercError != null)
+                _epcControl.ErrorCode = _ercError;
             updateLanguage();
 
             _epcControl.ReadOnly = false;

@@ -34,7 +34,7 @@ namespace BaseLibrary
                     {
                         byte[] bytes = new byte[length];
 
-                        Array.Copy(array, index, bytes, 0, bytes.Length);
+                        System.Array.Copy(array, index, bytes, 0, bytes.Length);
                         result.Add(bytes);
                     }
                     // Skips the delimiter itself; e.g. {1,0,0,2} split on 0 gives {1} and {2}.

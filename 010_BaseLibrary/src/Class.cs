@@ -37,7 +37,7 @@ namespace BaseLibrary
         /// </summary>
         /// <param name="method">MethodBase object containing information about the method</param>
         /// <param name="parameter">List of all parameters whether the method is called with 0, 1, or more</param>
-        public static string Location(MethodBase method, string parameter)
+        public static string Location(MethodBase method, string parameter = null)
         {
             // A method without a declaring type gives an empty string.
             if (null != method?.DeclaringType)

@@ -49,7 +49,10 @@ namespace BaseLibrary
         public enum EnumLogLevel {
             Default,
             None,
+            Error,
+            Warning,
             Minimal,
+            Info,
             Normal,
             Verbose
         }

@@ -269,6 +269,10 @@ namespace BaseLibrary
  //should not be used in any other way
  }
 
+ public Concealed (Binary substance, uint indicator = 0) : this(substance, uint.MaxValue, indicator)
+ {
+ }
+
  protected Concealed (Binary substance, uint length, uint indicator)
  {
  this.Substance = substance;
@@ -336,6 +340,10 @@ namespace BaseLibrary
  }
 
  public Uncovered(uint indicator) : this(0, null, 0 , indicator)
+ {
+ }
+
+ public Uncovered(short typ, Binary substance, uint indicator) : this(typ, substance, uint.MaxValue, indicator)
  {
  }
 

@@ -11,7 +11,7 @@ namespace BaseLibrary
 {
  public static class StringExtensions
  {
- public static string CamelCase( string s)
+ public static string CamelCase(this string s)
  {
  // Lower-cases a run of capitals after its first letter. For example, "ABCD" becomes "Abcd".
  var r = "([A-Z])([A-Z]+)($|[A-Z])";
@@ -42,7 +42,7 @@ namespace BaseLibrary
  }
  }
 
- public class StringHelper
+ public static class StringHelper
  {
  public static string Append( string original, string append, string filling = " ")
  {
@@ -137,12 +137,17 @@ namespace BaseLibrary
 
  }
 
- public static string ToHex(byte[] data)
+ public static string ToHex(this byte[] data)
  {
  return ToHex(data, 0, data?.Length ?? 0);
  }
 
- public static string ToHex(byte[] data, int startIndex, int length)
+ public static string ToHex(this byte[] data, string separator)
+ {
+ return Byte.ToHex(data, separator);
+ }
+
+ public static string ToHex(this byte[] data, int startIndex, int length)
  {
  if (data != null)
  {
@@ -156,12 +161,12 @@ namespace BaseLibrary
  return "";
  }
 
- public static string ToHex(List<byte> list)
+ public static string ToHex(this List<byte> list)
  {
  return ToHex( list?.ToArray());
  }
 
- public static string ToHex(byte data)
+ public static string ToHex(this byte data)
  {
  return string.Format("{0:X2}", data);
  }

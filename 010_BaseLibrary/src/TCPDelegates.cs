@@ -14,6 +14,7 @@ namespace BaseLibrary
  public delegate string Exception(System.Exception exception, MethodBase method, Thread thread, string context = null );
  public delegate string Information(string message, string context, MethodBase method, Thread thread);
  public delegate string Text(string message, MethodBase method, Thread thread);
+ public delegate string Method(string message, MethodBase method, Thread thread);
  public delegate string Binary(byte[] data, MethodBase method, Thread thread);
  }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.IO.Ports;
 using System.Threading;
-using Communication.ComPort;
+using static Communication.ComPort;
 using System.Diagnostics;
 using System.Linq;
 
@@ -92,7 +92,7 @@ namespace BusLibrary
                 // The request is copied, so later changes to the caller's array do not affect the
                 // queued telegram.
                 Request = new byte[request.Length];
-                Array.Copy(request, Request, request.Length);
+                System.Array.Copy(request, Request, request.Length);
                 RequestType = requestType;
                 Comment = comment;
                 WaitForResponse = waitForResponse;
@@ -134,7 +134,7 @@ namespace BusLibrary
             /// <param name="indent">Number of leading blanks for each line</param>
             /// <param name="width">Width of left colum</param>
             /// <returns>String with debug info</returns>
-            public string GetDebugInfo( byte indent, byte width )
+            public string GetDebugInfo( byte indent = 0, byte width = 0 )
             {
                 string result = "";
                 string ws = new String(' ', indent);
@@ -173,7 +173,7 @@ namespace BusLibrary
 
             #region ----- Enumeration -----
 
-            public enum EnumRequestType { Synchron = 0, Asynchron = 1 };
+            public enum EnumRequestType { Synchron = 0, Asynchron = 1, FlushBeforeStart = 2 };
             public delegate void ExecutedHandler( Command command );
 
 
@@ -763,7 +763,7 @@ namespace BusLibrary
         /// Only non-null delegates replace the port's loggers. LogConcurrency and LogReceive are
         /// set only when logInformation is non-null.
         /// </summary>
-        public void LogPort( Information logInformation, Error logError, LogDelegates.Exception logException, Text logText, Binary logData, Information logConcurrency, Information logReceive )
+        public void LogPort( Information logInformation, Error logError, LogDelegates.Exception logException, Text logText, LogDelegates.Binary logData, Information logConcurrency, Information logReceive )
         {
             if (null != Port)
             {
@@ -987,6 +987,11 @@ namespace BusLibrary
                         // Port is allowed to open AND close the port - watch out for multiple opening/closing procedures
                         // in case of KeepAlive == false
 
+                        // FlushBeforeStart: drop what is waiting in the input before sending.
+                        if (Command.EnumRequestType.FlushBeforeStart == command.RequestType)
+                        {
+                            Port.Flush();
+                        }
                         response = Port.Send(command.Request, command.WaitAfterAction, command.WaitForResponse);
 
                         // Restore telegram length handler to standard behaviour
@@ -1191,6 +1196,7 @@ namespace BusLibrary
                     switch (requestType)
                     {
                         case Command.EnumRequestType.Synchron:
+                        case Command.EnumRequestType.FlushBeforeStart:
 
                             LogInfo?.Invoke(logPrefix + " (" + methodBase.DeclaringType.Name + "." + methodBase.Name + ") Executing job (comment='" + comment + "') immediately.", "", methodBase, currentThread);
 

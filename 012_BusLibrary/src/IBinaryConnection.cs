@@ -1,6 +1,6 @@
 using System;
 
-using Data;
+using static BaseLibrary.Data;
 
 namespace BusLibrary
 {

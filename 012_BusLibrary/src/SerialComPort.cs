@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions; // Regex (class to create regular expressions)
 
 using LogDelegates = BaseLibrary.LogDelegates;
+using Data = BaseLibrary.Data;
 using Communication;
 using EnumBaudrates = Communication.ComPort.EnumBaudrates;
 using CommPropBitField = Communication.ComPort.CommPropBitField;
@@ -162,8 +163,8 @@ namespace BusLibrary
         Port.RtsEnable = true;
         Port.DtrEnable = true;
         // A threshold of 1 raises DataReceived for every arriving byte. ReadFromPort then collects
-        // the rest of the telegram itself.
-        Port.ReceivedBytesThreshold = 1;
+        // the rest of the telegram itself. Mono has no such event (and no setter for it).
+        if (!IsMono) { Port.ReceivedBytesThreshold = 1; }
 
         // TimeoutRead and TimeoutWrite are applied only when the SerialPort is created. Changing
         // them later does not affect this port.
@@ -221,6 +222,22 @@ namespace BusLibrary
         LastErrorMessageStatic = LastErrorMessageStatic + ", message = '" + ex.Message + "'.";
       }
     }
+
+    /// <summary>
+    /// Stands in for the DataReceived event where the runtime does not raise it.
+    /// </summary>
+    private void PollDataReceived()
+    {
+      try
+      {
+        while ((Port?.IsOpen ?? false) && !ShutdownActive)
+        {
+          if (0 < Port.BytesToRead) { On_DataReceived(Port, null); }
+          else { Thread.Sleep(SleepBeforeRetry); }
+        }
+      }
+      catch (InvalidOperationException) { /* Port closed meanwhile. */ }
+    }
     #endregion
 
     #region Public methods - Public interface to serial port
@@ -239,6 +256,15 @@ namespace BusLibrary
     public void Close()
     {
       ClosePort();
+    }
+
+    /// <summary>
+    /// Drops the bytes waiting in the driver and in the receive queue.
+    /// </summary>
+    public void Flush()
+    {
+      if (Port?.IsOpen ?? false) { Port.DiscardInBuffer(); }
+      ReceiveBuffer?.Clear();
     }
     #endregion
 
@@ -522,6 +548,13 @@ namespace BusLibrary
                 LogInfo?.Invoke(Context + ">>> Registered COM data receiving callback <<<", null, _thisMethod, CurThread);
               }
               Port.Open();
+              // Mono never raises DataReceived: there a background thread polls BytesToRead and
+              // calls the same handler while the port is open.
+              if (IsMono && !(DataPoller?.IsAlive ?? false))
+              {
+                DataPoller = new Thread(PollDataReceived) { IsBackground = true };
+                DataPoller.Start();
+              }
             }
             else { LogError?.Invoke(Context + "Writer lock on '" + nameof(PortCloseMutex) + "' is NOT held by this thread.", _thisMethod, CurThread); }
 
@@ -665,10 +698,10 @@ namespace BusLibrary
     /// <returns></returns>
     public static List<int> AvailablePorts()
     {
-      // Each port name is reduced to its first run of digits, so "COM3" becomes 3. A name without
-      // digits makes int.Parse throw.
+      // Each port name is reduced to its first run of digits, so "COM3" becomes 3. Names without
+      // digits are skipped, and a number is listed once (Linux has /dev/ttyS0 and /dev/ttyUSB0).
       string[] ports = SerialPort.GetPortNames();
-      return (ports.Select(port => int.Parse(Regex.Match(port, @"\d+").Value)).ToList());
+      return (ports.Select(port => Regex.Match(port, @"\d+").Value).Where(nr => 0 < nr.Length).Select(int.Parse).Distinct().ToList());
     }
 
     /// <summary>
@@ -678,28 +711,28 @@ namespace BusLibrary
     /// <returns>Coding of baudrate.</returns>
     public static EnumBaudrates ToEnumBaudrates(int speed)
     {
-      EnumBaudrates Result = EnumBaudrates.None;
+      EnumBaudrates Result = EnumBaudrates.INVALID;
 
       // https://en.wikipedia.org/wiki/File:B_vs_EIA-RS-232C_and_EIA-561.svg
 
-      if ((75) <= speed) { Result = EnumBaudrates.Baud_75; } else { return Result; }
-      if ((110) <= speed) { Result = EnumBaudrates.Baud_110; } else { return Result; }
-      if ((150) <= speed) { Result = EnumBaudrates.Baud_150; } else { return Result; }
-      if ((300) <= speed) { Result = EnumBaudrates.Baud_300; } else { return Result; }
-      if ((600) <= speed) { Result = EnumBaudrates.Baud_600; } else { return Result; }
-      if ((1200) <= speed) { Result = EnumBaudrates.Baud_1200; } else { return Result; }
-      if ((1800) <= speed) { Result = EnumBaudrates.Baud_1800; } else { return Result; }
-      if ((2400) <= speed) { Result = EnumBaudrates.Baud_2400; } else { return Result; }
-      if ((4800) <= speed) { Result = EnumBaudrates.Baud_4800; } else { return Result; }
-      if ((7200) <= speed) { Result = EnumBaudrates.Baud_7200; } else { return Result; }
-      if ((9600) <= speed) { Result = EnumBaudrates.Baud_9600; } else { return Result; }
-      if ((14400) <= speed) { Result = EnumBaudrates.Baud_14400; } else { return Result; }
-      if ((19200) <= speed) { Result = EnumBaudrates.Baud_19200; } else { return Result; }
-      if ((38400) <= speed) { Result = EnumBaudrates.Baud_38400; } else { return Result; }
-      if ((56000) <= speed) { Result = EnumBaudrates.Baud_56K; } else { return Result; }
-      if ((57600) <= speed) { Result = EnumBaudrates.Baud_57600; } else { return Result; }
-      if ((115200) <= speed) { Result = EnumBaudrates.Baud_115200; } else { return Result; }
-      if ((128000) <= speed) { Result = EnumBaudrates.Baud_128K; } else { return Result; }
+      if ((75) <= speed) { Result = EnumBaudrates.BAUD_075; } else { return Result; }
+      if ((110) <= speed) { Result = EnumBaudrates.BAUD_110; } else { return Result; }
+      if ((150) <= speed) { Result = EnumBaudrates.BAUD_150; } else { return Result; }
+      if ((300) <= speed) { Result = EnumBaudrates.BAUD_300; } else { return Result; }
+      if ((600) <= speed) { Result = EnumBaudrates.BAUD_600; } else { return Result; }
+      if ((1200) <= speed) { Result = EnumBaudrates.BAUD_1200; } else { return Result; }
+      if ((1800) <= speed) { Result = EnumBaudrates.BAUD_1800; } else { return Result; }
+      if ((2400) <= speed) { Result = EnumBaudrates.BAUD_2400; } else { return Result; }
+      if ((4800) <= speed) { Result = EnumBaudrates.BAUD_4800; } else { return Result; }
+      if ((7200) <= speed) { Result = EnumBaudrates.BAUD_7200; } else { return Result; }
+      if ((9600) <= speed) { Result = EnumBaudrates.BAUD_9600; } else { return Result; }
+      if ((14400) <= speed) { Result = EnumBaudrates.BAUD_14400; } else { return Result; }
+      if ((19200) <= speed) { Result = EnumBaudrates.BAUD_19200; } else { return Result; }
+      if ((38400) <= speed) { Result = EnumBaudrates.BAUD_38400; } else { return Result; }
+      if ((56000) <= speed) { Result = EnumBaudrates.BAUD_56K; } else { return Result; }
+      if ((57600) <= speed) { Result = EnumBaudrates.BAUD_57600; } else { return Result; }
+      if ((115200) <= speed) { Result = EnumBaudrates.BAUD_115200; } else { return Result; }
+      if ((128000) <= speed) { Result = EnumBaudrates.BAUD_128K; } else { return Result; }
 
       return Result;
     }
@@ -718,24 +751,24 @@ namespace BusLibrary
 
       switch (speed)
       {
-        case EnumBaudrates.Baud_75: Result = 75; break;
-        case EnumBaudrates.Baud_110: Result = 110; break;
-        case EnumBaudrates.Baud_150: Result = 150; break;
-        case EnumBaudrates.Baud_300: Result = 300; break;
-        case EnumBaudrates.Baud_600: Result = 600; break;
-        case EnumBaudrates.Baud_1200: Result = 1200; break;
-        case EnumBaudrates.Baud_1800: Result = 1800; break;
-        case EnumBaudrates.Baud_2400: Result = 2400; break;
-        case EnumBaudrates.Baud_4800: Result = 4800; break;
-        case EnumBaudrates.Baud_7200: Result = 7200; break;
-        case EnumBaudrates.Baud_9600: Result = 9600; break;
-        case EnumBaudrates.Baud_14400: Result = 14400; break;
-        case EnumBaudrates.Baud_19200: Result = 19200; break;
-        case EnumBaudrates.Baud_38400: Result = 38400; break;
-        case EnumBaudrates.Baud_56K: Result = 56000; break;
-        case EnumBaudrates.Baud_57600: Result = 57600; break;
-        case EnumBaudrates.Baud_115200: Result = 115200; break;
-        case EnumBaudrates.Baud_128K: Result = 128000; break;
+        case EnumBaudrates.BAUD_075: Result = 75; break;
+        case EnumBaudrates.BAUD_110: Result = 110; break;
+        case EnumBaudrates.BAUD_150: Result = 150; break;
+        case EnumBaudrates.BAUD_300: Result = 300; break;
+        case EnumBaudrates.BAUD_600: Result = 600; break;
+        case EnumBaudrates.BAUD_1200: Result = 1200; break;
+        case EnumBaudrates.BAUD_1800: Result = 1800; break;
+        case EnumBaudrates.BAUD_2400: Result = 2400; break;
+        case EnumBaudrates.BAUD_4800: Result = 4800; break;
+        case EnumBaudrates.BAUD_7200: Result = 7200; break;
+        case EnumBaudrates.BAUD_9600: Result = 9600; break;
+        case EnumBaudrates.BAUD_14400: Result = 14400; break;
+        case EnumBaudrates.BAUD_19200: Result = 19200; break;
+        case EnumBaudrates.BAUD_38400: Result = 38400; break;
+        case EnumBaudrates.BAUD_56K: Result = 56000; break;
+        case EnumBaudrates.BAUD_57600: Result = 57600; break;
+        case EnumBaudrates.BAUD_115200: Result = 115200; break;
+        case EnumBaudrates.BAUD_128K: Result = 128000; break;
         default: Result = 0; break;
       }
     
@@ -776,26 +809,26 @@ namespace BusLibrary
               
             CommPropBitField BaudRate = dwSettableBaud.CreateBitField<CommPropBitField>();
 
-            if (BaudRate.BAUD_075) { speed.Add(EnumBaudrates.Baud_75); }
-            if (BaudRate.BAUD_110) { speed.Add(EnumBaudrates.Baud_110); }
-            if (BaudRate.BAUD_134_5) { speed.Add(EnumBaudrates.Baud_134_5); }
-            if (BaudRate.BAUD_150) { speed.Add(EnumBaudrates.Baud_150); }
-            if (BaudRate.BAUD_300) { speed.Add(EnumBaudrates.Baud_300); }
-            if (BaudRate.BAUD_600) { speed.Add(EnumBaudrates.Baud_600); }
-            if (BaudRate.BAUD_1200) { speed.Add(EnumBaudrates.Baud_1200); }
-            if (BaudRate.BAUD_1800) { speed.Add(EnumBaudrates.Baud_1800); }
-            if (BaudRate.BAUD_2400) { speed.Add(EnumBaudrates.Baud_2400); }
-            if (BaudRate.BAUD_4800) { speed.Add(EnumBaudrates.Baud_4800); }
-            if (BaudRate.BAUD_7200) { speed.Add(EnumBaudrates.Baud_7200); }
-            if (BaudRate.BAUD_9600) { speed.Add(EnumBaudrates.Baud_9600); }
-            if (BaudRate.BAUD_14400) { speed.Add(EnumBaudrates.Baud_14400); }
-            if (BaudRate.BAUD_19200) { speed.Add(EnumBaudrates.Baud_19200); }
-            if (BaudRate.BAUD_38400) { speed.Add(EnumBaudrates.Baud_38400); }
-            if (BaudRate.BAUD_56K) { speed.Add(EnumBaudrates.Baud_56K); }
-            if (BaudRate.BAUD_57600) { speed.Add(EnumBaudrates.Baud_57600); }
-            if (BaudRate.BAUD_115200) { speed.Add(EnumBaudrates.Baud_115200); }
-            if (BaudRate.BAUD_128K) { speed.Add(EnumBaudrates.Baud_128K); }
-            if (BaudRate.BAUD_USER) { speed.Add(EnumBaudrates.Baud_USER); }
+            if (BaudRate.BAUD_075) { speed.Add(EnumBaudrates.BAUD_075); }
+            if (BaudRate.BAUD_110) { speed.Add(EnumBaudrates.BAUD_110); }
+            if (BaudRate.BAUD_134_5) { speed.Add(EnumBaudrates.BAUD_134_5); }
+            if (BaudRate.BAUD_150) { speed.Add(EnumBaudrates.BAUD_150); }
+            if (BaudRate.BAUD_300) { speed.Add(EnumBaudrates.BAUD_300); }
+            if (BaudRate.BAUD_600) { speed.Add(EnumBaudrates.BAUD_600); }
+            if (BaudRate.BAUD_1200) { speed.Add(EnumBaudrates.BAUD_1200); }
+            if (BaudRate.BAUD_1800) { speed.Add(EnumBaudrates.BAUD_1800); }
+            if (BaudRate.BAUD_2400) { speed.Add(EnumBaudrates.BAUD_2400); }
+            if (BaudRate.BAUD_4800) { speed.Add(EnumBaudrates.BAUD_4800); }
+            if (BaudRate.BAUD_7200) { speed.Add(EnumBaudrates.BAUD_7200); }
+            if (BaudRate.BAUD_9600) { speed.Add(EnumBaudrates.BAUD_9600); }
+            if (BaudRate.BAUD_14400) { speed.Add(EnumBaudrates.BAUD_14400); }
+            if (BaudRate.BAUD_19200) { speed.Add(EnumBaudrates.BAUD_19200); }
+            if (BaudRate.BAUD_38400) { speed.Add(EnumBaudrates.BAUD_38400); }
+            if (BaudRate.BAUD_56K) { speed.Add(EnumBaudrates.BAUD_56K); }
+            if (BaudRate.BAUD_57600) { speed.Add(EnumBaudrates.BAUD_57600); }
+            if (BaudRate.BAUD_115200) { speed.Add(EnumBaudrates.BAUD_115200); }
+            if (BaudRate.BAUD_128K) { speed.Add(EnumBaudrates.BAUD_128K); }
+            if (BaudRate.BAUD_USER) { speed.Add(EnumBaudrates.BAUD_USER); }
 
             myPort.Close();
           }
@@ -1012,6 +1045,10 @@ namespace BusLibrary
     protected ReaderWriterLock PortCloseMutex { get; private set; } = new ReaderWriterLock();
 
     protected bool DataReceivedAssigned { get; private set; } = false;
+
+    private Thread DataPoller { get; set; } = null;
+
+    private static readonly bool IsMono = null != Type.GetType("Mono.Runtime");
 
     /// <summary>
     /// This is an auto-reset event. ReadFromPort sets it at the end of every read, and Send waits

@@ -8,7 +8,7 @@ using System.Threading;
 
 using BaseLibrary;
 using Communication;
-using Data;
+using static BaseLibrary.Data;
 
 using Byte = BaseLibrary.Byte;
 using Array = BaseLibrary.Array;
@@ -481,7 +481,7 @@ namespace BusLibrary
                 {
                     var record = nodeRecord.DataRecord;
 
-                    if ((null == record) || (record.DataField == Dradatia.MBusParser.Engine.DifDataField.NoData))
+                    if ((null == record) || (record.DataField == Dradatia.MBusParser.Engine.DifDataField.None))
                     {
                         continue;
                     }
@@ -493,23 +493,23 @@ namespace BusLibrary
 
                     switch (record.FunctionField)
                     {
-                        case Dradatia.MBusParser.Engine.DifFunctionField.InvalidValue:   // "Invalid "
+                        case Dradatia.MBusParser.Engine.DifFunctionField.Invalid:   // "Invalid "
                             func = "Invalid ";
                             break;
 
-                        case Dradatia.MBusParser.Engine.DifFunctionField.Instantaneous:   // "Instant"
+                        case Dradatia.MBusParser.Engine.DifFunctionField.InstantaneousValue:   // "Instant"
                             func = "Instant";
                             break;
 
-                        case Dradatia.MBusParser.Engine.DifFunctionField.Maximum:
+                        case Dradatia.MBusParser.Engine.DifFunctionField.MaximumValue:
                             func = "Maximum ";
                             break;
 
-                        case Dradatia.MBusParser.Engine.DifFunctionField.Minimum:
+                        case Dradatia.MBusParser.Engine.DifFunctionField.MinimumValue:
                             func = "Minimum";
                             break;
 
-                        case Dradatia.MBusParser.Engine.DifFunctionField.Error:
+                        case Dradatia.MBusParser.Engine.DifFunctionField.ValueDuringErrorState:
                             func = "Error Value ";
                             break;
                     }

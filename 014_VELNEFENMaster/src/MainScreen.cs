@@ -50,7 +50,7 @@ namespace VELNEFENMaster
         /// </summary>
         public void loadMainScreen()
         {
-            MatrixAdministrator.CalculatedProgress cprProgress = getCalculatedProgress();
+            Progress.CalculatedProgress cprProgress = getCalculatedProgress();
             Control ctrTmp = null;
             cprProgress.SubProgressStartValue = 0;
             cprProgress.SubProgressEndValue = 17;
@@ -151,9 +151,9 @@ namespace VELNEFENMaster
             return ctrRetVal;
         }
 
-        private MatrixAdministrator.CalculatedProgress getCalculatedProgress()
+        private Progress.CalculatedProgress getCalculatedProgress()
         {
-            MatrixAdministrator.CalculatedProgress cprProgress = new MatrixAdministrator.CalculatedProgress(false);
+            Progress.CalculatedProgress cprProgress = new Progress.CalculatedProgress(false);
             Form frmHost = (Form)_iphHost;
             Point pntProgress = frmHost.Location;
             pntProgress.Offset((frmHost.Width - cprProgress.Width) / 2, (frmHost.Height - cprProgress.Height) / 2);

@@ -50,7 +50,7 @@ namespace VELNEFENMaster
 
       tsbStopRecord.Enabled = false;
 
-      _aiiIni = CMLC.IniDataLoader.getIniData();
+      _aiiIni = Dongle.IniDataLoader.GetLicenseData();
       // Without ini data the calibration button is hidden, and its click handler checks for null
       // again.
       if (_aiiIni == null)
@@ -125,7 +125,7 @@ namespace VELNEFENMaster
     {
       // The progress window is created before the try block so the finally block can always close
       // it.
-      MatrixAdministrator.CalculatedProgress cplProgress = getCalculatedProgress();
+      Progress.CalculatedProgress cplProgress = getCalculatedProgress();
       try
       {
         _pghPageHandler.connect();
@@ -175,7 +175,7 @@ namespace VELNEFENMaster
       // bus at once.
       if (_pghPageHandler.ReadOutRunning == false)
       {
-        MatrixAdministrator.CalculatedProgress cplProgress = getCalculatedProgress();
+        Progress.CalculatedProgress cplProgress = getCalculatedProgress();
         cplProgress.Show();
 
         // The navigator counts matrices from 1 and the array counts from 0. Matrix 1 is
@@ -199,7 +199,7 @@ namespace VELNEFENMaster
     {
       if (_pghPageHandler.ReadOutRunning == false)
       {
-        MatrixAdministrator.CalculatedProgress cplProgress = getCalculatedProgress();
+        Progress.CalculatedProgress cplProgress = getCalculatedProgress();
         cplProgress.Show();
 
         _intActiveRowNumber = intRowNumber;
@@ -225,7 +225,7 @@ namespace VELNEFENMaster
     {
       if (_pghPageHandler.ReadOutRunning == false)
       {
-        MatrixAdministrator.CalculatedProgress cplProgress = getCalculatedProgress();
+        Progress.CalculatedProgress cplProgress = getCalculatedProgress();
         cplProgress.Show();
 
         _rpvColumnNavigator.clearPanel();
@@ -246,7 +246,7 @@ namespace VELNEFENMaster
                                                int intWriteRow, int intWriteColumn, 
                                                byte[] btyMBusTelegram)
     {
-      MatrixAdministrator.CalculatedProgress cplProgress = getCalculatedProgress();
+      Progress.CalculatedProgress cplProgress = getCalculatedProgress();
       cplProgress.Show();
 
       switch ((PluginInterface.PluginControl.controlByte)intControlByte)
@@ -370,7 +370,7 @@ namespace VELNEFENMaster
     {
       try
       {
-        ChangeAddress caAddress = new ChangeAddress();
+        GalvoRix.ChangeAddress caAddress = new GalvoRix.ChangeAddress();
 
         caAddress.PrimaryAddress = _pghPageHandler.PrimaryAddress;
         // The old address is kept so the host can be given both the old and the new address.
@@ -401,7 +401,8 @@ namespace VELNEFENMaster
 
         _mscEditMainScreen = new MainScreen(_pghPageHandler, Host);
         _mscEditMainScreen.LinkPageError += new LinkPageErrorHandler(VELNEFENMasterError);
-        _mscEditMainScreen.MainScreenClosing += new MainScreenClosingHandle(ClearMainScreen);
+        // A closing main screen is disposed by its own closing; only the reference is dropped.
+        _mscEditMainScreen.MainScreenClosing += new MainScreenClosingHandle(delegate { _mscEditMainScreen = null; });
         // The main screen is placed at the bottom-left of the primary screen. With a working area
         // 1040 high and a window 300 high, it sits at y = 740.
         _mscEditMainScreen.Location = new System.Drawing.Point(0, System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height - _mscEditMainScreen.Height);
@@ -439,7 +440,7 @@ namespace VELNEFENMaster
 
         SaveFileDialog saveFileDialog = new SaveFileDialog();
         saveFileDialog.Title = rfmFormatter.getString("filesave");
-        saveFileDialog.InitialDirectory = @"C:\temp\";
+        saveFileDialog.InitialDirectory = System.IO.Path.GetTempPath();
         saveFileDialog.Filter = "Page macro file (*.pmf)|*.pmf";
         saveFileDialog.RestoreDirectory = true;
         // The default file name is the secondary address, for example 12345678.pmf.
@@ -487,7 +488,7 @@ namespace VELNEFENMaster
     {
       try
       {
-        MatrixAdministrator.CalculatedProgress cplProgress = getCalculatedProgress();
+        Progress.CalculatedProgress cplProgress = getCalculatedProgress();
         _pghPageHandler.createConnectionDiagram(cplProgress, 0, "?DRUCKER?");
       }
       catch (Exception ex)
@@ -517,7 +518,7 @@ namespace VELNEFENMaster
         {
           // Calibration needs a non-empty company and a valid key. Otherwise the click does
           // nothing and shows no message.
-          if (_aiiIni.Company != null && _aiiIni.Company != "" && CMLC.IniDataLoader.isKeyValide(_aiiIni))
+          if (_aiiIni.Company != null && _aiiIni.Company != "" && Dongle.IniDataLoader.IsKeyValid(_aiiIni))
           {
             Calibration objCalibration = new Calibration();
             if (objCalibration.ShowDialog() == DialogResult.OK)
@@ -558,9 +559,9 @@ namespace VELNEFENMaster
     /// The progress window is centred over the column navigator but not shown; callers show it. For
     /// example, a 674x514 navigator at screen (100,200) and a 300x100 window give (287,407).
     /// </summary>
-    private MatrixAdministrator.CalculatedProgress getCalculatedProgress()
+    private Progress.CalculatedProgress getCalculatedProgress()
     {
-      MatrixAdministrator.CalculatedProgress cplProgress = new MatrixAdministrator.CalculatedProgress(false);
+      Progress.CalculatedProgress cplProgress = new Progress.CalculatedProgress(false);
 
       Point pntPoint = this.PointToScreen(_rpvColumnNavigator.Location);
       cplProgress.SetDesktopLocation(pntPoint.X + (_rpvColumnNavigator.Width / 2) - (cplProgress.Width / 2), pntPoint.Y + (_rpvColumnNavigator.Height / 2) - (cplProgress.Height / 2));
@@ -581,8 +582,7 @@ namespace VELNEFENMaster
     /// </summary>
     private void ClearMainScreen()
     {
-      // The method does nothing when no main screen is open. It also runs as the MainScreenClosing
-      // handler.
+      // The method does nothing when no main screen is open.
       if (_mscEditMainScreen != null)
       {
         _mscEditMainScreen.Dispose();

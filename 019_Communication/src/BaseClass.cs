@@ -105,7 +105,7 @@ namespace Communication
     #endregion Constructors and Initialisers
 
     #region Messages Management
-    protected void ErrorsAdd(string message, System.Reflection.MethodBase? method, string? parameter)
+    protected void ErrorsAdd(string message, System.Reflection.MethodBase? method, string? parameter = null)
       {
       string location = BaseLibrary.Class.Location(method, parameter);
 
@@ -116,7 +116,7 @@ namespace Communication
     /// Adds one entry to Errors and one to Exceptions, so the two cursors move independently and
     /// their indices need not match.
     /// </summary>
-    protected void ErrorsAdd(Exception exception, System.Reflection.MethodBase? method, string? parameter)
+    protected void ErrorsAdd(Exception exception, System.Reflection.MethodBase? method, string? parameter = null)
       {
       string location = BaseLibrary.Class.Location(method, parameter);
 
@@ -127,7 +127,7 @@ namespace Communication
       Exceptions?.Add(exception);
       }
 
-    protected void MessageAdd(string message, System.Reflection.MethodBase? method, string? parameter)
+    protected void MessageAdd(string message, System.Reflection.MethodBase? method, string? parameter = null)
       {
       string location = BaseLibrary.Class.Location(method, parameter);
 

@@ -782,7 +782,7 @@ namespace Communication
                                 if(0 < readen)
                                 {
                                     byte[] retreived = new byte[readen];
-                                    Array.Copy(chunk, 0, retreived, 0, readen);
+                                    System.Array.Copy(chunk, 0, retreived, 0, readen);
                                     receipt.AddRange(retreived);
                                     receivedSum += readen;
                                     string info = $"Read {readen}/{available} ({receivedSum} in total) byte{(1 != readen ? "s" : "")}";

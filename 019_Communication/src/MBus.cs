@@ -615,6 +615,17 @@ namespace Communication
         {
             return HexCodeStatic(value, type, m_RacDCOM);
         }
+        public static string HexCodeStatic(float value, DataType type, MBUSRACXCTRLLib.MBusRacX racX)
+        {
+            // REAL4 gives the four IEEE bytes low first as on the wire; other types take the
+            // integer part. The conversion needs nothing from the control.
+            if (DataType.REAL4 != type)
+                return HexCode((int)value, type);
+            string hex = "";
+            foreach (byte b in BitConverter.GetBytes(value))
+                hex += string.Format("{0:x02}", b);
+            return hex;
+        }
         /// <summary>
         /// Common state for hexcode out of primitive float values in used type language endian.
         /// </summary>

@@ -142,9 +142,9 @@ namespace Device
             CultureSettings cltSettings = new CultureSettings();
             cltSettings.Name = Thread.CurrentThread.CurrentCulture.Name;
 
-            saveObejct($"{strPath}\\ConnectionSettings.ini", this.ConnectionConfig);
-            saveObejct($"{strPath}\\SearchConditions.ini", this.SearchConfig);
-            saveObejct($"{strPath}\\CultureSettings.ini", cltSettings);
+            saveObejct(Path.Combine(strPath, "ConnectionSettings.ini"), this.ConnectionConfig);
+            saveObejct(Path.Combine(strPath, "SearchConditions.ini"), this.SearchConfig);
+            saveObejct(Path.Combine(strPath, "CultureSettings.ini"), cltSettings);
         }
         #endregion
 
@@ -401,10 +401,15 @@ namespace Device
             Thread.Sleep(intReadTimeOut);
 
             int intTimeout = 3000;
-            while (this.SerialPortData.Contains("AMFLO MAG Basic") == false && intTimeout > 0)
+            while (this.SerialPortData.Contains("Dradatia") == false && intTimeout > 0)
             {
                 Thread.Sleep(intReadTimeOut);
                 intTimeout -= intReadTimeOut;
+                // Mono never raises DataReceived: read what waits in the port
+                if (this.MySerialPort.BytesToRead > 0)
+                {
+                    MySerialPort_DataReceived(this.MySerialPort, null);
+                }
             }
 
             if (this.SerialPortData.Contains("Dradatia"))

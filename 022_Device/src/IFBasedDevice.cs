@@ -1,7 +1,6 @@
 using System.IO.Ports;
 using AMBUSWinIILanguage;
 using DeviceDriver;
-using DeviceDriver.Device.Base;
 
 namespace Device
 {

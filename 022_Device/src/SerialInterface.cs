@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Ambus;
 
 namespace Device { 
     public class SerialInterface : IDevice {

@@ -94,12 +94,12 @@ namespace DeviceDriver
                     {
                         FileInfo dllInfo = new FileInfo(fileDLL);
                         Logger.addLine("  FILE: " + dllInfo.Name, LoggerIsRunning);
-                        // The extension check is case-sensitive, so a file ending in ".DLL" is
-                        // skipped.
-                        if (dllInfo.Extension.Equals(".dll"))
+                        // The extension check ignores case, so a file ending in ".DLL" is
+                        // loaded too.
+                        if (dllInfo.Extension.Equals(".dll", StringComparison.OrdinalIgnoreCase))
                         {
                             Logger.addLine("    - IsDll", LoggerIsRunning);
-                            this.AddPluginDLL(directory + @"\" + dllInfo.Name);
+                            this.AddPluginDLL(Path.Combine(directory, dllInfo.Name));
                         }
                     }
                 }

@@ -17,9 +17,9 @@ namespace DeviceDriver
             bool success = true;
             try
             {
-                if (File.Exists(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + @"\" + FILE))
+                if (File.Exists(Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), FILE)))
                 {
-                    File.Delete(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + @"\" + FILE);
+                    File.Delete(Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), FILE));
                 }
             }
             catch (Exception)
@@ -41,7 +41,7 @@ namespace DeviceDriver
             {
                 if (bolLog)
                 {
-                    tw = new StreamWriter(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + @"\" + FILE, true);
+                    tw = new StreamWriter(Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), FILE), true);
                     tw.WriteLine(strLine);
                 }
             }

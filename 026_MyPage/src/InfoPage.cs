@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using MyPage.MyPageReadResult;
-using MyPage.MyPageWriteResult;
 
 using GalvoRix;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 
-using MyPage.MyPageReadResult;
-using MyPage.MyPageWriteResult;
 
 using GalvoRix;
 
@@ -118,7 +116,7 @@ namespace MyPage
                 // then cut, e.g. "12AB" becomes "12AB0000", and longer ones are truncated, e.g.
                 // "123456789" becomes "12345678".
                 if (strCoordinates.Length < 8)
-                    data.AddRange(Encoding.Default.GetBytes(strCoordinates + "00000000"));
+                    data.AddRange(Encoding.Default.GetBytes((strCoordinates + "00000000").Substring(0, 8)));
                 if (strCoordinates.Length >= 8) 
                     data.AddRange(Encoding.Default.GetBytes(strCoordinates.Substring(0, 8)));
                 data.Add(162);

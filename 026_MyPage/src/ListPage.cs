@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 
-using MyPage.MyPageReadResult;
-using MyPage.MyPageWriteResult;
 
 using GalvoRix;
 

@@ -285,10 +285,10 @@ namespace MyPage
 				// Label.
 				Label label = (Label)sender;
 
-				// e.Location is relative to the label, so it is converted to screen coordinates
-				// before being passed on.
-				int x = label.PointToScreen(e.Location).X;
-				int y = label.PointToScreen(e.Location).Y;
+				// The cursor's screen position is passed on; under Mono a mouse-up outside the
+				// label carries no usable e.Location.
+				int x = Control.MousePosition.X;
+				int y = Control.MousePosition.Y;
 
 				_mfpData.dragAndDropPage(x, y);
 			}

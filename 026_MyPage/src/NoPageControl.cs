@@ -204,10 +204,10 @@ namespace MyPage
 				// These handlers are attached only to lblLabel, so the sender is always a Label.
 				Label label = (Label)sender;
 
-				// e.Location is relative to the label and is converted to screen coordinates
-				// before being passed on.
-				int x = label.PointToScreen(e.Location).X;
-				int y = label.PointToScreen(e.Location).Y;
+				// The cursor's screen position is passed on; under Mono a mouse-up outside the
+				// label carries no usable e.Location.
+				int x = Control.MousePosition.X;
+				int y = Control.MousePosition.Y;
 
 				_mfpData.dragAndDropPage(x, y);
 			}

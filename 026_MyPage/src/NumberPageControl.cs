@@ -109,9 +109,10 @@ namespace MyPage
                 _bolDragStarted = false;
 
                 // The label keeps mouse capture after the press, so MouseUp arrives here even when
-                // the release happens elsewhere. dragAndDropPage gets screen coordinates.
-                int intX = ((Label)sender).PointToScreen(e.Location).X;
-                int intY = ((Label)sender).PointToScreen(e.Location).Y;
+                // the release happens elsewhere. dragAndDropPage gets the cursor's screen position
+                // (under Mono a mouse-up outside the label carries no usable e.Location).
+                int intX = Control.MousePosition.X;
+                int intY = Control.MousePosition.Y;
                 _mfpData.dragAndDropPage(intX, intY);
             }
         }

@@ -309,11 +309,11 @@ namespace MyPage
                 Cursor = Cursors.Default;
 				_bolDragStarted = false;
 				// While the button is held down, the label that got MouseDown keeps mouse capture
-				// and also gets MouseUp. e.Location is relative to that label, so it is converted
-				// to screen coordinates.
+				// and also gets MouseUp. The cursor's screen position is passed on (under Mono a
+				// mouse-up outside the label carries no usable e.Location).
 				Control senderControl = (Control) sender;
-				int mX = senderControl.PointToScreen(e.Location).X;
-				int mY = senderControl.PointToScreen(e.Location).Y;
+				int mX = Control.MousePosition.X;
+				int mY = Control.MousePosition.Y;
 				
 				_mfpData.dragAndDropPage(mX, mY);
 			}

@@ -34,6 +34,8 @@ namespace MySmartPage
         ///   - <see cref="ExtendetListPageControl"/> -> ExtendetListPage<br/>
         ///   - <see cref="NumberPageControl"/> -> NumberPage<br/>
         ///   - <see cref="TimePageControl"/> -> TimePage<br/>
+        ///   - <see cref="UnitListPageControl"/> -> UnitListPage<br/>
+        ///   - <see cref="ShortFloatPageControl"/> -> ShortFloatPage<br/>
         /// </returns>
         public static Control getPageControl(IPage ipgPage)
         {
@@ -101,6 +103,16 @@ namespace MySmartPage
                 {
                     ctlTmp = new TimePageControl();
                     (ctlTmp as TimePageControl).PageData = ipgPage as TimePage;
+                }
+                else if (tpyType == typeof(UnitListPage))
+                {
+                    ctlTmp = new UnitListPageControl();
+                    (ctlTmp as UnitListPageControl).PageData = ipgPage as UnitListPage;
+                }
+                else if (tpyType == typeof(ShortFloatPage))
+                {
+                    ctlTmp = new ShortFloatPageControl();
+                    (ctlTmp as ShortFloatPageControl).PageData = ipgPage as ShortFloatPage;
                 }
                 else
                 {

@@ -131,9 +131,9 @@ namespace MySmartPage
         intElement = 0;
       }
       
-      if (intElement > strElements.Length)
+      if (intElement > strElements.Length - 1)
       {
-        intElement = strElements.Length;
+        intElement = strElements.Length - 1;
       }
       
       intCurrentElement = intElement;

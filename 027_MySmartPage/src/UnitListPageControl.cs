@@ -19,11 +19,12 @@ namespace MySmartPage
       
       intSelectIndex = cmbPageControlUnitList.SelectedIndex;
 
+      ulpPage = (UnitListPage)Page;
+
       // SelectedIndex is -1 when nothing is chosen, including while the item list is being cleared
-      // and refilled on load; such events are ignored.
-      if (intSelectIndex >= 0)
+      // and refilled on load; such events are ignored, as is the stored element selected on load.
+      if (intSelectIndex >= 0 && intSelectIndex != ulpPage.intCurrentElement)
       {
-        ulpPage = (UnitListPage)Page;
         
         // A change is accepted only if the current lock level reaches the page's required level
         // and is not the -1 default; otherwise the box is reset to the stored element.

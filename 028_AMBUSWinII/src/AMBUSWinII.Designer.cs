@@ -151,7 +151,7 @@ namespace AMBUSWinII
             this.uiDeviceDrivers.Location = new System.Drawing.Point(7, 32);
             this.uiDeviceDrivers.Name = "uiDeviceDrivers";
             this.uiDeviceDrivers.Size = new System.Drawing.Size(320, 20);
-            this.uiDeviceDrivers.State = DeviceDriver.DeviceDriverInfoState.DEVICEDRIVERINFO_STATE_NOT_CONNECTED;
+            this.uiDeviceDrivers.State = DeviceDriver.DeviceDriverInfoState.NOT_CONNECTED;
             this.uiDeviceDrivers.TabIndex = 11;
             this.uiDeviceDrivers.TabStop = false;
             // 

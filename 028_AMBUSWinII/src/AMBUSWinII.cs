@@ -17,14 +17,14 @@ namespace AMBUSWinII
 {
     public partial class AMBUSWinII : Form, IPluginHost
     {
-        private static string DEVICEDRIVERPATH = Application.StartupPath + "\\plugins";
-        private static string DOCUPATH = Application.StartupPath + "\\documentation\\";
+        private static string DEVICEDRIVERPATH = Path.Combine(Application.StartupPath, "plugins");
+        private static string DOCUPATH = Path.Combine(Application.StartupPath, "documentation") + Path.DirectorySeparatorChar;
         
         /// <summary>
         /// Settings live under the per-user application data folder, so each Windows user keeps
-        /// their own. The path ends in a backslash because callers append to it.
+        /// their own. The path ends in a directory separator because callers append to it.
         /// </summary>
-        private static string CONFIGPATH = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\AMBUSWinII\\";
+        private static string CONFIGPATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AMBUSWinII") + Path.DirectorySeparatorChar;
 
         private PluginInterface.PluginControl ActivePlugin = null;
         private Device.DeviceManager DeviceManager = new Device.DeviceManager();
@@ -110,7 +110,7 @@ namespace AMBUSWinII
                 ActivePlugin = null;
 
                 uiLoadedDevice.Controls.Clear();
-                uiDeviceDrivers.State = DeviceDriverInfoState.DEVICEDRIVERINFO_STATE_NOT_CONNECTED;
+                uiDeviceDrivers.State = DeviceDriverInfoState.NOT_CONNECTED;
             }
         }
 
@@ -274,15 +274,15 @@ namespace AMBUSWinII
 
         private void mniDocumentationClick(object sender, EventArgs e)
         {
-            string subDir = "en\\";
+            string subDir = "en" + Path.DirectorySeparatorChar;
 
             try
             {
                 // open file
                 MenuItem menuItem = (MenuItem)sender;
-                if (Directory.Exists(DOCUPATH + CultureInfo.CurrentCulture.TwoLetterISOLanguageName + "\\"))
+                if (Directory.Exists(DOCUPATH + CultureInfo.CurrentCulture.TwoLetterISOLanguageName))
                 {
-                    subDir = CultureInfo.CurrentCulture.TwoLetterISOLanguageName + "\\";
+                    subDir = CultureInfo.CurrentCulture.TwoLetterISOLanguageName + Path.DirectorySeparatorChar;
                 }
                 System.Diagnostics.Process.Start(DOCUPATH + subDir + menuItem.Text);
             }
@@ -343,7 +343,7 @@ namespace AMBUSWinII
             ResourceFormatter Resources = ResourceFormatter.CreateInstance();
 
             FileInfo fileInfo = null;
-            string subDir = "en\\";
+            string subDir = "en" + Path.DirectorySeparatorChar;
 
             MenuItem uiFileMenu = new MenuItem(Resources.getString("application"));
             MenuItem uiSettingsMenu = new MenuItem(Resources.getString("settings"));
@@ -376,9 +376,9 @@ namespace AMBUSWinII
             MenuItem uiInfo = new MenuItem(Resources.getString("info"), this.mniInfoClick);
 
             // check if directory with current language exists
-            if (Directory.Exists(DOCUPATH + CultureInfo.CurrentCulture.TwoLetterISOLanguageName + "\\"))
+            if (Directory.Exists(DOCUPATH + CultureInfo.CurrentCulture.TwoLetterISOLanguageName))
             {
-                subDir = CultureInfo.CurrentCulture.TwoLetterISOLanguageName + "\\";
+                subDir = CultureInfo.CurrentCulture.TwoLetterISOLanguageName + Path.DirectorySeparatorChar;
 
                 // create documentation submenu
                 foreach (string filePath in Directory.GetFiles(DOCUPATH + subDir))
@@ -419,7 +419,7 @@ namespace AMBUSWinII
 
             // clear user interface
             uiLoadedDevice.Controls.Clear();
-            uiDeviceDrivers.State = DeviceDriverInfoState.DEVICEDRIVERINFO_STATE_NOT_CONNECTED;
+            uiDeviceDrivers.State = DeviceDriverInfoState.NOT_CONNECTED;
             // Repaints before the search, because the UI thread cannot paint while the search
             // blocks it.
             uiDeviceDrivers.Refresh();
@@ -504,12 +504,14 @@ namespace AMBUSWinII
 
                     Trace.WriteLine("Connecting device ...");
                     Trace.Flush();
+                    uiDeviceDrivers.reset();
                     ActivePlugin.connect();
                     Trace.WriteLine("Connected device ...");
                     Trace.Flush();
 
                     // set device driver state
-                    uiDeviceDrivers.reset(DeviceDriverInfoState.DEVICEDRIVERINFO_STATE_CONNECTED);
+                    // State keeps an error the plug-in reported while connecting
+                    uiDeviceDrivers.State = DeviceDriverInfoState.CONNECTED;
                     uiDeviceDrivers.Refresh();
                     Trace.WriteLine("Set device state to 'DeviceDriverInfoState.CONNECTED'.");
                     Trace.Flush();

@@ -8,6 +8,12 @@ namespace PluginInterface
     /// </summary>
     public class PluginControl : UserControl, IPlugin
     {
+        // Connection category passed to Initialize: 0 serial line to the M-Bus central station, 1 infrared
+        public enum connectionCategory { Central = 0, Infrared = 1 }
+
+        // Control byte of a matrix page: what a write changes and how much is read back
+        public enum controlByte { Normal = 0, Verification = 1, Address = 2, NewMatrix = 3, DeleteMatrix = 4, ReadMatrixValues = 5, ChannelTable = 6 }
+
         // Connection information
         public int ConnectionType = 0;
         /// <summary>

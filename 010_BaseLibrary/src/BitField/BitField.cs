@@ -40,6 +40,13 @@ namespace BitField
 		public byte Length { get; private set; }
 	}
 
+	/// <summary>
+	/// Marks a struct whose properties carry BitFieldInfo, so the extensions below apply to it.
+	/// </summary>
+	public interface IBitField
+	{
+	}
+
 	public static class BitFieldExtensions
 	{
 		/// <summary>
@@ -103,7 +110,7 @@ namespace BitField
 		/// Same as the ulong overload, but the right shift is arithmetic, so a negative value
 		/// brings set sign bits into high fields.
 		/// </summary>
-		public static T CreateBitField<T>(int value) where T: struct
+		public static T CreateBitField<T>(this int value) where T: struct
 		{
 			object result = new T();
 

@@ -1,8 +1,5 @@
 using VelnefenLibrary;
-using VelnefenLibrary.Dongle;
 using VelnefenLibrary.Recording;
-using IxmeRen;
-using HardwareDongle;
 using Newtonsoft.Json;
 using PageTypeDefinition;
 using System;
@@ -12,9 +9,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
-using BRIBEVIO.eVelnefenLib;
 using BRIBEVIO.Helper;
-using static IxmeRen.Event.ST3;
 
 namespace PageTypeDefinition
 {

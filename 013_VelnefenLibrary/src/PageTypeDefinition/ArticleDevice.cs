@@ -1,6 +1,5 @@
 using VelnefenLibrary;
 using VelnefenLibrary.DataTypes.Articles;
-using IxmeRen;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -489,7 +488,7 @@ namespace PageTypeDefinition
         {
             bool changed = false;
 
-            Device_SAP.Log(string.Format("Add default articles to device: {0} ({1})", ShortName, Number));
+            Debug.WriteLine(string.Format("Add default articles to device: {0} ({1})", ShortName, Number));
             // Only numbered devices get defaults, and copy devices never do.
             if (0 < Number && !(this is ArticleCopyDevice))
             {
@@ -517,7 +516,7 @@ namespace PageTypeDefinition
                                             Variant = ArticleVariant.DeepCopy(option, GetAvailableTypes());
                                         }
                                         changed = true;
-                                        Device_SAP.Log(string.Format(" + default option: {0} ({1})", option.ShortName, option.Number));
+                                        Debug.WriteLine(string.Format(" + default option: {0} ({1})", option.ShortName, option.Number));
                                     }
                                 }
                             }
@@ -529,7 +528,7 @@ namespace PageTypeDefinition
                                 {
                                     m_OptionList.Remove(option.Number);
                                     changed = true;
-                                    Device_SAP.Log(string.Format(" - default option: {0} ({1})", option.ShortName, option.Number));
+                                    Debug.WriteLine(string.Format(" - default option: {0} ({1})", option.ShortName, option.Number));
                                 }
                             }
                         }
@@ -748,7 +747,7 @@ namespace PageTypeDefinition
             if (!m_OptionList.ContainsKey(option.Number))
             {
                 m_OptionList.Add(option.Number, option);
-                Device_SAP.Log(string.Format(" + option: {0} ({1})", option.ShortName, option.Number));
+                Debug.WriteLine(string.Format(" + option: {0} ({1})", option.ShortName, option.Number));
                 EventArticleListChanged?.Invoke(this, null);
             }
         }
@@ -777,7 +776,7 @@ namespace PageTypeDefinition
                     {
                         LogText += string.Format("{0} ({1})", shortName, number);
                     }
-                    Device_SAP.Log(LogText);
+                    Debug.WriteLine(LogText);
                     EventArticleListChanged?.Invoke(this, null);
                     known = true;
                 }

@@ -16,7 +16,7 @@ using GlycolPolynomial = VelnefenLibrary.GlycolPolynomial;
 using VelnefenST3 = VelnefenLibrary.VelnefenST3;
 using PageTypeDefinition;
 using VelnefenLibrary.DataTypes;
-using BRIBEVIO.Helper.DB;
+using static BRIBEVIO.Helper.DB;
 using BaseLibrary;
 
 namespace PageTypeDefinition
@@ -323,6 +323,7 @@ namespace PageTypeDefinition
             return success;
         }
 
+#if SAP // Device_SAP (SAP order scheduler) stays out of the build, see README.
         public void UpdateListPage(Device_SAP device, DeviceMatrix matrix, string glycolName) {
             Page page = device.GetOptionPage(matrix.HeatCarrier.Row, matrix.HeatCarrier.Column);
             if(page is list_pagetyp) {
@@ -333,5 +334,6 @@ namespace PageTypeDefinition
                 }
             }
         }
+#endif
     }
 }

@@ -12,8 +12,6 @@ using System.Text.RegularExpressions;
 using System.Reflection;
 
 using VelnefenLibrary.DataTypes.PageTypeDefinition;
-using VelnefenLibrary.MBUS_Tools;
-using VelnefenLibrary.MBUS_Tools.DataTypes;
 
 using VelnefenLibrary;
 using BaseLibrary;

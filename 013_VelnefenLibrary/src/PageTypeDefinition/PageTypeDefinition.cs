@@ -1,6 +1,5 @@
 using BaseLibrary;
-using DFC.Helper;
-using MBus;
+using static VelnefenLibrary.MBus;
 using IxmeRen;
 
 namespace PageTypeDefinition

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BRIBEVIO.eVelnefenLib;
 using System.Net;
 using System.Reflection;
 using System.Globalization;
@@ -161,7 +160,7 @@ namespace PageTypeDefinition
         /// Defaults to the name of the exporting machine.
         /// </summary>
         public string id { get; set; } = System.Net.Dns.GetHostName();
-        public string id_dev_comment { get; set; } = "Export from VelnefenWin " + Assembly.GetEntryAssembly().GetName().Version.ToString(4);
+        public string id_dev_comment { get; set; } = "Export from VelnefenWin " + Assembly.GetEntryAssembly()?.GetName().Version.ToString(4);
         public string type { get; set; } = "configuration_export";
         public string serial_number { get; set; } = "";
         public string order_number { get; set; } = "";

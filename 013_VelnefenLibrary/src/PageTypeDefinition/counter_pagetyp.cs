@@ -9,6 +9,7 @@ using Parse = BaseLibrary.Parse;
 using Tuple = System.Tuple;
 
 using static BaseLibrary.Byte;
+using static BaseLibrary.StringHelper;
 
 namespace PageTypeDefinition
 {
@@ -316,10 +317,7 @@ namespace PageTypeDefinition
              string identifier = "")
 
             : base
-                  (row, column, identifier,
-                   LiveState: false, IsVisible: true, IsNameVisible: false,
-                   IsValueVisible: false, Display: "",
-                   IsInformationValue: true)
+                  (row, column, identifier)
         {
             // Definition part
             MeterReading = meterReading;

@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using Array = BaseLibrary.Array;
 
 using static BaseLibrary.Byte;
+using static BaseLibrary.StringHelper;
 
 
 namespace PageTypeDefinition
@@ -147,10 +148,7 @@ namespace PageTypeDefinition
              string identifier = "")
 
             : base
-                  (row, column, identifier,
-                   LiveState: false, IsVisible: true, IsNameVisible: false,
-                   IsValueVisible: false, Display: "",
-                   IsInformationValue: true)
+                  (row, column, identifier)
         {
             // Definition part
             this.Value = value;

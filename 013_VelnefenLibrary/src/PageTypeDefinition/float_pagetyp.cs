@@ -8,6 +8,7 @@ using Array = BaseLibrary.Array;
 using Parse = BaseLibrary.Parse;
 
 using static BaseLibrary.Byte;
+using static BaseLibrary.StringHelper;
 
 
 namespace PageTypeDefinition
@@ -237,10 +238,7 @@ namespace PageTypeDefinition
              string identifier = "")
 
             : base
-                  (row, column, identifier,
-                   LiveState: false, IsVisible: true, IsNameVisible: false,
-                   IsValueVisible: false, Display: "",
-                   IsInformationValue: true)
+                  (row, column, identifier)
         {
             // Definition part
             LowerLimit =

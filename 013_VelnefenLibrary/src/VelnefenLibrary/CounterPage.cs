@@ -1,6 +1,6 @@
 using System;
 
-using static PageTypeDefinition;
+using PageTypeDefinition;
 
 namespace VelnefenLibrary {
 

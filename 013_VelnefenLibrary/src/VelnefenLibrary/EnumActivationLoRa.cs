@@ -9,12 +9,9 @@ using PageTypeDefinition;
 using BusLibrary;
 using BaseLibrary;
 
-using VelnefenLibrary.Config;
 using VelnefenLibrary.DataTypes;
 
-using BaseDevice.Devices.ElectricityMeter;
 
-using Com.Dradatia.MBusParser.Engine;
 
 namespace VelnefenLibrary
 { 

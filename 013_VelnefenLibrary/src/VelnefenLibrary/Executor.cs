@@ -6,7 +6,7 @@ using System.Net.Http;
 using System.Reflection;
 using System.Text;
 
-using static PageTypeDefinition;
+using PageTypeDefinition;
 
 namespace VelnefenLibrary {
 	public class Executor {
@@ -34,7 +34,7 @@ namespace VelnefenLibrary {
 						// the recording reads the same on any locale.
 						string value = page.ObjectValue is DateTime && (page is PageTypeDefinition.datum_pagetyp || page is PageTypeDefinition.zeit_pagetyp)
 							? ((DateTime)page.ObjectValue).ToString("s", CultureInfo.InvariantCulture)
-							: BRIBEVIO.Helper.Info.NumberToText(page.ObjectValue);
+							: page.ObjectValue is string ? (string)page.ObjectValue : BRIBEVIO.Helper.Info.NumberToText(page.ObjectValue);
 						// Read-only pages are not recorded but are still returned as successfully
 						// handled.
 						if(page.ReadOnly != true) {

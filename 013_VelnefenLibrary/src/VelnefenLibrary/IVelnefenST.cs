@@ -2,7 +2,7 @@ using BaseLibrary;
 using PageTypeDefinition;
 using System;
 using System.Collections.Generic;
-using MBus;
+using static VelnefenLibrary.MBus;
 using BusLibrary;
 
 

@@ -1,10 +1,4 @@
 using IxmeRen;
-using IxmeRen.LayerVersions;
-using IxmeRen.LayerVersions.Layer12;
-using IxmeRen.LayerVersions.Layer13;
-using IxmeRen.LayerVersions.Layer14;
-using IxmeRen.LayerVersions.Layer15;
-using IxmeRen.LayerVersions.Layer16;
 using VelnefenLibrary;
 using Newtonsoft.Json;
 using System;

@@ -15,6 +15,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Web;
+using Byte = BaseLibrary.Byte;
 
 namespace VelnefenLibrary
 {

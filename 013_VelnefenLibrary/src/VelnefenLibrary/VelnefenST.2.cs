@@ -1,6 +1,6 @@
 using BaseLibrary;
 using BusLibrary;
-using MBus;
+using static VelnefenLibrary.MBus;
 using System;
 using System.Reflection;
 using System.Threading;
@@ -561,7 +561,7 @@ namespace VelnefenLibrary
             if (0 < lowLevelId)
             {
                 byte[] answerFrame;
-                byte[] telegram = GetLowLevelTelegram(GetAddress(), lowLevelId);
+                byte[] telegram = GetLowLevelTelegram(GetAddress(), lowLevelId, null);
                 if (SendRequest(telegram, out answerFrame, responseName))
                 {
                     answer = MBus.GetPayload(answerFrame);
@@ -839,7 +839,7 @@ namespace VelnefenLibrary
             if (0 < lowLevelId)
             {
                 byte[] answerFrame;
-                byte[] telegram = GetLowLevelTelegram(GetAddress(), lowLevelId);
+                byte[] telegram = GetLowLevelTelegram(GetAddress(), lowLevelId, null);
                 if (SendRequest(telegram, out answerFrame, responseName))
                 {
                     answer = MBus.GetPayload(answerFrame);

@@ -1,8 +1,7 @@
 using Dradatia.MBusParser.Engine;
 using BaseLibrary;
-using BaseLibrary.Data;
 using BusLibrary;
-using HardwareDongle;
+using SentinelLDK;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -1993,7 +1992,7 @@ namespace VelnefenLibrary
                     var buf = BaseLibrary.Array.SubArray<byte>(answer, 11, 2);
                     if (MBus.LittleEndian) buf=buf.Reverse();
 					PrimaryAddress = new Byte(answer[5]);
-					Manufacturer = MBus.DecodeCalibrationLaboratory(Byte.Array(buf, 0, -1));
+					Manufacturer = MBus.DecodeCalibrationLaboratory(Byte.Array(buf, 0, -1), 0);
 					VersionByte = new Byte(answer[13]);
 					Medium = new Byte(answer[14]);
 					buf = BaseLibrary.Array.SubArray<byte>(answer, 7, 4);
@@ -2012,31 +2011,24 @@ namespace VelnefenLibrary
 		public virtual bool ReadDongleInfo(out string issuer, out string office)
 		{
 			bool success = false;
-			DongleInfo info = DongleLoader.GetLicenseData();
+			SentinelDongleInfo info = new SentinelLoader().GetLicenseData();
       
 			System.Reflection.MethodBase method = System.Reflection.MethodBase.GetCurrentMethod();
 			Thread thread = Thread.CurrentThread;
 			int threadID = thread.ManagedThreadId;
 			string nid = $"[Thread {threadID:D2}]";
 			LogMethod?.Invoke(nid, method, thread);
-			// When the dongle has no numeric ID, its authorisation mark is used as the issuer
-			// instead.
-			if (info.ID != 0)
-			{
-				issuer = info != null ? MBus.DecodeCalibrationLaboratory(info.ID) : "";
-			}
-			else
-			{
-				issuer = info.AuthorisationMark;
-			}
+			// Without a dongle there is no issuer. The dongle's licence data carries no numeric ID,
+			// so its authorisation mark is the issuer.
+			issuer = info?.AuthorisationMark ?? "";
 
-			office = string.Join(" / ", new string[] { info.Address, info.Name, info.Country }.Where<string>(s => !string.IsNullOrWhiteSpace(s)));
+			office = (null == info) ? "" : string.Join(" / ", new string[] { info.Address, info.Name, info.Country }.Where<string>(s => !string.IsNullOrWhiteSpace(s)));
 
 			return !string.IsNullOrEmpty(issuer);
 		}
-		public virtual DongleInfo ReadDongleInfo()
+		public virtual SentinelDongleInfo ReadDongleInfo()
 		{
-			DongleInfo info = DongleLoader.GetLicenseData();
+			SentinelDongleInfo info = new SentinelLoader().GetLicenseData();
 			System.Reflection.MethodBase method = System.Reflection.MethodBase.GetCurrentMethod();
 			Thread thread = Thread.CurrentThread;
 			int threadID = thread.ManagedThreadId;
@@ -2711,7 +2703,7 @@ namespace VelnefenLibrary
 			LogMethod?.Invoke(nid,method,thread);
 			LogMethod?.Invoke(comment, method, thread);
 
-			byte[] telegram = MBus.GetTelegram_SetPrimaryAddress((byte)GetAddress(), newAddress);
+			byte[] telegram = MBus.GetTelegram_SetPrimaryAddress(primaryAddress, newAddress);
 
 			LogVerbose?.Invoke("Set M-Bus primary address telegram : " + Byte.ToHex(telegram, " "), method, thread);
 			success = SendRequest(telegram, out byte[] answer, comment);

@@ -32,7 +32,7 @@ namespace VelnefenLibrary
         #region Static Properties
 
         public static readonly string DEVICE_MODEL = "VelnefenST III";
-        public static readonly string MANUFACTURER = "WELVIREL";
+        public static readonly string MANUFACTURER = "AMT";
         public static readonly byte DISPLAY_LENGTH = 8;
         /// <summary>
         /// Sub-commands of the custom glycol low-level telegram. The numeric value is sent as the

@@ -64,7 +64,7 @@ namespace VelnefenLibrary
     public static void Initialize()
     {
       if (!BaseLibrary.Fonts.Initialized)
-        BaseLibrary.Fonts.LoadEmbeddedFont(Resources.CascadiaMono_Regular);
+        BaseLibrary.Fonts.LoadEmbeddedFont(Properties.Resources.CascadiaMono_Regular);
     }
     #endregion
     #region public Properties

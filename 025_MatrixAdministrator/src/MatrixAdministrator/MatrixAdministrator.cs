@@ -518,6 +518,9 @@ namespace MatrixAdministrator
   #endregion
 
   #region Calculated Progress Bar
+  // The same form, with more members, is built in 030 Progress (Progress.CalculatedProgress), which
+  // the callers use; this copy stays out of the build so the class is built once.
+#if MATRIXADMINISTRATOR_OWN_PROGRESS
   /// <summary>
   /// Class for main and sub Proggress of a prograss bar
   /// </summary>
@@ -790,5 +793,6 @@ namespace MatrixAdministrator
     }
     #endregion
   }
+#endif
   #endregion
 }

@@ -11,6 +11,7 @@ using System.ComponentModel;
 using MyPage;
 using IData;
 using PageMacro;
+using Progress;
 
 namespace MatrixAdministrator
 {
@@ -1433,7 +1434,13 @@ namespace MatrixAdministrator
             int intLocLevel = (int)objArguments[1];
             int intTimeout = (int)objArguments[2];
 
-            foreach (ValidPage vldItem in MyPageFactory.loadCloneList(strPath))
+            // loadCloneList gives null for a missing or unreadable file: that ends the work with an error.
+            List<ValidPage> arlCloneList = MyPageFactory.loadCloneList(strPath);
+            if (arlCloneList == null)
+            {
+                throw new FileNotFoundException(strPath);
+            }
+            foreach (ValidPage vldItem in arlCloneList)
             {
                 // Only pages whose lock level is at or above the chosen level are written back to
                 // the device.
@@ -1498,9 +1505,10 @@ namespace MatrixAdministrator
         private void RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // The worker is released before the event is raised. WorkFinishedEvent has no null
-            // check, so a subscriber must be attached before a job is started.
+            // check, so a subscriber must be attached before a job is started. A failed job has no
+            // result (reading it would throw); its exception is handed on instead.
             stopWork();
-            WorkFinishedEvent(e.Result, e.Error);
+            WorkFinishedEvent(e.Error == null ? e.Result : null, e.Error);
         }
         #endregion
 

@@ -2713,9 +2713,9 @@ namespace BRIBEVIO.Helper
         /// <param name="articleNumbers"></param>
         /// <param name="matrixVersion"></param>
         /// <returns></returns>
-        public List<Tuple<UInt32, IxmeRen.Version>> GetArtikelVersions(string articleNumbers, string matrixVersion)
+        public List<Tuple<UInt32, System.Version>> GetArtikelVersions(string articleNumbers, string matrixVersion)
         {
-            List<Tuple<UInt32, IxmeRen.Version>> articleVersions = null;
+            List<Tuple<UInt32, System.Version>> articleVersions = null;
 
             if (Activate())
             {
@@ -2744,7 +2744,7 @@ namespace BRIBEVIO.Helper
                     // With no rows the method returns null, the same as on error.
                     if (reader.HasRows)
                     {
-                        articleVersions = new List<Tuple<UInt32, IxmeRen.Version>>();
+                        articleVersions = new List<Tuple<UInt32, System.Version>>();
 
                         const string numberColumnName = "Number";
                         const string versionColumnName = "Version";
@@ -2772,9 +2772,9 @@ namespace BRIBEVIO.Helper
                             SqlString artVer = reader.GetSqlString(ordinalVersion);
                             // A NULL version gives a null Version object in the tuple, and callers
                             // must handle that.
-                            IxmeRen.Version articleVersion = artVer.IsNull ? null : new IxmeRen.Version(artVer.Value);
+                            System.Version articleVersion = artVer.IsNull ? null : new System.Version(artVer.Value);
 
-                            articleVersions.Add(new Tuple<uint, IxmeRen.Version>((UInt32)artNr, articleVersion));
+                            articleVersions.Add(new Tuple<uint, System.Version>((UInt32)artNr, articleVersion));
                         }
                     }
                 }

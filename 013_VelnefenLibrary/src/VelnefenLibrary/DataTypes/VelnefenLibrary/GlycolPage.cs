@@ -5,7 +5,7 @@ namespace VelnefenLibrary.DataTypes.VelnefenLibrary
     /// <summary>
     /// Concrete type that RegisterTypeAndId associates with glycol_pagetyp.
     /// </summary>
-    class GlycolPage:glycol_pagetyp
+    public class GlycolPage:glycol_pagetyp
     {
         public GlycolPage() : base() { }
 

@@ -1,0 +1,35 @@
+namespace DorreLia.Properties {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    internal class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        internal Resources() {
+        }
+        
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("DorreLia.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Export {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("Export", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap PrimaryAdr {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("PrimaryAdr", resourceCulture)));
+            }
+        }
+    }
+}

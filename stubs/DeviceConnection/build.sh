@@ -1,0 +1,15 @@
+#!/bin/sh
+# Builds the native stand-ins for DeviceConnection.dll and IrDASearch.dll (see the top of
+# DeviceConnection.c and IrDASearch.c) into the given folders (default: bin/ beside the host
+# and the DorreLia plug-in folder, where Mono looks for the libraries of the assembly that
+# imports them).
+set -e
+cd "$(dirname "$0")"
+OUT="${*:-../../bin ../../bin/plugins/DorreLia}"
+mkdir -p build
+gcc -shared -fPIC -O2 -Wall -o build/libDeviceConnection.so DeviceConnection.c
+gcc -shared -fPIC -O2 -Wall -o build/libIrDASearch.so IrDASearch.c -Lbuild -lDeviceConnection -Wl,-rpath,'$ORIGIN'
+for dir in $OUT; do
+  mkdir -p "$dir"
+  cp build/libDeviceConnection.so build/libIrDASearch.so "$dir/"
+done
