@@ -13,6 +13,8 @@ namespace Tests
     /// <summary>
     /// 008 AquaReader plug-in against the meter stand-in's AquaReader (stubs/meter/aquareader.py).
     /// </summary>
+    // Runs apart from AquadataTests: both open modal dialogs, which Mono's WinForms keeps apart by thread badly.
+    [Collection("MBusRacX plug-ins")]
     public class AquaReaderTests : IDisposable
     {
         private const int PORT = 33;

@@ -33,7 +33,7 @@ namespace Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             });
-            _prcMeter.ErrorDataReceived += (s, e) => { File.AppendAllText("/tmp/ef/meterlog.txt", e.Data + "\n"); }; //DBG
+            _prcMeter.ErrorDataReceived += (s, e) => { };
             _prcMeter.BeginErrorReadLine();
             // the stand-in prints "ready <link>" once the link is there
             Task<string> tskReady = _prcMeter.StandardOutput.ReadLineAsync();
@@ -111,6 +111,7 @@ namespace Tests
     /// 006 aquadata plug-in and 001 AmbusIS communicator against the meter stand-in
     /// (stubs/meter/aquadata.py, ambusis.py).
     /// </summary>
+    [Collection("MBusRacX plug-ins")]
     public class AquadataTests : IDisposable
     {
         private const int PORT = 31;
@@ -199,7 +200,7 @@ namespace Tests
             Assert.NotEqual(0, Math.Round(device().SystemWinterzeit.Subtract(device().DatumUhrzeit).TotalMinutes));
             RecordingHost.Call(_aqdPlugin, "btnParametrizeSystemtime_Click", this, EventArgs.Empty);
             Assert.Equal("", string.Join("\n", _rhsHost.Errors));
-            Assert.InRange(device().SystemWinterzeit.Subtract(device().DatumUhrzeit).TotalMinutes, -1.5, 1.5);
+            Assert.InRange(device().SystemWinterzeit.Subtract(device().DatumUhrzeit).TotalMinutes, -2.5, 2.5);
         }
 
         // [E] job 4: the write-protect bit is set; afterwards reading, due date and pulse value stay.

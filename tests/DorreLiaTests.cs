@@ -58,9 +58,11 @@ namespace Tests
             {
                 foreach (string strLib in new[] { "libDeviceConnection.so", "libIrDASearch.so" })
                 {
+                    // The shadow copy folder outlives a run: a copy from an older build is replaced.
                     string strNative = Path.Combine(Path.GetDirectoryName(asm.Location), strLib);
-                    if (!File.Exists(strNative))
-                        File.Copy(Path.Combine(Root, "bin", strLib), strNative, true);
+                    string strBuilt = Path.Combine(Root, "bin", strLib);
+                    if (File.GetLastWriteTimeUtc(strNative) != File.GetLastWriteTimeUtc(strBuilt))
+                        File.Copy(strBuilt, strNative, true);
                 }
             }
         }
@@ -289,6 +291,43 @@ namespace Tests
             Assert.Equal(new[] { "", "Meter data", "Volume;00012345678;m3", "Volume reverse;00000012045;m3", "Flow rate;12.5;m3/h", "Status;OK",
                 "", "MEMORY", "Memory;0;1;2", "Date;31.12.2025;31.12.2024;31.12.2023", "Volume;00010500000 m3;00008200000 m3;00005100000 m3" },
                 File.ReadAllLines(strFile));
+        }
+
+        // A meter that does not answer: connect reports the DeviceConnection error to the host.
+        [Fact]
+        public void ConnectWithoutMeterReportsTheDeviceConnectionError()
+        {
+            ControlDorreLia plugin = (ControlDorreLia)connect(new ControlDorreLia());
+            plugin.Initialize(0, 1, Path.Combine(_strFolder, "COM7"), 2400, 0, 99, 22334455, "E0", "AMT");
+            plugin.disconnect();
+            plugin.connect();
+
+            Assert.Contains("13007: No answer received from the device", Assert.Single(_hstHost.Errors));
+        }
+
+        // The host's Cancel in the connection dialog disconnects and connects the same plug-in:
+        // it stays usable and lists its pages once.
+        [Fact]
+        public void ReconnectAfterDisconnectListsThePagesOnce()
+        {
+            ControlDorreLia plugin = (ControlDorreLia)connect(new ControlDorreLia());
+            plugin.disconnect();
+            plugin.connect();
+
+            Assert.False(plugin.IsDisposed);
+            Assert.Equal(8, find<ListView>(plugin).Items.Count);
+            Assert.Equal("1.0", find<TextBox>(pageControl<FloatPageControl>(open(plugin, "Settings"), "Pulse value")).Text);
+        }
+
+        // A unit list choice beyond the last element is clamped to the last one.
+        [Fact]
+        public void UnitListChoiceIsClampedToTheLastElement()
+        {
+            byte[] btyTelegram = System.Text.Encoding.ASCII.GetBytes("2;1;1;4;3;Flow unit;m3/h|l/s;0;");
+            btyTelegram[Array.IndexOf(btyTelegram, (byte)'|')] = 0xA2;
+            UnitListPage page = new UnitListPage(btyTelegram);
+            Assert.Equal(1, page.checkDataCorectness(5));
+            Assert.Equal("1;", page.getMBusData());
         }
 
         // [H] job 7: the progress form shows while the pages are read.

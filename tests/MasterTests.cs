@@ -285,6 +285,7 @@ namespace Tests
         {
             System.Windows.Forms.Timer tmrWatch = new System.Windows.Forms.Timer();
             tmrWatch.Interval = 200;
+            int intTicks = 0;
             tmrWatch.Tick += delegate
             {
                 Form frmDialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && fncMatch(f));
@@ -292,6 +293,13 @@ namespace Tests
                 {
                     tmrWatch.Stop();
                     actDialog(frmDialog);
+                }
+                else if (++intTicks > 150)
+                {
+                    // no such dialog within 30 s: cancel whatever modal dialog waits, so the test fails instead of hanging
+                    tmrWatch.Stop();
+                    Form frmOther = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                    if (frmOther != null) frmOther.DialogResult = DialogResult.Cancel;
                 }
             };
             tmrWatch.Start();
@@ -387,6 +395,7 @@ namespace Tests
             {
                 VELNEFENMaster.VELNEFENMaster vnmPlugin = plugin(hstHost);
                 List<IPage> arlPages = choose(vnmPlugin, 1, 2);
+                Console.WriteLine("DBG " + string.Join(",", arlPages.Select(p => p.GetType().Name)));
                 ((NumberPage)arlPages[2]).writeData("20");
                 Assert.Equal(20, ((NumberPage)shown(vnmPlugin)[2]).Value);
 
@@ -521,7 +530,7 @@ namespace Tests
             {
                 VELNEFENMaster.VELNEFENMaster vnmPlugin = plugin(hstHost);
                 Assert.True(member<ToolStripButton>(vnmPlugin, "tsbConnectionSchema").Enabled);
-                onDialog(f => f.GetType().FullName.Contains("Print"), f => button(f, "OK").PerformClick());
+                onDialog(f => all(f).OfType<CheckBox>().Any(c => c.Text == "Print to file"), f => button(f, "OK").PerformClick());
                 member<ToolStripButton>(vnmPlugin, "tsbConnectionSchema").PerformClick();
                 Assert.Empty(hstHost.Errors);
             }

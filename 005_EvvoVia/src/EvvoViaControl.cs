@@ -9,6 +9,7 @@ using EvvoVia.languages;
 using EvvoVia.Properties;
 using ZALRERA.MBus;
 using System.IO;
+using DorreLia;
 
 namespace EvvoVia
 {
@@ -232,11 +233,11 @@ namespace EvvoVia
 		{
 			Clear();
 			// Init goes on only if the firmware cell can be read and the data point mapping loads.
-			// After that the device is set to Service_Disable, and only if that succeeds are the
+			// After that the device is set to UserMode, and only if that succeeds are the
 			// controls enabled and the visible tab read. If any step fails, the panel stays
 			// disabled.
-			if (MBus.Matrix.GetValue(FIRMWARE_ROW, FIRMWARE_COL, ref DeviceVersion) && MBus.Matrix.GetMappingFromString(DataPointFile))
-				if (Worker.Run((int)JOB.SET_LOCKLEVEL, DoSetLocklevel, true, llLockLevel.Service_Disable))
+			if (MBus.Matrix.GetValue(FIRMWARE_ROW, FIRMWARE_COL, out DeviceVersion) && MBus.Matrix.GetMappingFromString(DataPointFile))
+				if (Worker.Run((int)JOB.SET_LOCKLEVEL, DoSetLocklevel, true, llLockLevel.UserMode))
 				{
 					SetEnabled(true);
 					// Called directly because the selected tab did not change; this reads the tab
@@ -247,7 +248,7 @@ namespace EvvoVia
 
 		private void DeInit()
 		{
-			Worker.Run((int)JOB.SET_LOCKLEVEL, DoSetLocklevel, true, llLockLevel.Service_Disable);
+			Worker.Run((int)JOB.SET_LOCKLEVEL, DoSetLocklevel, true, llLockLevel.UserMode);
 			SetEnabled(false);
 			toolStripStatusLabel.Text = "";
 		}
@@ -569,13 +570,13 @@ namespace EvvoVia
 				// Length counts every element of the 2-D reply. Only replies of exactly six
 				// elements with a numeric code in data[1, 0] become rows. A failed entry is
 				// skipped and the loop goes on.
-				if (MBus.selectData(i) && MBus.REQ_UD2(ref data) && data.Length == 6 && int.TryParse(data[1, 0], out MbusCode))
+				if (MBus.selectData(i) && MBus.REQ_UD2(out data) && data.Length == 6 && int.TryParse(data[1, 0], out MbusCode))
 				{
 					// Code 0 marks the first unused entry, so reading stops there.
 					if (MbusCode == 0) break;
 					string df = MbusCode.ToString();
-					// Codes at or above LoggerEvent.max have no name and are shown as the number.
-					if (MbusCode < (int)SelbeRia.LoggerEvent.max)
+					// Codes at or above LoggerEvent.NMB_OF_EVENTS have no name and are shown as the number.
+					if (MbusCode < (int)SelbeRia.LoggerEvent.NMB_OF_EVENTS)
 						df = ((SelbeRia.LoggerEvent)MbusCode).ToString();
 					DataGridViewRow row = new DataGridViewRow();
 					DataGridViewCellStyle style = new DataGridViewCellStyle();
@@ -588,7 +589,7 @@ namespace EvvoVia
 							style.BackColor = Color.OrangeRed;
 							break;
 
-						case SelbeRia.LoggerEvent.TIME_ADJUSTMENT:
+						case SelbeRia.LoggerEvent.TIME_ACTUALIZED:
 						case SelbeRia.LoggerEvent.TIME_CHANGE:
 						case SelbeRia.LoggerEvent.FW_UPDATE:
 							style.BackColor = Color.LightGreen;
@@ -654,7 +655,7 @@ namespace EvvoVia
 
 			for (int i = start; i < end; i++)
 			{
-				if (MBus.selectData(i) && MBus.REQ_UD2(ref data) && data.Length == 20)
+				if (MBus.selectData(i) && MBus.REQ_UD2(out data) && data.Length == 20)
 				{
 					// An entry stamped 01.01.2000 00:00 is unused, and reading stops at the first
 					// one.
@@ -812,7 +813,7 @@ namespace EvvoVia
             if (result)
             {
                 UpdateLockStatus(this, (llLockLevel)e.Argument);
-                if ((llLockLevel)e.Argument == llLockLevel.Service_Disable)
+                if ((llLockLevel)e.Argument == llLockLevel.UserMode)
                     btnSetService.Image = Resources.ServiceDis;
                 else
                     btnSetService.Image = Resources.Service;
@@ -822,9 +823,9 @@ namespace EvvoVia
         private void btnSetService_Click(object sender, EventArgs e)
         {
             // The checked state is toggled first and decides the requested level: checked asks for
-            // Service, unchecked for Service_Disable.
+            // ServiceMode, unchecked for UserMode.
             btnSetService.Checked = !btnSetService.Checked;
-            Worker.Run((int)JOB.SET_LOCKLEVEL, DoSetLocklevel, false, btnSetService.Checked ? llLockLevel.Service : llLockLevel.Service_Disable);
+            Worker.Run((int)JOB.SET_LOCKLEVEL, DoSetLocklevel, false, btnSetService.Checked ? llLockLevel.ServiceMode : llLockLevel.UserMode);
         }
 
         /// <summary>
@@ -871,7 +872,7 @@ namespace EvvoVia
                 AppendExportLogText("DEVICE" + Environment.NewLine);
                 foreach (llPageMapping mapping in MBus.Matrix.Mapping)
                 {
-                    if (MBus.Matrix.GetValue(mapping.Id, ref value))
+                    if (MBus.Matrix.GetValue(mapping.Id, out value))
                         AppendExportLogText(mapping.Id + args.Separator.ToString() + value + Environment.NewLine);
                     if ((sender as System.ComponentModel.BackgroundWorker).CancellationPending)
                     {
@@ -899,11 +900,11 @@ namespace EvvoVia
 
                 for (int i = 3001; i < 4663; i++)
                 {
-                    if (MBus.selectData(i) && MBus.REQ_UD2(ref data) && data.Length == 6 && int.TryParse(data[1, 0], out MbusCode))
+                    if (MBus.selectData(i) && MBus.REQ_UD2(out data) && data.Length == 6 && int.TryParse(data[1, 0], out MbusCode))
                     {
                         if (MbusCode == 0) break;
                         string df = MbusCode.ToString();
-                        if (MbusCode < (int)SelbeRia.LoggerEvent.max)
+                        if (MbusCode < (int)SelbeRia.LoggerEvent.NMB_OF_EVENTS)
                             df = ((SelbeRia.LoggerEvent)MbusCode).ToString();
 
                         AppendExportLogText(data[2, 0] + args.Separator.ToString() + df + Environment.NewLine);
@@ -957,7 +958,7 @@ namespace EvvoVia
 
                 for (int i = start; i < end; i++)
                 {
-                    if (MBus.selectData(i) && MBus.REQ_UD2(ref data) && data.Length == 20)
+                    if (MBus.selectData(i) && MBus.REQ_UD2(out data) && data.Length == 20)
                     {
                         if (data[9, 0] == "01.01.2000 00:00") break;
                         string[] row = new string[]{

@@ -103,8 +103,10 @@ namespace EvvoVia
             Controls.Add(lblId);
             Name = "PageBase";
             Size = new Size(350, 26);
-            Resize += PageBase_Resize;
             ResumeLayout(false);
+            // Hooked after the layout: Mono scales the fonts here, before a derived page has made
+            // the controls its SetGeometry moves.
+            Resize += PageBase_Resize;
         }
 
         #endregion

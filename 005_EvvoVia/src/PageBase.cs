@@ -67,7 +67,7 @@ namespace EvvoVia
             set { 
                 _writable = value;
                 btnSet.Visible = _writable;
-                // Called without a lock level, so overrides get the default Unlocked. The return
+                // Called without a lock level, so overrides get the default None. The return
                 // value is ignored here.
                 SetWritable(value);
             }
@@ -124,17 +124,17 @@ namespace EvvoVia
         public void UpdateLockStatus(llLockLevel currentLocklevel)
         {
             // Compares enum values, so the member order of llLockLevel decides which current
-            // levels may write. A page whose level is Unlocked never enables writing here.
-            bool state = Locklevel != llLockLevel.Unlocked && currentLocklevel <= Locklevel;
+            // levels may write. A page whose level is None never enables writing here.
+            bool state = Locklevel != llLockLevel.None && currentLocklevel <= Locklevel;
             state = SetWritable(state, currentLocklevel);
             btnSet.Enabled = state;
         }
 
 
-        public bool Read(bool waitCompleted = false)
+        public bool Read(bool waitCompleted = true)
         {
-            // The row passes itself as the argument. The return value is whatever the worker's Run
-            // reports, not the read result.
+            // The row passes itself as the argument. The read runs to its end before Read returns,
+            // so reads in a row run one after another on the worker and the result is the read's.
             return EvvoViaControl.Worker.Run((int)WorkerTasks.Read, DoReadBase, waitCompleted, this);
         }
 
@@ -183,7 +183,7 @@ namespace EvvoVia
                     e.Cancel = true;
                 e.Result = ret;
             }
-            if (WriteEvent != null) WriteEvent(this, e);
+            if (ret && WriteEvent != null) WriteEvent(this, e);
         }
 
         #endregion
@@ -221,7 +221,7 @@ namespace EvvoVia
 
         //general interface to be override
 
-        protected virtual bool SetWritable(bool writable, llLockLevel currentLocklevel = llLockLevel.Unlocked)
+        protected virtual bool SetWritable(bool writable, llLockLevel currentLocklevel = llLockLevel.None)
         {
             // Base rows keep the requested state. Overrides enable their value control and may
             // override the state.

@@ -48,9 +48,9 @@ namespace EvvoVia
         protected override bool SetWritable(bool writable, llLockLevel currentLocklevel)
         {
             // The incoming flag is ignored; only the current lock level counts. ReadPage calls
-            // this with the default Unlocked, so the pickers stay disabled until UpdateLockStatus
+            // this with the default None, so the pickers stay disabled until UpdateLockStatus
             // passes a real level.
-            if (currentLocklevel == llLockLevel.Installer || currentLocklevel == llLockLevel.Unlocked)
+            if (currentLocklevel == llLockLevel.ProgrammingMode || currentLocklevel == llLockLevel.None)
                 writable = false;
             else
                 writable = true;

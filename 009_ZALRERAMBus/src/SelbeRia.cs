@@ -48,10 +48,11 @@ namespace ZALRERA.MBus
 	        TEMPERATURE_OUTOFRANGE_GONE=15,
 	        COIL_FAILURE_GONE=16,
 	        LOW_BATTERY_GONE=17,
+	        RUNTIME_RUNNING=18, RUNTIME_STOPPED=19, ALL_ERROR_START=20, ALL_ERROR_STOP=21, RUNTIME_ERROR_START=22, RUNTIME_ERROR_STOP=23, TIME_CHANGE=24, FW_UPDATE=25,
 	        /// <summary>
 	        /// Count of the values above, not an event itself.
 	        /// </summary>
-	        NMB_OF_EVENTS=18
+	        NMB_OF_EVENTS=26
         };
         public enum LoggerType : int
         {

@@ -1,15 +1,5 @@
 using BaseLibrary;
-using BaseLibrary.Communication.Interface;
-using BaseLibrary.Communication.Specific;
-using BaseLibrary.Definitions;
-using BaseLibrary.Usb.Driver;
 using VelnefenLibrary;
-using VelnefenLibrary.Communication;
-using VelnefenLibrary.Definitions;
-using VelnefenLibrary.Scratchpad;
-using VelnefenLibrary.Usb.Driver;
-using IxmeRen.EEPROMTool.EEPROM;
-using IxmeRen.EEPROMTool.EEPROM.Views;
 
 namespace CalveRa
 {

@@ -47,7 +47,8 @@ namespace CalveRa
 
             this.uiPorts.Items.Clear();
             int selection = 0;
-            string[] ports = SerialPort.GetPortNames();
+            // Under Mono the ports are /dev/tty*: the links COM<n> in the working folder are listed too.
+            string[] ports = SerialPort.GetPortNames().Concat(System.IO.Directory.GetFiles(".", "COM*").Select(System.IO.Path.GetFileName).Where(name => Regex.IsMatch(name, @"^COM\d+$"))).ToArray();
             if (ports?.Length > 0)
             {
                 // retrieve the COM port numbers
@@ -102,13 +103,13 @@ namespace CalveRa
             {
                 switch (this.Configuration.MBus.Addressing)
                 {
-                    case MBus.EnumConnectionType.CT_Primary:
+                    case MBus.EnumConnectionType.Primary:
                         this.uiAddressingPrimary.Checked = true;
                         break;
-                    case MBus.EnumConnectionType.CT_Secondary:
+                    case MBus.EnumConnectionType.Secondary:
                         this.uiAddressingSecondary.Checked = true;
                         break;
-                    case MBus.EnumConnectionType.CT_PointToPoint:
+                    case MBus.EnumConnectionType.PointToPoint:
                         this.uiAddressingPointToPoint.Checked = true;
                         break;
                     default:
@@ -233,19 +234,19 @@ namespace CalveRa
         /// </summary>
         public MBus.EnumConnectionType GetAddressing()
         {
-            // CT_Auto is always replaced, because the else branch covers every other state.
-            MBus.EnumConnectionType connectionType = MBus.EnumConnectionType.CT_Auto;
+            // Unknown is always replaced, because the else branch covers every other state.
+            MBus.EnumConnectionType connectionType = MBus.EnumConnectionType.Unknown;
             if (this.uiAddressingPointToPoint.Checked)
             {
-                connectionType = MBus.EnumConnectionType.CT_PointToPoint;
+                connectionType = MBus.EnumConnectionType.PointToPoint;
             }
             else if (this.uiAddressingPrimary.Checked)
             {
-                connectionType = MBus.EnumConnectionType.CT_Primary;
+                connectionType = MBus.EnumConnectionType.Primary;
             }
             else
             {
-                connectionType = MBus.EnumConnectionType.CT_Secondary;
+                connectionType = MBus.EnumConnectionType.Secondary;
             }
             return connectionType;
         }
@@ -328,21 +329,21 @@ namespace CalveRa
         {
             if (this.uiAddressingPointToPoint.Checked)
             {
-                this.SetConfigurationAddressing(MBus.EnumConnectionType.CT_PointToPoint);
+                this.SetConfigurationAddressing(MBus.EnumConnectionType.PointToPoint);
             }
         }
         private void uiAddressingPrimary_CheckedChanged(object sender, EventArgs e)
         {
             if (this.uiAddressingPrimary.Checked)
             {
-                this.SetConfigurationAddressing(MBus.EnumConnectionType.CT_Primary);
+                this.SetConfigurationAddressing(MBus.EnumConnectionType.Primary);
             }
         }
         private void uiAddressingSecondary_CheckedChanged(object sender, EventArgs e)
         {
             if (this.uiAddressingSecondary.Checked)
             {
-                this.SetConfigurationAddressing(MBus.EnumConnectionType.CT_Secondary);
+                this.SetConfigurationAddressing(MBus.EnumConnectionType.Secondary);
             }
         }
 

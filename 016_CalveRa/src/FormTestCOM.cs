@@ -345,7 +345,7 @@ namespace CalveRa
 
         private void uiSettings_Click(object sender, EventArgs e)
         {
-            var frm = new FormCOM(Configuration);
+            var frm = new FormCOM(Configuration) { AllowTest = true };
             if(DialogResult.OK == frm.ShowDialog())
             {
                 // Only the digits of the chosen port name are used, so "COM12" gives 12. If the
@@ -362,6 +362,12 @@ namespace CalveRa
 
                 uiPort.Text = string.Format("COM{0}", Port);
                 uiSpeed.Text = string.Format("{0} Baud", Speed);
+
+                // "Test Connection" closes the settings with OK and sends the NKE with them.
+                if (frm.TestCommunication)
+                {
+                    uiSendNKE_Click(sender, e);
+                }
             }
         }
         #endregion

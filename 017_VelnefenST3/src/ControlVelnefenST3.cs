@@ -36,7 +36,6 @@ namespace VelnefenST3
 				uiVelnefenSTControl.On_ReadDeviceInfo += new Action<VelnefenSTControl>(Controller.On_ReadDeviceInfo);
 
 				// --- Category ---
-				uiVelnefenSTControl.On_SelectCategory += new VelnefenSTControl.DelegateByteParameter(Controller.On_UpdateCategory);
 				uiVelnefenSTControl.On_RefreshCategories += new Action<VelnefenSTControl>(Controller.On_RefreshCategories);
 
 				// --- WMBus / LoRa ---

@@ -159,10 +159,10 @@ namespace Device
             this.ThreadSearch = new BackgroundWorker();
             {
                 this.ThreadSearch.WorkerReportsProgress = true;
-                this.ThreadSearch.WorkerSupportsCancellation = this.SearchCtrl.radioMBus.Checked;
+                this.ThreadSearch.WorkerSupportsCancellation = this.SearchCtrl.radioMBus.Checked || this.SearchConfig.ConnectionType != 0;
 
-                //check if ascii search here so don't need to update the gui later
-                if (this.SearchCtrl.radioMBus.Checked)
+                //check if ascii search here so don't need to update the gui later (ASCII is a point-to-point choice only)
+                if (this.SearchCtrl.radioMBus.Checked || this.SearchConfig.ConnectionType != 0)
                 {
                     this.ThreadSearch.DoWork += Thread_EntryPoint_MBus_Search;
                     this.ThreadSearch.ProgressChanged += MBus_ProgressChanged;

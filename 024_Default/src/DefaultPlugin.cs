@@ -184,7 +184,8 @@ namespace Default
             {
                 System.Threading.Thread.Sleep(10);
             }
-            // Only results below 4 are read. Otherwise the list keeps its previous rows.
+            // Only results below 4 are read. Otherwise the list keeps its previous rows and the
+            // host is told.
             if (mbsMBus.APPReceiveTest < 4)
             {
                 string strFrameCook = mbsMBus.APPRetrieveCookedDataDec;
@@ -218,6 +219,10 @@ namespace Default
                         }
                     }
                 }
+            }
+            else
+            {
+                Host.Error(26, getString("connectionerror"), this);
             }
         }
         #endregion
@@ -556,8 +561,10 @@ namespace Default
                                 _strManufacturer = tbxManufacturer.Text;
                                 _strVersionByte = tbxVersionByte.Text;
 
-                                // Fixed 300 ms pause between the address change and the read-back.
+                                // Fixed 300 ms pause between the address change and the read-back,
+                                // which goes to the meter's new address.
                                 System.Threading.Thread.Sleep(300);
+                                intConnectPrimAddress = initConnection(mbsMBus);
                                 loadStandartTelegramData(mbsMBus, intConnectPrimAddress);
 
 							}

@@ -320,7 +320,7 @@ namespace Dradatia.MBusParser.Engine
             {
                 if (data.Length <= pos) return -1;
                 lvar = data[pos++];
-                length = (lvar < 0xC0) ? lvar : (lvar < 0xE0) ? (lvar & 0x0F) : (lvar < 0xF0) ? (lvar - 0xE0) : (lvar < 0xF5) ? 4 * (lvar - 0xEC) : (lvar < 0xFB) ? 0x10 * (lvar - 0xF2) : 0;
+                length = (lvar < 0xC0) ? lvar : (lvar < 0xE0) ? (lvar & 0x0F) : (lvar < 0xF0) ? (lvar - 0xE0) : (lvar < 0xF5) ? 4 * (lvar - 0xEC) : (lvar < 0xF7) ? 0x10 * (lvar - 0xF2) : 0;
             }
             if (data.Length < pos + length) return -1;
             DecodeValue(data, pos, length, lvar, null == text && (0x6C == (vif & 0x7F) || 0x6D == (vif & 0x7F)), record);

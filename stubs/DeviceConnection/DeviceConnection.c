@@ -2,8 +2,8 @@
  * Stand-in for the native DeviceConnection.dll (P/Invoke from 004 DorreLia.cs and
  * 025 MatrixAdministrator.cs; getLastErrorMessage also from 022 InfraredInterface.cs).
  * Own code: speaks M-Bus (EN 13757-2/-3) on the serial link, built by build.sh with gcc
- * to libDeviceConnection.so. IrDASearch.c (libIrDASearch.so) uses the link functions
- * exported here, so both share one last-error text.
+ * to libDeviceConnection.so. libIrDASearch.so (IrDASearch.c) is built with the link
+ * functions here.
  *
  * Link
  *   category 0 (serial): the device name the host passes ("COM<n>", a link in the working
@@ -76,7 +76,7 @@ static int s_Fd = -1;
 static int s_Address = 0xFE;
 static int s_Fcb = 0;
 
-EXPORT int mbus_error(int code, const char *format, ...)
+int mbus_error(int code, const char *format, ...)
 {
     va_list args;
     va_start(args, format);
@@ -111,7 +111,7 @@ static speed_t speedOf(int baud)
 }
 
 /* Opens a link 8E1 raw; returns the descriptor or -13001. */
-EXPORT int mbus_open(const char *device, int baud)
+int mbus_open(const char *device, int baud)
 {
     int fd = open(device, O_RDWR | O_NOCTTY);
     if (fd < 0)
@@ -149,14 +149,14 @@ static int writeFrame(int fd, const unsigned char *frame, int length)
     return 0;
 }
 
-EXPORT int mbus_send_short(int fd, int c, int address)
+int mbus_send_short(int fd, int c, int address)
 {
     unsigned char frame[5] = { 0x10, (unsigned char)c, (unsigned char)address,
                                (unsigned char)(c + address), 0x16 };
     return writeFrame(fd, frame, 5);
 }
 
-EXPORT int mbus_send_long(int fd, int c, int address, int ci, const unsigned char *data, int length)
+int mbus_send_long(int fd, int c, int address, int ci, const unsigned char *data, int length)
 {
     unsigned char frame[262];
     if (length < 0 || length > 252) return mbus_error(13008, "Message too long (%d bytes).", length);
@@ -172,7 +172,7 @@ EXPORT int mbus_send_long(int fd, int c, int address, int ci, const unsigned cha
 
 /* Reads one answer: E5 (length 1) or a long frame; returns 0 and its length, or an error.
  * wait is the time for the first byte in ms. */
-EXPORT int mbus_receive(int fd, unsigned char *frame, int *length, int wait)
+int mbus_receive(int fd, unsigned char *frame, int *length, int wait)
 {
     unsigned char byte;
     *length = 0;
@@ -197,13 +197,13 @@ EXPORT int mbus_receive(int fd, unsigned char *frame, int *length, int wait)
     return 0;
 }
 
-EXPORT int mbus_answer_time(void)
+int mbus_answer_time(void)
 {
     return 300 + s_TimeoutOffset;
 }
 
 /* Expects the single character acknowledge. */
-EXPORT int mbus_expect_ack(int fd)
+int mbus_expect_ack(int fd)
 {
     unsigned char frame[262];
     int length, error = mbus_receive(fd, frame, &length, mbus_answer_time());
@@ -213,7 +213,7 @@ EXPORT int mbus_expect_ack(int fd)
 }
 
 /* Selection of a secondary address (BCD, wildcards for maker, version, medium). */
-EXPORT int mbus_select(int fd, int secondary)
+int mbus_select(int fd, int secondary)
 {
     unsigned char data[8] = { 0, 0, 0, 0, 0xFF, 0xFF, 0xFF, 0xFF };
     for (int i = 0; i < 4; i++) {

@@ -7,8 +7,11 @@ set -e
 cd "$(dirname "$0")"
 OUT="${*:-../../bin ../../bin/plugins/DorreLia}"
 mkdir -p build
-gcc -shared -fPIC -O2 -Wall -o build/libDeviceConnection.so DeviceConnection.c
-gcc -shared -fPIC -O2 -Wall -o build/libIrDASearch.so IrDASearch.c -Lbuild -lDeviceConnection -Wl,-rpath,'$ORIGIN'
+# Each library binds its own functions to itself (-Bsymbolic, hidden helpers): Mono loads
+# them into one process, where a call could otherwise reach the other library's copy.
+CFLAGS="-shared -fPIC -O2 -Wall -fvisibility=hidden -Wl,-Bsymbolic"
+gcc $CFLAGS -o build/libDeviceConnection.so DeviceConnection.c
+gcc $CFLAGS -o build/libIrDASearch.so IrDASearch.c DeviceConnection.c
 for dir in $OUT; do
   mkdir -p "$dir"
   cp build/libDeviceConnection.so build/libIrDASearch.so "$dir/"

@@ -131,13 +131,13 @@ namespace MBUSRACXCTRLLib
         /// <summary>REQ_UD2 (short frame C=5B/7B); the meter answers RSP_UD.</summary>
         public void APPREQUD2(int address)
         {
-            Transact(ShortFrame(NextC(0x5B, address, OPTFCBREQUDOption), address), address, true);
+            Transact(ShortFrame(NextC(0x5B, address), address), address, true);
         }
 
         /// <summary>SND_UD (long frame C=53/73) with the hex user data (CI first); the meter answers E5 or RSP_UD.</summary>
         public void APPSNDUDHex(int address, string hexData)
         {
-            Transact(LongFrame(NextC(0x53, address, OPTFCBSNDUDOption), address, FromHex(hexData)), address, true);
+            Transact(LongFrame(NextC(0x53, address), address, FromHex(hexData)), address, true);
         }
 
         /// <summary>Control frame: long frame with C, A and CI only.</summary>
@@ -231,7 +231,7 @@ namespace MBUSRACXCTRLLib
         #endregion
 
         #region link layer
-        private int NextC(int c, int address, int option)
+        private int NextC(int c, int address)
         {
             if (address == 255 && OPTFCBFCVoffat255 != 0) return c & ~0x30;
             bool fcb;
@@ -336,7 +336,7 @@ namespace MBUSRACXCTRLLib
 
         private static bool Complete(List<byte> b)
         {
-            if (b[0] == 0xE5) return b.Count == 1 ? false : true;
+            if (b[0] == 0xE5) return b.Count > 1;   // a lone E5 ends when the line stays quiet
             if (b[0] == 0x10) return b.Count >= 5;
             if (b[0] == 0x68) return b.Count >= 4 && b.Count >= b[1] + 6;
             return false;

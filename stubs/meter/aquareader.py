@@ -49,7 +49,9 @@ class Meter(meter.Meter):
             if camera == 1:
                 row = bytes(((x * 12 + y * 8) & 0xFF) for x in range(20))
             else:
-                row = bytes((255 if ((x // 4) + (y // 4)) % 2 else 40) for x in range(20))
+                # two-colour layout: even bytes are the left half of the line, odd bytes the right half
+                p = [255 if ((x // 4) + (y // 4)) % 2 else 40 for x in range(20)]
+                row = bytes(p[j // 2] if j % 2 == 0 else p[10 + j // 2] for j in range(20))
             lines.append(base64.b64encode(row).decode('ascii'))
         meta = base64.b64encode(('CAM%d;%s;20x16' % (camera, datetime.datetime.now().strftime('%d.%m.%Y %H:%M'))).encode('ascii')).decode('ascii')
         self.chunks = []

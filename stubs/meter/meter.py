@@ -65,6 +65,7 @@ import importlib
 import json
 import os
 import select
+import signal
 import struct
 import sys
 import termios
@@ -495,6 +496,7 @@ def main():
     log('%s -> %s, %d meters' % (link, os.ttyname(slave), len(data.get('meters', []))))
     print('ready %s' % link, flush=True)
 
+    signal.signal(signal.SIGTERM, lambda *a: sys.exit(0))   # ends through the finally below
     buf = bytearray()
     last = time.time()
     try:

@@ -943,7 +943,7 @@ namespace VelnefenLibrary
 
     private void uiDisposeRequests_Click(object sender, EventArgs e)
     {
-      ;
+      On_DisposeRequests?.Invoke();
     }
 
     // ----------------------------------------

@@ -359,13 +359,12 @@ namespace VelnefenLibrary
 			}
 		}
 
-		/// <summary>Writes one key given as hex bytes ("00 11 ..."), then shows the keys read back.</summary>
+		/// <summary>Writes one key given as hex bytes ("00 11 ...").</summary>
 		public void On_WriteWMBus(VelnefenSTControl view, string value, EnumWMBus attribute)
 		{
 			if (Device is VelnefenST2 device)
 			{
 				Report(device.WriteWMBus(attribute, Byte.Array(Binary.HexToArray(value))), $"Write wM-Bus {attribute}");
-				On_ReadWMBus(view);
 			}
 		}
 
@@ -374,7 +373,6 @@ namespace VelnefenLibrary
 			if (Device is VelnefenST2 device)
 			{
 				Report(device.WriteLoRa(attribute, Byte.Array(Binary.HexToArray(value))), $"Write LoRa {attribute}");
-				On_ReadLoRa(view);
 			}
 		}
 
@@ -501,7 +499,9 @@ namespace VelnefenLibrary
 
 		public void On_ReqUD2(VelnefenSTControl view)
 		{
-			if (Report(Device?.RequestUD2(out string[] rows, out string binary) ?? false, "REQ_UD2"))
+			string[] rows = null;
+			string binary = null;
+			if (Report(Device?.RequestUD2(out rows, out binary) ?? false, "REQ_UD2"))
 			{
 				view.DisplayRequestUD2Data(rows, binary);
 			}
