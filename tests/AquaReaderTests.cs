@@ -82,9 +82,12 @@ namespace Tests
         private void selectTab(string strTab)
         {
             TabControl tbcProtocol = RecordingHost.Field<TabControl>(_aqrPlugin, "tbcProtocol");
-            tbcProtocol.SelectedTab = RecordingHost.Field<TabPage>(_aqrPlugin, strTab);
-            // Mono raises SelectedIndexChanged only for a shown tab control: call the handler as the tab change does.
-            RecordingHost.Call(_aqrPlugin, "tbcProtocol_SelectedIndexChanged", tbcProtocol, EventArgs.Empty);
+            TabPage tbpTab = RecordingHost.Field<TabPage>(_aqrPlugin, strTab);
+            if (tbcProtocol.SelectedTab == tbpTab)
+                // selecting the tab already shown raises no SelectedIndexChanged: reload as connect() does
+                RecordingHost.Call(_aqrPlugin, "tbcProtocol_SelectedIndexChanged", tbcProtocol, EventArgs.Empty);
+            else
+                tbcProtocol.SelectedTab = tbpTab;
         }
 
         private sealed class Steps : IProgressBar

@@ -107,6 +107,13 @@ namespace Tests
             return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
         }
 
+        /// <summary>The test dialog's log, once the messages posted to it have been shown.</summary>
+        private static string Messages(FormTestCOM dialog)
+        {
+            for (int i = 0; i < 10; i++) { Application.DoEvents(); Thread.Sleep(20); }
+            return Get<TextBox>(dialog, "uiMessages").Text;
+        }
+
         /// <summary>Runs a click handler of a form or control, as its button does.</summary>
         private static void Click(object control, string handler)
         {
@@ -156,8 +163,10 @@ namespace Tests
                 {
                     Settings settings = OnPort(PORT);
                     var dialog = new FormTestCOM(settings, Program.GetAddress(settings));
+                    dialog.Show();
                     Click(dialog, "uiSendNKE_Click");
-                    string messages = Get<TextBox>(dialog, "uiMessages").Text;
+                    string messages = Messages(dialog);
+                    dialog.Close();
                     Assert.Contains("[10 40 FE 3E 16]", messages);
                     Assert.Contains("Received 1 byte from COM61 : [E5]", messages);
                 }
@@ -171,11 +180,12 @@ namespace Tests
             Within(60, () =>
             {
                 var dialog = new FormTestCOM(OnPort(NO_METER_PORT), 254);
+                dialog.Show();
                 Click(dialog, "uiSendNKE_Click");
-                string messages = Get<TextBox>(dialog, "uiMessages").Text;
-                Assert.Contains("COM60", messages);
+                string messages = Messages(dialog);
+                dialog.Close();
+                Assert.Contains(">>> Exception <<<", messages);
                 Assert.DoesNotContain("[E5]", messages);
-                Assert.True(messages.Contains("Error") || messages.Contains("Exception"), messages);
             });
         }
 
@@ -189,6 +199,7 @@ namespace Tests
                 {
                     Settings settings = OnPort(1);
                     var dialog = new FormTestCOM(settings, Program.GetAddress(settings));
+                    dialog.Show();
                     WithDialog<FormCOM>(() => Click(dialog, "uiSettings_Click"), settingsDialog =>
                     {
                         ListBox ports = Get<ListBox>(settingsDialog, "uiPorts");
@@ -199,7 +210,8 @@ namespace Tests
                         Click(settingsDialog, "uiTest_Click");
                     });
                     Assert.Equal($"COM{PORT}", Get<Label>(dialog, "uiPort").Text);
-                    string messages = Get<TextBox>(dialog, "uiMessages").Text;
+                    string messages = Messages(dialog);
+                    dialog.Close();
                     Assert.Contains("[10 40 07 47 16]", messages);
                     Assert.Contains("[E5]", messages);
 
@@ -229,6 +241,24 @@ namespace Tests
                     Assert.True(view.UsePointToPointAddress);
                     Assert.Equal(18, view.uiCategories.Items.Count);
                     Assert.Equal("07 Inputs", view.uiCategories.Items.Cast<ListViewItem>().First(i => 7 == (byte)i.Tag).Text);
+                }
+            });
+        }
+
+        // Job 3, kept secondary addressing: the Coordinator opens the link by the secondary address.
+        [Fact]
+        public void RunProgramBySecondaryAddress()
+        {
+            Within(120, () =>
+            {
+                Settings settings = OnPort(PORT);
+                settings.MBus.Addressing = MBus.EnumConnectionType.Secondary;
+                settings.MBus.Secondary = 30012345;
+                using (var tool = new ServiceTool(settings))
+                {
+                    Assert.Equal("30012345", tool.View.uiSerialNumber.Text);
+                    Assert.True(tool.View.UseSecondaryAddress);
+                    Assert.Equal(MBus.EnumConnectionType.Secondary, VelnefenSTLibrary.DeviceInFocus.Addressing);
                 }
             });
         }

@@ -296,6 +296,7 @@ namespace Tests
                 }
                 else if (++intTicks > 150)
                 {
+                    foreach (Form f in Application.OpenForms) Console.WriteLine("DBG " + f.GetType().FullName + " " + f.Visible + " " + string.Join("|", all(f).Select(c => c.GetType().Name + ":" + c.Text)));
                     // no such dialog within 30 s: cancel whatever modal dialog waits, so the test fails instead of hanging
                     tmrWatch.Stop();
                     Form frmOther = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
@@ -307,7 +308,7 @@ namespace Tests
 
         private static Button button(Control ctrParent, string strText)
         {
-            return ctrParent.Controls.Find("", true).Length >= 0 ? all(ctrParent).OfType<Button>().First(b => b.Text.Replace("&", "") == strText) : null;
+            return all(ctrParent).OfType<Button>().First(b => b.Text.Replace("&", "") == strText);
         }
 
         private static IEnumerable<Control> all(Control ctrParent)
@@ -355,7 +356,8 @@ namespace Tests
 
         private static List<IPage> shown(VELNEFENMaster.VELNEFENMaster vnmPlugin)
         {
-            return all(find(vnmPlugin, "_rpvColumnNavigator")).OfType<IControl>().Select(c => c.PageData).ToList();
+            // in the order the user sees them, top to bottom
+            return all(find(vnmPlugin, "_rpvColumnNavigator")).OfType<IControl>().OrderBy(c => ((Control)c).Top).Select(c => c.PageData).ToList();
         }
 
         // [J] job 1: the host's driver list gives VELNEFENMaster for AMT/D5; the navigator shows matrices and rows; a row shows its pages per channel.
@@ -395,7 +397,6 @@ namespace Tests
             {
                 VELNEFENMaster.VELNEFENMaster vnmPlugin = plugin(hstHost);
                 List<IPage> arlPages = choose(vnmPlugin, 1, 2);
-                Console.WriteLine("DBG " + string.Join(",", arlPages.Select(p => p.GetType().Name)));
                 ((NumberPage)arlPages[2]).writeData("20");
                 Assert.Equal(20, ((NumberPage)shown(vnmPlugin)[2]).Value);
 

@@ -51,7 +51,7 @@ namespace Tests
                 Plugin = new VelnefenST3.ControlVelnefenST3();
                 Plugin.Initialize(0, 1, $"COM{PORT}", 2400, 0, PRIMARY, 0, "", "AMT");
                 Plugin.connect();
-                Assert.True(null != Controller.Device, "DBG " + View.uiMessages.Text + Controller.Connection?.LastErrorMessage + " / " + Controller.Connection?.LastException + " / " + Controller.Connection?.GetDebugInfo(0, 10));
+                Assert.True(null != Controller.Device, "not connected: " + View.uiMessages.Text);
                 WaitQuiet();
             }
 

@@ -49,6 +49,7 @@ namespace AquaReader
             // 
             // lblBaudrate
             // 
+            this.lblBaudrate.AutoSize = true;
             this.lblBaudrate.Location = new Point(12, 15);
             this.lblBaudrate.Name = "lblBaudrate";
             this.lblBaudrate.Size = new Size(100, 13);

@@ -71,6 +71,7 @@ namespace AquaReader
             // 
             // lblLevel
             // 
+            this.lblLevel.AutoSize = true;
             this.lblLevel.Location = new Point(12, 40);
             this.lblLevel.Name = "lblLevel";
             this.lblLevel.Size = new Size(110, 13);
@@ -85,6 +86,7 @@ namespace AquaReader
             // 
             // lblPassword
             // 
+            this.lblPassword.AutoSize = true;
             this.lblPassword.Location = new Point(12, 67);
             this.lblPassword.Name = "lblPassword";
             this.lblPassword.Size = new Size(110, 13);
