@@ -15,8 +15,8 @@ namespace Tests
 {
     /// <summary>
     /// CalveRa (016), the Velnefen ST service tool, through its own forms, Program and Coordinator
-    /// against the meter stand-in's Velnefen ST (stubs/meter/velnefenst.py, data
-    /// stubs/meter/velnefenst.json), linked as COM61 in the working folder. Settings go to a file of
+    /// against the meter stand-in's Velnefen ST (stubs/meter/velnefenst.py, alone of
+    /// stubs/meter/meters.json), linked as COM61 in the working folder. Settings go to a file of
     /// the test's own. The forms are worked through their own click handlers, as their buttons do.
     /// </summary>
     public class CalveRaTests
@@ -33,7 +33,7 @@ namespace Tests
 
             public Meter()
             {
-                var start = new ProcessStartInfo("python3", $"\"{Path.Combine(Root, "stubs", "meter", "meter.py")}\" --port COM{PORT} --dir \"{Environment.CurrentDirectory}\" --data \"{Path.Combine(Root, "stubs", "meter", "velnefenst.json")}\"")
+                var start = new ProcessStartInfo("python3", $"\"{Path.Combine(Root, "stubs", "meter", "meter.py")}\" --port COM{PORT} --dir \"{Environment.CurrentDirectory}\" --only 30012345")
                 {
                     UseShellExecute = false,
                     RedirectStandardOutput = true,
@@ -206,13 +206,13 @@ namespace Tests
                         ports.SelectedItem = ports.Items.Cast<FormCOM.ListBoxItem>().First(item => $"COM{PORT}" == item.Text);
                         Get<ListBox>(settingsDialog, "uiSpeed").SelectedIndex = 0;
                         Get<RadioButton>(settingsDialog, "uiAddressingPrimary").Checked = true;
-                        Get<NumericUpDown>(settingsDialog, "uiMBusPrimaryAddress").Value = 7;
+                        Get<NumericUpDown>(settingsDialog, "uiMBusPrimaryAddress").Value = 11;
                         Click(settingsDialog, "uiTest_Click");
                     });
                     Assert.Equal($"COM{PORT}", Get<Label>(dialog, "uiPort").Text);
                     string messages = Messages(dialog);
                     dialog.Close();
-                    Assert.Contains("[10 40 07 47 16]", messages);
+                    Assert.Contains("[10 40 0B 4B 16]", messages);
                     Assert.Contains("[E5]", messages);
 
                     Assert.True(settings.Save());
@@ -220,7 +220,7 @@ namespace Tests
                     Assert.Equal(PORT, kept.COM.Port);
                     Assert.Equal(2400u, kept.COM.Speed);
                     Assert.Equal(MBus.EnumConnectionType.Primary, kept.MBus.Addressing);
-                    Assert.Equal(7, kept.MBus.Primary);
+                    Assert.Equal(11, kept.MBus.Primary);
                 }
             });
         }

@@ -28,21 +28,24 @@ namespace Tests
             string strBin = Path.GetDirectoryName(new Uri(typeof(MasterTests).Assembly.CodeBase).LocalPath);
             string strRoot = Path.GetFullPath(Path.Combine(strBin, "..", ".."));
             // Mono looks for the native DeviceConnection stand-in beside the assembly that imports it,
-            // here its shadow copy.
+            // here its shadow copy (a copy from an older build is replaced).
             string strNative = Path.Combine(Path.GetDirectoryName(typeof(PageHandler).Assembly.Location), "libDeviceConnection.so");
-            if (!File.Exists(strNative))
+            string strBuilt = Path.Combine(strRoot, "bin", "libDeviceConnection.so");
+            if (File.GetLastWriteTimeUtc(strNative) != File.GetLastWriteTimeUtc(strBuilt))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(strNative));
-                File.Copy(Path.Combine(strRoot, "bin", "libDeviceConnection.so"), strNative, true);
+                File.Copy(strBuilt, strNative, true);
             }
             _strFolder = Path.Combine(Path.GetTempPath(), "master" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_strFolder);
             _strLink = Path.Combine(_strFolder, "COM7");
-            _prcMeter = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(strRoot, "stubs", "meter", "velnefenmaster.py") + "\" COM7 primary=5 secondary=12345678")
+            // the meter stand-in's line with only the VELNEFEN master of meters.json (primary 15, secondary 40506070)
+            _prcMeter = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(strRoot, "stubs", "meter", "meter.py") + "\" --port COM7 --dir \"" + _strFolder + "\" --only 40506070")
             {
-                WorkingDirectory = _strFolder,
-                UseShellExecute = false
+                UseShellExecute = false,
+                RedirectStandardError = true
             });
+            _prcMeter.ErrorDataReceived += delegate { };
+            _prcMeter.BeginErrorReadLine();
             for (int i = 0; i < 100 && !File.Exists(_strLink); i++)
             {
                 Thread.Sleep(50);
@@ -63,8 +66,8 @@ namespace Tests
             pghHandler.ConnectionType = 1;
             pghHandler.COMPort = _strLink;
             pghHandler.Baudrate = 2400;
-            pghHandler.PrimaryAddress = 5;
-            pghHandler.SecondaryAddress = 12345678;
+            pghHandler.PrimaryAddress = 15;
+            pghHandler.SecondaryAddress = 40506070;
             pghHandler.CommunicationError += e => _arlErrors.Add(e);
             pghHandler.connect();
             return pghHandler;
@@ -227,7 +230,7 @@ namespace Tests
         public void MacroPlaysBackAndCloneFileWritesBackOntoTheMeter()
         {
             PageHandler pghHandler = connect();
-            string strMacro = Path.Combine(_strFolder, "12345678.pmf");
+            string strMacro = Path.Combine(_strFolder, "40506070.pmf");
             pghHandler.startRecord();
             pghHandler.writePage(0, 10, 3, System.Text.Encoding.ASCII.GetBytes("30;"));
             pghHandler.stopRecord(strMacro);
@@ -296,7 +299,6 @@ namespace Tests
                 }
                 else if (++intTicks > 150)
                 {
-                    foreach (Form f in Application.OpenForms) Console.WriteLine("DBG " + f.GetType().FullName + " " + f.Visible + " " + string.Join("|", all(f).Select(c => c.GetType().Name + ":" + c.Text)));
                     // no such dialog within 30 s: cancel whatever modal dialog waits, so the test fails instead of hanging
                     tmrWatch.Stop();
                     Form frmOther = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
@@ -340,7 +342,7 @@ namespace Tests
             hstHost.Size = new System.Drawing.Size(840, 620);
             hstHost.Controls.Add(vnmPlugin);
             hstHost.Show();
-            vnmPlugin.Initialize(0, 1, _strLink, 2400, 0, 5, 12345678, "D5", "AMT");
+            vnmPlugin.Initialize(0, 1, _strLink, 2400, 0, 15, 40506070, "D5", "AMT");
             vnmPlugin.connect();
             return vnmPlugin;
         }
@@ -447,7 +449,7 @@ namespace Tests
                 VELNEFENMaster.VELNEFENMaster vnmPlugin = plugin(hstHost);
                 onDialog(f => f is GalvoRix.ChangeAddress, f => { ((GalvoRix.ChangeAddress)f).PrimaryAddress = 9; button(f, "Save").PerformClick(); });
                 member<ToolStripButton>(vnmPlugin, "tsbChangeAddress").PerformClick();
-                Assert.Equal(new[] { 5, 12345678, 9, 12345678 }, Assert.Single(hstHost.Changes));
+                Assert.Equal(new[] { 15, 40506070, 9, 40506070 }, Assert.Single(hstHost.Changes));
                 Assert.Equal(9, member<PageHandler>(vnmPlugin, "_pghPageHandler").PrimaryAddress);
                 Assert.Equal(9, ((IndexPage)choose(vnmPlugin, 1, 0)[0]).Value);
                 Assert.Empty(hstHost.Errors);
@@ -486,15 +488,15 @@ namespace Tests
         [Fact]
         public void MacroIsRecordedStoppedAndPlayedFromTheList()
         {
-            string strMacro = Path.Combine(_strFolder, "12345678.pmf");
+            string strMacro = Path.Combine(_strFolder, "40506070.pmf");
             using (Host hstHost = new Host())
             {
                 VELNEFENMaster.VELNEFENMaster vnmPlugin = plugin(hstHost);
                 member<ToolStripButton>(vnmPlugin, "tsbStartRecord").PerformClick();
                 ((NumberPage)choose(vnmPlugin, 1, 2)[2]).writeData("33");
-                onDialog(f => all(f).OfType<ComboBox>().Any(c => c.Text == "12345678.pmf"), f =>
+                onDialog(f => all(f).OfType<ComboBox>().Any(c => c.Text == "40506070.pmf"), f =>
                 {
-                    all(f).OfType<ComboBox>().First(c => c.Text == "12345678.pmf").Text = strMacro;
+                    all(f).OfType<ComboBox>().First(c => c.Text == "40506070.pmf").Text = strMacro;
                     button(f, "Save").PerformClick();
                 });
                 member<ToolStripButton>(vnmPlugin, "tsbStopRecord").PerformClick();
@@ -507,7 +509,7 @@ namespace Tests
                     GUIControls.FileExplorer fepExplorer = (GUIControls.FileExplorer)find(f, "fepMacroFileExplorer");
                     fepExplorer.Folder = _strFolder;
                     ListView lvwFiles = (ListView)find(fepExplorer, "lvwFiles");
-                    lvwFiles.Items.Cast<ListViewItem>().First(i => i.Text == "12345678.pmf").Selected = true;
+                    lvwFiles.Items.Cast<ListViewItem>().First(i => i.Text == "40506070.pmf").Selected = true;
                     ((Button)find(fepExplorer, "btnLoad")).PerformClick();
                     ((NumericUpDown)find(f, "nudTimeout")).Value = 200;
                     button(f, "Start").PerformClick();
@@ -531,7 +533,7 @@ namespace Tests
             {
                 VELNEFENMaster.VELNEFENMaster vnmPlugin = plugin(hstHost);
                 Assert.True(member<ToolStripButton>(vnmPlugin, "tsbConnectionSchema").Enabled);
-                onDialog(f => all(f).OfType<CheckBox>().Any(c => c.Text == "Print to file"), f => button(f, "OK").PerformClick());
+                onDialog(f => all(f).OfType<CheckBox>().Any(c => c.Text.Replace("&", "") == "Print to file"), f => button(f, "OK").PerformClick());
                 member<ToolStripButton>(vnmPlugin, "tsbConnectionSchema").PerformClick();
                 Assert.Empty(hstHost.Errors);
             }

@@ -16,7 +16,8 @@ M-Bus (EN 13757-2/-3) on its link, as the DeviceConnection stand-in speaks it:
      other commands (program mode, calibration): answer "OK".
   REQ_UD2 without a command    -> RSP_UD with the header only.
 The pages come from velnefenmaster.pages (format at its top); writes change the state, so a
-later read shows them.
+later read shows them. On the stand-in core's line (meter.py) the class Meter below plays it
+(meters.json entry with "family": "velnefenmaster"); run alone: see the end of this file.
 """
 import os
 
@@ -227,6 +228,49 @@ class VelnefenMaster:
                 self.answer = self.command(data[1], data[2:])
                 if self.answer is not None:
                     self.send(b'\xe5')
+
+
+try:
+    import meter as core
+except ImportError:     # run alone (below), without the stand-in core
+    core = None
+
+if core is not None:
+    class Meter(core.Meter):
+        """The VELNEFEN master on the stand-in core's line (meters.json "family": "velnefenmaster",
+        optional "pages" and "curlock"): the core does addressing and framing, the pages above
+        answer the manufacturer commands; an address written through a page changes the meter's
+        address once the answer is sent."""
+
+        def __init__(self, entry, bus):
+            core.Meter.__init__(self, entry, bus)
+            self.device = VelnefenMaster(entry, None)
+            self.answer = None
+
+        def snd_ud(self, ci, data):
+            if ci == 0x51 and data[:1] == b'\x0f' and len(data) >= 2:
+                self.device.primary, self.device.secondary = self.primary, int(self.entry['secondary'])
+                self.answer = self.device.command(data[1], data[2:])
+                return core.E5 if self.answer is not None else None
+            return core.Meter.snd_ud(self, ci, data)
+
+        def user_data(self):
+            answer, self.answer = self.answer, None
+            if answer is not None:
+                return b'\x0f' + answer
+            return core.Meter.user_data(self)
+
+        def req_ud2(self):
+            frame = core.Meter.req_ud2(self)
+            if self.device.after:
+                key, value = self.device.after
+                self.device.after = None
+                self.bus.after_answer(lambda: self.address(key, value))
+            return frame
+
+        def address(self, key, value):
+            self.entry[key] = value if key == 'primary' else '%08d' % value
+            self.changed('%s address %s' % (key, self.entry[key]))
 
 
 if __name__ == '__main__':

@@ -954,7 +954,7 @@ namespace VelnefenLibrary
       uiTabExtra.Size = new Size(972, 530);
       uiTabExtra.TabIndex = 2;
       uiTabExtra.Text = "Extras";
-      uiTabExtra.Enter += new System.EventHandler(uiTabExtra_Enter);
+      uiTabExtra.VisibleChanged += new System.EventHandler(uiTabExtra_Enter);
       // 
       // uiExportParameter
       // 
