@@ -23,6 +23,7 @@ namespace Tests
     /// (022), against the meter stand-in's Valritix MAG Smart (stubs/meter/dorrelia.py) through
     /// the DeviceConnection and IrDASearch stand-ins (stubs/DeviceConnection).
     /// </summary>
+    [Collection("DeviceConnection")]
     public class DorreLiaTests : IDisposable
     {
         /// <summary>
@@ -334,30 +335,27 @@ namespace Tests
         [Fact]
         public void ProgressFormShowsWhilePagesAreRead()
         {
+            ControlDorreLia plugin = new ControlDorreLia();
             int intShown = 0;
             bool bolRunning = true;
             Thread thrWatch = new Thread(() =>
             {
                 while (bolRunning)
                 {
-                    try
-                    {
-                        CalculatedProgress progress = Application.OpenForms.OfType<CalculatedProgress>().FirstOrDefault();
-                        if (progress != null && progress.Visible)
-                            intShown = Math.Max(intShown, progress.SubProgressActualValue);
-                    }
-                    catch (Exception) { }
+                    CalculatedProgress progress = plugin.ProgressBar;
+                    if (progress != null && progress.Visible)
+                        intShown = Math.Max(intShown, progress.SubProgressActualValue);
                     Thread.Sleep(20);
                 }
             });
             thrWatch.Start();
-            ControlDorreLia plugin = (ControlDorreLia)connect(new ControlDorreLia());
+            connect(plugin);
             open(plugin, "Settings");
             bolRunning = false;
             thrWatch.Join(2000);
 
             Assert.True(intShown >= 3, "progress seen at " + intShown);
-            Assert.Empty(Application.OpenForms.OfType<CalculatedProgress>());
+            Assert.Null(plugin.ProgressBar);
         }
     }
 }

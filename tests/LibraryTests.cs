@@ -11,6 +11,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("012 Communicator")]
     public class LibraryTests
     {
         private const int PORT = 41;

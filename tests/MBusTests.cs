@@ -109,7 +109,17 @@ namespace Tests
         {
             // the setter loads the search screen from the settings, as the host does at start
             dm.SearchControl = new SearchControl();
-            dm.DeviceSearch();
+            OnUiContext(dm.DeviceSearch);
+        }
+
+        /// <summary>Runs a step on this thread as the host's UI thread: the search worker reports back
+        /// through the WinForms context (xunit's own context would hand it to another thread).</summary>
+        private static void OnUiContext(Action actStep)
+        {
+            SynchronizationContext sctPrevious = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try { actStep(); }
+            finally { SynchronizationContext.SetSynchronizationContext(sctPrevious); }
         }
 
         private static List<DeviceData> SecondarySearch(int intPort, byte[] btyStart, int intEnd, bool bolBackward)
@@ -122,8 +132,10 @@ namespace Tests
             bgwSearch.ProgressChanged += (s, e) => { lock (lstFound) lstFound.Add((DeviceData)e.UserState); };
             bool bolDone = false;
             bgwSearch.RunWorkerCompleted += (s, e) => bolDone = true;
+            SynchronizationContext sctPrevious = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(null);
             bgwSearch.RunWorkerAsync();
+            SynchronizationContext.SetSynchronizationContext(sctPrevious);
             Stopwatch sw = Stopwatch.StartNew();
             while (!bolDone && sw.ElapsedMilliseconds < 120000) Thread.Sleep(50);
             Assert.True(bolDone, "secondary search did not end");
@@ -170,7 +182,7 @@ namespace Tests
                 tmrCancel.Tick += (s, e) =>
                 {
                     tmrCancel.Stop();
-                    SearchProgress spgOpen = Application.OpenForms.OfType<SearchProgress>().First();
+                    SearchProgress spgOpen = Application.OpenForms.OfType<SearchProgress>().First(f => !f.InvokeRequired);
                     Field<Button>(spgOpen, "btnCancel").PerformClick();
                 };
                 tmrCancel.Start();
@@ -301,7 +313,7 @@ namespace Tests
             DeviceManager dm = Field<DeviceManager>(frmHost, "DeviceManager");
             dm.SearchConditions.PrimarySearchSingleDeviceValue = intPrimary;
             dm.SearchControl = Field<SearchControl>(frmHost, "uiSearch");
-            dm.DeviceSearch();
+            OnUiContext(dm.DeviceSearch);
             Raise(Field<DeviceListCtrl>(frmHost, "uiDeviceList"), "On_DeviceSelected", 0);
         }
 
@@ -346,7 +358,7 @@ namespace Tests
                 System.Windows.Forms.Timer tmrDialog = new System.Windows.Forms.Timer { Interval = 100 };
                 tmrDialog.Tick += (s, e) =>
                 {
-                    Form frmEdit = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "EditValue" && f.Modal);
+                    Form frmEdit = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "EditValue" && f.Modal && !f.InvokeRequired);
                     if (frmEdit == null) return;
                     tmrDialog.Stop();
                     Field<NumericUpDown>(frmEdit, "nudNewValue").Value = 7;
@@ -367,7 +379,7 @@ namespace Tests
                 tmrDialog = new System.Windows.Forms.Timer { Interval = 100 };
                 tmrDialog.Tick += (s, e) =>
                 {
-                    Form frmSave = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f != frmHost);
+                    Form frmSave = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f != frmHost && !f.InvokeRequired);
                     if (frmSave == null) return;
                     tmrDialog.Stop();
                     ComboBox cbxName = AllControls(frmSave).OfType<ComboBox>().First(c => c.Text.EndsWith(".txt"));
@@ -400,8 +412,10 @@ namespace Tests
             bool bolDone = false;
             bgwSearch.DoWork += (s, e) => sifLine.PrimarySearch(bgwSearch, e, intPort, 2400, 0, false, intAddress, intAddress);
             bgwSearch.RunWorkerCompleted += (s, e) => bolDone = true;
+            SynchronizationContext sctPrevious = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(null);
             bgwSearch.RunWorkerAsync();
+            SynchronizationContext.SetSynchronizationContext(sctPrevious);
             Stopwatch sw = Stopwatch.StartNew();
             while (!bolDone && sw.ElapsedMilliseconds < 30000) Thread.Sleep(50);
             lock (lstFound) return lstFound.ToList();

@@ -15,7 +15,10 @@ namespace Tests
     /// <summary>
     /// VELNEFEN master (014, 020, 021, 025, 026) against the meter stand-in's VELNEFEN master
     /// (stubs/meter/velnefenmaster.py) through the DeviceConnection stand-in.
+    /// The DeviceConnection stand-in holds one connection per process: the classes using it share
+    /// the collection "DeviceConnection", so they do not run at the same time.
     /// </summary>
+    [Collection("DeviceConnection")]
     public class MasterTests : IDisposable
     {
         private readonly string _strFolder;
@@ -586,6 +589,33 @@ namespace Tests
                 Assert.Equal("3132", ((TextPage)pghHandler.loadPage(0, 0, 11, 8)).Text[0]);
                 Assert.Empty(hstHost.Errors);
             }
+        }
+        // A clone file that is missing ends the clone work with an error the dialog can show, instead of a crash.
+        [Fact]
+        public void CloneFromMissingFileReportsFileNotFound()
+        {
+            PageHandler pghHandler = connect();
+            Exception excError = null;
+            bool bolDone = false;
+            pghHandler.WorkFinishedEvent += (o, e) => { excError = e; bolDone = true; };
+            pghHandler.createCloneDevice(Path.Combine(_strFolder, "missing.xml"), 1, 0);
+            pump(() => bolDone);
+            Assert.IsType<FileNotFoundException>(excError);
+            pghHandler.disconnect();
+        }
+
+        // A link written with short coordinates is sent padded to its 8 characters, never longer.
+        [Fact]
+        public void LinkPageSendsEachLinkAsEightCharacters()
+        {
+            byte[] btyTelegram = System.Text.Encoding.ASCII.GetBytes("9;3;2;0;0;1;C;1;C;0;1;0;MS;01010000\u00A202020000;");
+            btyTelegram[35] = 0xA2;
+            LinkPage lnpLink = Assert.IsType<LinkPage>(MyPageFactory.getPage(btyTelegram));
+            Assert.Equal(new[] { "01010000", "02020000" }, lnpLink.Elements);
+            byte[] btySent = null;
+            lnpLink.WritePage += (cb, m, ch, rr, rc, wr, wc, data) => btySent = data;
+            lnpLink.writeData(1, "0102");
+            Assert.Equal("01010000\u00A201020000;", System.Text.Encoding.GetEncoding(28591).GetString(btySent));
         }
     }
 }

@@ -18,6 +18,7 @@ namespace Tests
     /// linked as COM47 in the working folder, where 012 opens "COM" + number. The view is worked
     /// through its own click handlers, as its buttons do.
     /// </summary>
+    [Collection("012 Communicator")]    // Communicator.Shutdown stops every communicator (static flag)
     public class VelnefenST3Tests
     {
         private const int PORT = 47;
@@ -147,6 +148,20 @@ namespace Tests
 
                 Assert.Equal(2, Assert.Single(view.uiPageControls.Controls.OfType<ControlListValues>()).Value);
                 Assert.Equal("2", (string)rig.Meter["cells"]["7,1"][3][2]);
+            });
+        }
+
+        // Below a cell's lock level the device refuses the write (no E5): WriteCell fails and the cell stays.
+        [Fact]
+        public void CellWriteBelowItsLockLevelIsRefused()
+        {
+            Within(120, rig =>
+            {
+                VelnefenST device = VelnefenSTLibrary.DeviceInFocus;
+                Assert.True(device.ReadPage(7, 1, out PageTypeDefinition.Page page));
+                Assert.True(page.SetValue(2));
+                Assert.False(device.WriteCell(page));
+                Assert.Equal("1", (string)rig.Meter["cells"]["7,1"][3][2]);
             });
         }
 

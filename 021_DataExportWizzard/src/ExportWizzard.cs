@@ -214,6 +214,7 @@ namespace DataExportWizzard
             // 
             // pnlChooseData
             // 
+            this.pnlChooseData.Size = new System.Drawing.Size(300, 290);
             this.pnlChooseData.Controls.Add(this.clbRows);
             this.pnlChooseData.Controls.Add(this.lblRow);
             this.pnlChooseData.Controls.Add(this.cmbMatrix);

@@ -14,7 +14,7 @@
  *
  * Frames (C field, A = address, CI, CS = sum of C..data, 0x16 stop)
  *   short  10 C A CS 16            SND_NKE C=40, REQ_UD2 C=5B/7B (FCB toggles)
- *   long   68 L L 68 C A CI data CS 16   L = 3 + data length; SND_UD C=53/73, RSP_UD C=08
+ *   long   68 L L 68 C A CI data CS 16   L = 3 + data length; SND_UD C=53, RSP_UD C=08
  *   ack    E5
  *
  * initConnection(err, category, type, device, baud, primary, secondary)
@@ -54,6 +54,7 @@
  * Error codes: 13000 close, 13001 open, 13002 send, 13003 header not read, 13004 header
  * invalid, 13005 body not read, 13006 body invalid, 13007 no answer, 13008 not all sent.
  */
+#define _GNU_SOURCE
 #include <errno.h>
 #include <fcntl.h>
 #include <glob.h>
@@ -202,6 +203,13 @@ int mbus_answer_time(void)
     return 300 + s_TimeoutOffset;
 }
 
+/* The infrared links IrDA<n> (n = 1..99, not the stand-in's IrDA<n>.state.json) in the working
+ * folder, in the order of n. */
+int mbus_irda_links(glob_t *links)
+{
+    return glob("IrDA{[0-9],[0-9][0-9]}", GLOB_BRACE, NULL, links);
+}
+
 /* Expects the single character acknowledge. */
 int mbus_expect_ack(int fd)
 {
@@ -248,7 +256,7 @@ EXPORT void initConnection(int *error, int category, int type, const char *devic
     }
     glob_t links;
     *error = mbus_error(13001, "Couldn't open COM-Port: no infrared link IrDA<n> found.");
-    if (glob("IrDA*", 0, NULL, &links) == 0) {
+    if (mbus_irda_links(&links) == 0) {
         for (size_t i = 0; i < links.gl_pathc && *error; i++)
             *error = connectMeter(links.gl_pathv[i], baud, type, primary, secondary);
         globfree(&links);

@@ -9,7 +9,7 @@
  *   IrDA discovery lists one device per partner in range. Point-to-point: one meter per link.
  *
  * initSearch(err) / tearDownSearch(err)   start / end a search (close the link, forget the list)
- * searchForIrDADevices(err, count)        discovery: the IrDA<n> links present, sorted
+ * searchForIrDADevices(err, count)        discovery: the IrDA<n> links present (n = 1..99), by n
  * selectIrDADevice(err, index)            opens the link of device index (0-based)
  * send_REQ_UD2(err, primary)              10 5B <primary> CS 16 on the selected link
  * readMeter(err, mbusError, primary, secondary, version[2], maker[3], raw[262])
@@ -47,6 +47,7 @@ int mbus_send_long(int fd, int c, int address, int ci, const unsigned char *data
 int mbus_receive(int fd, unsigned char *frame, int *length, int wait);
 int mbus_answer_time(void);
 int mbus_expect_ack(int fd);
+int mbus_irda_links(glob_t *links);
 
 static glob_t s_Links;
 static int s_Searched = 0;
@@ -75,7 +76,7 @@ EXPORT void searchForIrDADevices(int *error, int *count)
 {
     initSearch(error);
     *count = 0;
-    if (glob("IrDA*", 0, NULL, &s_Links) == 0) {
+    if (mbus_irda_links(&s_Links) == 0) {
         s_Searched = 1;
         *count = (int)s_Links.gl_pathc;
     }

@@ -14,5 +14,7 @@ gcc $CFLAGS -o build/libDeviceConnection.so DeviceConnection.c
 gcc $CFLAGS -o build/libIrDASearch.so IrDASearch.c DeviceConnection.c
 for dir in $OUT; do
   mkdir -p "$dir"
+  # a new file, not an overwrite: a running program keeps the library it has loaded
+  rm -f "$dir/libDeviceConnection.so" "$dir/libIrDASearch.so"
   cp build/libDeviceConnection.so build/libIrDASearch.so "$dir/"
 done

@@ -12,7 +12,8 @@ commands (SND_UD CI=51 0F <cmd> ..., answered by the next REQ_UD2 as 0F <answer>
      reaches the page's lock level) and answers the page as stored. Writing page (1,7) changes
      the primary address, (2,7) the secondary address, after the answer.
 The pages come from dorrelia.pages (format at its top); writes change the state, so a later
-read shows them. On the infrared link the meter is a link IrDA<n> (see IrDASearch.c).
+read shows them. On the infrared link each meter is a link IrDA<n> of its own (IrDASearch.c):
+    python3 stubs/meter/meter.py --port IrDA1 --data stubs/meter/infrared.json --only 11112222
 """
 import os
 
@@ -97,6 +98,25 @@ class DorreLia(VelnefenMaster):
         if cmd == 0x03 and len(data) >= 3:
             return self.store(data[0], data[1], bytes(data[3:3 + data[2]]))
         return None
+
+
+try:
+    import meter as core
+    import velnefenmaster
+except ImportError:     # run alone (below), without the stand-in core
+    core = None
+
+if core is not None:
+    class Meter(velnefenmaster.Meter):
+        """The Valritix MAG Smart on the stand-in core's line (data file "family": "dorrelia",
+        optional "pages" and "curlock"): the core does addressing, framing and the standard
+        commands (date, billing date, baud rate, reset), the pages above answer the manufacturer
+        commands as on the VELNEFEN master."""
+
+        def __init__(self, entry, bus):
+            core.Meter.__init__(self, entry, bus)
+            self.device = DorreLia(entry, None)
+            self.answer = None
 
 
 if __name__ == '__main__':

@@ -173,7 +173,7 @@ namespace GUIControls
             this.btnLoad.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.btnLoad.Location = new System.Drawing.Point(648, 0);
             this.btnLoad.Name = "btnLoad";
-            this.btnLoad.Size = new System.Drawing.Size(75, 21);
+            this.btnLoad.Size = new System.Drawing.Size(75, 23);
             this.btnLoad.TabIndex = 3;
             this.btnLoad.Click += new EventHandler(this.btnLoad_Click);
             // 
