@@ -19,6 +19,7 @@ namespace Tests
     /// stubs/meter/meters.json), linked as COM61 in the working folder. Settings go to a file of
     /// the test's own. The forms are worked through their own click handlers, as their buttons do.
     /// </summary>
+    [Collection("012 Communicator")]
     public class CalveRaTests
     {
         private const byte PORT = 61;

@@ -118,8 +118,20 @@ namespace Tests
         {
             SynchronizationContext sctPrevious = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            // a dialog nobody closes would hang the test: close this thread's dialogs after 2 minutes
+            System.Windows.Forms.Timer tmrWatchdog = new System.Windows.Forms.Timer { Interval = 120000 };
+            tmrWatchdog.Tick += (s, e) =>
+            {
+                foreach (Form frmOpen in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !f.InvokeRequired).ToList())
+                    frmOpen.DialogResult = DialogResult.Cancel;
+            };
+            tmrWatchdog.Start();
             try { actStep(); }
-            finally { SynchronizationContext.SetSynchronizationContext(sctPrevious); }
+            finally
+            {
+                tmrWatchdog.Stop();
+                SynchronizationContext.SetSynchronizationContext(sctPrevious);
+            }
         }
 
         private static List<DeviceData> SecondarySearch(int intPort, byte[] btyStart, int intEnd, bool bolBackward)
@@ -182,8 +194,8 @@ namespace Tests
                 tmrCancel.Tick += (s, e) =>
                 {
                     tmrCancel.Stop();
-                    SearchProgress spgOpen = Application.OpenForms.OfType<SearchProgress>().First(f => !f.InvokeRequired);
-                    Field<Button>(spgOpen, "btnCancel").PerformClick();
+                    SearchProgress spgOpen = Application.OpenForms.OfType<SearchProgress>().FirstOrDefault(f => !f.InvokeRequired);
+                    if (spgOpen != null) Field<Button>(spgOpen, "btnCancel").PerformClick();
                 };
                 tmrCancel.Start();
                 Stopwatch sw = Stopwatch.StartNew();
@@ -365,7 +377,7 @@ namespace Tests
                     Field<Button>(frmEdit, "btnParametrise").PerformClick();
                 };
                 tmrDialog.Start();
-                ctlPlugin.GetType().GetMethod("btnEdit_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctlPlugin, new object[] { null, EventArgs.Empty });
+                OnUiContext(() => ctlPlugin.GetType().GetMethod("btnEdit_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctlPlugin, new object[] { null, EventArgs.Empty }));
                 Assert.Contains("\"primary\": 7", mblLine.State);
                 Assert.Equal(7, Field<DeviceListCtrl>(frmHost, "uiDeviceList").Devices[0].PrimaryAddress);
                 Assert.Equal(DeviceDriverInfoState.CONNECTED, Field<DeviceDriverCtrl>(frmHost, "uiDeviceDrivers").State);
@@ -387,7 +399,7 @@ namespace Tests
                     frmSave.AcceptButton.PerformClick();
                 };
                 tmrDialog.Start();
-                ctlPlugin.GetType().GetMethod("tsbExport_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctlPlugin, new object[] { null, EventArgs.Empty });
+                OnUiContext(() => ctlPlugin.GetType().GetMethod("tsbExport_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctlPlugin, new object[] { null, EventArgs.Empty }));
                 string[] strLines = File.ReadAllLines(strFile);
                 Assert.Contains(strLines, l => l.EndsWith("\t7"));
                 Assert.Contains(strLines, l => l.Contains("Energy") && l.Contains("\t4711\t[kWh]"));

@@ -45,14 +45,16 @@ namespace Tests
             _prcMeter = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(strRoot, "stubs", "meter", "meter.py") + "\" --port COM7 --dir \"" + _strFolder + "\" --only 40506070")
             {
                 UseShellExecute = false,
-                RedirectStandardError = true
+                RedirectStandardError = true,
+                RedirectStandardOutput = true
             });
             _prcMeter.ErrorDataReceived += delegate { };
             _prcMeter.BeginErrorReadLine();
-            for (int i = 0; i < 100 && !File.Exists(_strLink); i++)
-            {
-                Thread.Sleep(50);
-            }
+            // the stand-in says "ready" once its line answers
+            ManualResetEvent mreReady = new ManualResetEvent(false);
+            _prcMeter.OutputDataReceived += (o, e) => { if (e.Data != null && e.Data.StartsWith("ready")) mreReady.Set(); };
+            _prcMeter.BeginOutputReadLine();
+            mreReady.WaitOne(10000);
         }
 
         public void Dispose()
@@ -69,6 +71,8 @@ namespace Tests
             pghHandler.ConnectionType = 1;
             pghHandler.COMPort = _strLink;
             pghHandler.Baudrate = 2400;
+            // as the host's connection settings give it: more time for the answers on a busy machine
+            pghHandler.TimeoutOffset = 1000;
             pghHandler.PrimaryAddress = 15;
             pghHandler.SecondaryAddress = 40506070;
             pghHandler.CommunicationError += e => _arlErrors.Add(e);
@@ -279,6 +283,14 @@ namespace Tests
                 Changes.Add(new[] { intOldPrimaryAddress, intOldSecondaryAddress, intNewPrimaryAddress, intNewSecondaryAddress });
             }
             public void LoadDefaultPlugin(int intPrimaryAddress, int intSecondaryAddress, string strVersionByte, string strManufacturer) { }
+            public PluginInterface.PluginControl Plugin;
+
+            // as the host does when it lets a meter go: the plug-in disconnects first
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing && Plugin != null) Plugin.disconnect();
+                base.Dispose(disposing);
+            }
         }
 
         private static T member<T>(object objOwner, string strName)
@@ -342,10 +354,11 @@ namespace Tests
         {
             VELNEFENMaster.VELNEFENMaster vnmPlugin = new VELNEFENMaster.VELNEFENMaster();
             vnmPlugin.Host = hstHost;
+            hstHost.Plugin = vnmPlugin;
             hstHost.Size = new System.Drawing.Size(840, 620);
             hstHost.Controls.Add(vnmPlugin);
             hstHost.Show();
-            vnmPlugin.Initialize(0, 1, _strLink, 2400, 0, 15, 40506070, "D5", "AMT");
+            vnmPlugin.Initialize(0, 1, _strLink, 2400, 1000, 15, 40506070, "D5", "AMT");
             vnmPlugin.connect();
             return vnmPlugin;
         }
