@@ -135,7 +135,10 @@ int mbus_open(const char *device, int baud)
 static int readByte(int fd, int timeout, unsigned char *byte)
 {
     struct pollfd pfd = { fd, POLLIN, 0 };
-    if (poll(&pfd, 1, timeout) <= 0 || !(pfd.revents & POLLIN)) return 0;
+    int ready;
+    /* a signal (Mono's garbage collector stops threads with signals) is no timeout: wait again */
+    while ((ready = poll(&pfd, 1, timeout)) < 0 && errno == EINTR) {}
+    if (ready <= 0 || !(pfd.revents & POLLIN)) return 0;
     return read(fd, byte, 1) == 1;
 }
 
