@@ -18,6 +18,7 @@ namespace Tests
     public class AquaReaderTests : IDisposable
     {
         private const int PORT = 33;
+        private readonly System.Globalization.CultureInfo _cinCulture = Thread.CurrentThread.CurrentCulture;
         private readonly MeterFamily _mtfMeter = new MeterFamily(PORT, "90807060");
         private readonly RecordingHost _rhsHost = new RecordingHost();
         private readonly Form _frmHost = new Form();
@@ -40,6 +41,7 @@ namespace Tests
 
         public void Dispose()
         {
+            Thread.CurrentThread.CurrentCulture = _cinCulture;
             _frmHost.Dispose();
             _mtfMeter.Dispose();
         }

@@ -115,6 +115,7 @@ namespace Tests
     public class AquadataTests : IDisposable
     {
         private const int PORT = 31;
+        private readonly System.Globalization.CultureInfo _cinCulture = Thread.CurrentThread.CurrentCulture;
         private readonly MeterFamily _mtfMeter = new MeterFamily(PORT, "30405060");
         private readonly RecordingHost _rhsHost = new RecordingHost();
         private readonly aquadataPlugin.aquadata _aqdPlugin = new aquadataPlugin.aquadata();
@@ -133,6 +134,7 @@ namespace Tests
 
         public void Dispose()
         {
+            Thread.CurrentThread.CurrentCulture = _cinCulture;
             _frmHost.Dispose();
             _mtfMeter.Dispose();
         }

@@ -149,6 +149,9 @@ namespace Tests
 
         private static void Within(int seconds, Action action)
         {
+            // Mono's WindowsFormsSynchronizationContext hands every post (BackgroundWorker results) to the
+            // thread that made the process's first control: make that here, on the test thread, not below.
+            new Control().Dispose();
             Task task = Task.Run(action);
             Assert.True(task.Wait(seconds * 1000), "hangs");
             task.GetAwaiter().GetResult();

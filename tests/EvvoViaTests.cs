@@ -17,6 +17,7 @@ namespace Tests
     public class EvvoViaTests : IDisposable
     {
         private const int PORT = 51;
+        private readonly System.Globalization.CultureInfo _cinCulture = Thread.CurrentThread.CurrentCulture;
         private readonly MeterFamily _mtfMeter = new MeterFamily(PORT, "24681357");
         private readonly RecordingHost _rhsHost = new RecordingHost();
         private readonly EvvoViaControl _evcPlugin = new EvvoViaControl();
@@ -37,6 +38,7 @@ namespace Tests
 
         public void Dispose()
         {
+            Thread.CurrentThread.CurrentCulture = _cinCulture;
             _frmHost.Dispose();
             _mtfMeter.Dispose();
         }

@@ -54,7 +54,7 @@ namespace Tests
             ManualResetEvent mreReady = new ManualResetEvent(false);
             _prcMeter.OutputDataReceived += (o, e) => { if (e.Data != null && e.Data.StartsWith("ready")) mreReady.Set(); };
             _prcMeter.BeginOutputReadLine();
-            mreReady.WaitOne(10000);
+            Assert.True(mreReady.WaitOne(30000), "meter stand-in did not start");
         }
 
         public void Dispose()

@@ -29,6 +29,8 @@ namespace Tests
         private readonly Form _frmHost = new Form();
         private readonly StringWriter _swConsole = new StringWriter();
         private readonly TextWriter _twConsole = Console.Out;
+        // the host's settings, loaded by the search, set the thread's cultures
+        private readonly System.Globalization.CultureInfo _cinCulture = Thread.CurrentThread.CurrentCulture, _cinUICulture = Thread.CurrentThread.CurrentUICulture;
 
         public SyvoVelTests()
         {
@@ -57,6 +59,8 @@ namespace Tests
         public void Dispose()
         {
             Console.SetOut(_twConsole);
+            Thread.CurrentThread.CurrentCulture = _cinCulture;
+            Thread.CurrentThread.CurrentUICulture = _cinUICulture;
             _frmHost.Close();
             try { _prcMeter.Kill(); } catch (Exception) { }
             _prcMeter.WaitForExit(2000);
@@ -155,7 +159,12 @@ namespace Tests
             manager.DeviceListCtrl = list;
             manager.AvailableDeviceDrivers = drivers.AvilableDeviceDrivers;
 
+            // a search that never ends would hang the test in its progress dialog: close it after 60 s
+            System.Windows.Forms.Timer tmrWatchdog = new System.Windows.Forms.Timer { Interval = 60000 };
+            tmrWatchdog.Tick += (s, e) => { tmrWatchdog.Stop(); Application.OpenForms.OfType<SearchProgress>().ToList().ForEach(f => f.Close()); };
+            tmrWatchdog.Start();
             manager.DeviceSearch();
+            tmrWatchdog.Stop();
 
             DeviceData found = Assert.Single(list.Devices);
             Assert.Equal("AMT", found.ManufacturerCode);

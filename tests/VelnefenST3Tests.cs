@@ -87,6 +87,7 @@ namespace Tests
 
         private static void Within(int seconds, Action<Rig> action)
         {
+            new Control().Dispose();    // the process's first control on the test thread (see CalveRaTests.Within)
             Task task = Task.Run(() => { using (var rig = new Rig()) { action(rig); } });
             Assert.True(task.Wait(seconds * 1000), "hangs");
             task.GetAwaiter().GetResult();
