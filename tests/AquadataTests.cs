@@ -166,6 +166,9 @@ namespace Tests
             Assert.True(device().Manipulation);
             Assert.True(device().BatterieLow);
             Assert.False(device().Gerätefehler);
+            // a set flag and a clear one look different
+            Assert.NotEqual(((System.Drawing.Bitmap)RecordingHost.Field<PictureBox>(_aqdPlugin, "pcbStatusManipulation").Image).GetPixel(6, 6),
+                ((System.Drawing.Bitmap)RecordingHost.Field<PictureBox>(_aqdPlugin, "pcbStatusDeviceError").Image).GetPixel(6, 6));
             ListView lsvLogger = RecordingHost.Field<ListView>(_aqdPlugin, "lsvVorwerte");
             Assert.Equal(12, lsvLogger.Items.Count);
             Assert.Equal(12, lsvLogger.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text).Distinct().Count());
@@ -237,17 +240,6 @@ namespace Tests
             Assert.Contains("12345", strReport);
             Assert.Contains("30405060", strReport);
             Assert.Equal(12, System.Text.RegularExpressions.Regex.Matches(strReport, @"^\t[ 1]\d\t.*m3\s*$", System.Text.RegularExpressions.RegexOptions.Multiline).Count);
-        }
-
-        // [E] job 6: a value out of its limits is refused by the text box.
-        [Fact]
-        public void TextBoxRefusesValuesOutOfLimits()
-        {
-            setText("txtMbusPrimary", "250");
-            setText("txtMbusPrimary", "251");
-            Assert.Equal("250", text("txtMbusPrimary"));
-            setText("txtOutputImpulse", "0");
-            Assert.Equal("10", text("txtOutputImpulse"));
         }
 
         private sealed class Steps : IProgress

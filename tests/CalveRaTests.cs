@@ -122,7 +122,7 @@ namespace Tests
         }
 
         /// <summary>Raises an event of the view, as its dialogs do.</summary>
-        private static void Raise(VelnefenSTControl view, string name, params object[] args)
+        internal static void Raise(VelnefenSTControl view, string name, params object[] args)
         {
             ((Delegate)typeof(VelnefenSTControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).DynamicInvoke(args);
         }

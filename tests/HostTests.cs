@@ -48,7 +48,8 @@ namespace Tests
             Assert.Equal("Default.DefaultPlugin", ctrl.GetType().FullName);
         }
 
-        // Job 2: connection settings written by saveConfiguration come back with loadConfiguration.
+        // Job 2: connection settings written by saveConfiguration come back with loadConfiguration,
+        // and the Connection dialog's OK keeps them.
         [Fact]
         public void ConnectionSettingsSurviveSaveAndLoad()
         {
@@ -71,6 +72,12 @@ namespace Tests
                 Assert.Equal(9600, second.ConnectionSettings.Baudrate);
                 Assert.Equal(800, second.ConnectionSettings.TimeoutOffset);
                 Assert.False(second.ConnectionSettings.UseFIFO);
+
+                // Settings > Connection, OK without a change, keeps them.
+                Connection dialog = second.ConnectionControl;
+                RecordingHost.Call(dialog, "btnOK_Click", dialog, EventArgs.Empty);
+                Assert.Equal(7, second.ConnectionSettings.ComPort);
+                Assert.Equal(800, second.ConnectionSettings.TimeoutOffset);
             }
             finally
             {

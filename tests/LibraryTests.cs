@@ -152,7 +152,8 @@ namespace Tests
         }
 
         // Filler bytes are skipped, manufacturer data after 0F is no record, a negative BCD value
-        // keeps its sign, and a record cut short ends the dissection with a warning.
+        // keeps its sign, a record cut short ends the dissection with a warning, and a real holding
+        // NaN keeps its record.
         [Fact]
         public void ParserHandlesFillerManufacturerDataSignAndTruncation()
         {
@@ -171,6 +172,12 @@ namespace Tests
             dissector.FullFrameDissect(telegram);
             Assert.Equal(NodeRemark.NodeRemarkLevel.Warning, telegram.Remark?.Level);
             Assert.Empty(telegram.MbusData.DataRecords);
+
+            payload = new byte[] { 0x05, 0x2B, 0x00, 0x00, 0xC0, 0x7F, 0x01, 0x13, 0x05 };
+            telegram = new NodeTelegram(payload) { StartPos = 0, Length = payload.Length };
+            dissector.FullFrameDissect(telegram);
+            Assert.Null(telegram.Remark);
+            Assert.Equal(new[] { "NaN", "5" }, telegram.MbusData.DataRecords.Select(r => r.Data.Value));
         }
 
         // Job 3: hex, BCD and byte-array conversions of 010 on valid and invalid input.

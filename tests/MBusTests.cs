@@ -330,7 +330,8 @@ namespace Tests
         }
 
         // Job 6: choosing a meter loads the Default plug-in (no other claims it), connects and the
-        // status says connected; a meter that does not answer leaves the error in the status.
+        // status says connected; a meter that does not answer leaves the error in the status, also when
+        // the plug-in reports it from Initialize.
         [Fact]
         public void ChoosingAMeterConnectsItsPluginAndASilentOneShowsTheError()
         {
@@ -345,6 +346,13 @@ namespace Tests
                 // the same meter, but the list says it answers at 99
                 Field<DeviceListCtrl>(frmHost, "uiDeviceList").Devices[0].PrimaryAddress = 99;
                 Raise(Field<DeviceListCtrl>(frmHost, "uiDeviceList"), "On_DeviceSelected", 0);
+                Assert.Equal(DeviceDriverInfoState.ERROR, ddcState.State);
+
+                // aquadata reads in Initialize: its error from a silent meter stays shown
+                Field<DeviceListCtrl>(frmHost, "uiDeviceList").Devices[0].ManufacturerCode = "AQD";
+                Field<DeviceListCtrl>(frmHost, "uiDeviceList").Devices[0].Version = "01";
+                Raise(Field<DeviceListCtrl>(frmHost, "uiDeviceList"), "On_DeviceSelected", 0);
+                Assert.Equal("aquadataPlugin.aquadata", Field<object>(frmHost, "ActivePlugin").GetType().FullName);
                 Assert.Equal(DeviceDriverInfoState.ERROR, ddcState.State);
                 frmHost.Dispose();
             }

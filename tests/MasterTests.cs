@@ -85,7 +85,8 @@ namespace Tests
             return ctrParent.Controls.Find(strName, true)[0];
         }
 
-        // [I] job 1: the page handler reads the matrices, a matrix's rows and a row's pages; each page shows its values in its control.
+        // [I] job 1: the page handler reads the matrices, a matrix's rows and a row's pages; each page shows its values in its control,
+        // a page that cannot be read its error.
         [Fact]
         public void PageHandlerReadsMatrixRowsAndPagesIntoTheirControls()
         {
@@ -118,6 +119,11 @@ namespace Tests
             }
             pghHandler.disconnect();
             Assert.Empty(_arlErrors);
+
+            // a page that cannot be read shows the page error
+            NoPage nopError = Assert.IsType<NoPage>(pghHandler.loadPage(1, 0, 1, 0));
+            Assert.NotNull(nopError.Exception);
+            Assert.Equal(GalvoRix.ResourceFormatter.CreateInstance().getString("pageerror"), find(nopError.Control, "lblLabel").Text);
         }
         private static List<IPage> row(PageHandler pghHandler, int intMatrix, int intChannel, int intRow, int intFirst, int intLast)
         {

@@ -197,16 +197,16 @@ namespace Tests
             });
         }
 
-        // Job 4: the scratchpad text is set and shows in the device info.
+        // Job 4: the scratchpad text (code page 850) is set and shows in the device info.
         [Fact]
         public void ScratchpadTextIsSet()
         {
             Within(120, rig =>
             {
                 VelnefenSTControl view = rig.View;
-                view.uiMeasuringPoint.Text = "Plant 4";
+                view.uiMeasuringPoint.Text = "Küche 3";
                 Click(view, "uiEditScratchpad_Click");
-                Assert.Equal("Plant 4", view.uiScratchpad.Text);
+                Assert.Equal("Küche 3", view.uiScratchpad.Text);
             });
         }
 
@@ -321,6 +321,25 @@ namespace Tests
                 Assert.True(device.ReadCalibrationInfo(), device.LastErrorMessage);
                 Assert.Equal("2026", device.Calibration.YearFrom);
                 Assert.Equal("XYZ", device.Calibration.IssuerId);
+            });
+        }
+
+        // Job 10: Extras' logger Select and Export Data reach the controller: the records land in the CSV file.
+        [Fact]
+        public void LoggerIsSelectedAndExported()
+        {
+            Within(120, rig =>
+            {
+                VelnefenSTControl view = rig.View;
+                view.LogIsActive = true;
+                string file = Path.Combine(Environment.CurrentDirectory, "VelnefenST3Tests.csv");
+                File.Delete(file);
+                CalveRaTests.Raise(view, "On_SelectLogger", view, 3);
+                CalveRaTests.Raise(view, "On_ExportLogger", view, 1, 2, file, ";", (Handler_SetInteger)view.On_LoggerIndexChanged);
+                Assert.DoesNotContain("failed", view.uiMessages.Text);
+                string[] lines = File.ReadAllLines(file);
+                Assert.StartsWith("Index;", lines[0]);
+                Assert.StartsWith("2;", lines.Last());
             });
         }
     }

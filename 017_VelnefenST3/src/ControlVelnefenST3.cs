@@ -37,6 +37,8 @@ namespace VelnefenST3
 
 				// --- Category ---
 				uiVelnefenSTControl.On_RefreshCategories += new Action<VelnefenSTControl>(Controller.On_RefreshCategories);
+				uiVelnefenSTControl.On_ExportLogger += new VelnefenSTControl.DelegateExportLogger(Controller.On_ExportLogger);
+				uiVelnefenSTControl.On_SelectLogger += new VelnefenSTControl.DelegateIntParameter(Controller.On_SelectLogger);
 
 				// --- WMBus / LoRa ---
 				uiVelnefenSTControl.On_ReadWMBus += new Action<VelnefenSTControl>(Controller.On_ReadWMBus);

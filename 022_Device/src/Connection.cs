@@ -43,10 +43,10 @@ namespace Device
 
             this.rdbSerial.Checked = this.ConnectionSettings.ConnectionCategory != 1;
             this.rdbInfrared.Checked = this.ConnectionSettings.ConnectionCategory == 1;
-            // Set as text, so an edit left over from a cancelled dialog is replaced as well.
-            this.nudComPort.Text = this.ConnectionSettings.ComPort.ToString();
+            // Set as Value (within the control's limits): Mono does not parse a set Text into Value.
+            this.nudComPort.Value = Math.Max(this.nudComPort.Minimum, Math.Min(this.nudComPort.Maximum, this.ConnectionSettings.ComPort));
             this.cbxBaudrate.Text = this.ConnectionSettings.Baudrate.ToString();
-            this.nudTimeoutOffset.Text = this.ConnectionSettings.TimeoutOffset.ToString();
+            this.nudTimeoutOffset.Value = Math.Max(this.nudTimeoutOffset.Minimum, Math.Min(this.nudTimeoutOffset.Maximum, this.ConnectionSettings.TimeoutOffset));
             this.cbxFIFO.Checked = this.ConnectionSettings.UseFIFO;
         }
 

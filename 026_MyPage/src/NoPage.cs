@@ -43,7 +43,8 @@ namespace MyPage
         public Exception Exception
         {
             get { return _excException; }
-            set { _excException = value; }
+            // The control shows the error once it is set (it is set after the constructor).
+            set { _excException = value; _uscControl.PageData = this; }
         }
 
         /// <summary>

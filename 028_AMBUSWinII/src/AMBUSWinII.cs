@@ -497,6 +497,8 @@ namespace AMBUSWinII
                     strMessage = string.Format("COM{0}", DeviceManager.ConnectionSettings.ComPort);
 
                     // Initialize receives all connection and address data and runs before connect.
+                    // The state is reset first, so an error reported from Initialize stays shown.
+                    uiDeviceDrivers.reset();
                     ActivePlugin.Initialize(DeviceManager.ConnectionSettings.ConnectionCategory,
                         DeviceManager.SearchConditions.ConnectionType, strMessage, DeviceManager.ConnectionSettings.Baudrate,
                         DeviceManager.ConnectionSettings.TimeoutOffset, device.PrimaryAddress, device.SecondaryAddress,
@@ -504,13 +506,12 @@ namespace AMBUSWinII
 
                     Trace.WriteLine("Connecting device ...");
                     Trace.Flush();
-                    uiDeviceDrivers.reset();
                     ActivePlugin.connect();
                     Trace.WriteLine("Connected device ...");
                     Trace.Flush();
 
                     // set device driver state
-                    // State keeps an error the plug-in reported while connecting
+                    // State keeps an error the plug-in reported while initializing or connecting
                     uiDeviceDrivers.State = DeviceDriverInfoState.CONNECTED;
                     uiDeviceDrivers.Refresh();
                     Trace.WriteLine("Set device state to 'DeviceDriverInfoState.CONNECTED'.");

@@ -413,7 +413,8 @@ namespace Dradatia.MBusParser.Engine
                 case DifDataField.Real32Bit:
                     float real = BitConverter.ToSingle(data, pos);
                     value.Value = real.ToString("R", CultureInfo.InvariantCulture);
-                    number = (decimal)real;
+                    // NaN, an infinity or a value beyond decimal's range keeps only its text.
+                    if (Math.Abs((double)real) < (double)decimal.MaxValue) number = (decimal)real;
                     break;
                 case DifDataField.Bcd2Digit:
                 case DifDataField.Bcd4Digit:

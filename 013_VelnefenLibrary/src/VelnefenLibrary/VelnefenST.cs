@@ -635,9 +635,9 @@ namespace VelnefenLibrary
 						if (success)
 						{
 							// The scratchpad text is stored in reverse byte order, so it is
-							// flipped before ASCII decoding.
+							// flipped before decoding in code page 850, as MBus.EncodeString writes it.
 							if (MBus.LittleEndian) { sub = sub.Reverse(); }
-							scratchpad = System.Text.Encoding.ASCII.GetString(sub).Substring(offset, sizeInBytes);
+							scratchpad = System.Text.Encoding.GetEncoding(850).GetString(sub).Substring(offset, sizeInBytes);
 						}
 					}
 				}
