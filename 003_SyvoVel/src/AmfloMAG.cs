@@ -762,11 +762,10 @@ namespace SyvoVel
             }
             finally
             {
-                // CloseCOM waits for WriteDataLock, which this worker still holds since Write().
-                // WaitOne therefore times out, and the port is closed only if Write() did not take
-                // the lock, so that the worker's release below evens it out.
-                CloseCOM("BackgroundWorker_Write_Function (finally)");
+                // CloseCOM waits for WriteDataLock, which this worker holds since Write(), so the
+                // lock is released first and CloseCOM can take it to close the port.
                 WriteDataLock.Release();
+                CloseCOM("BackgroundWorker_Write_Function (finally)");
             }
         }
 
@@ -779,8 +778,8 @@ namespace SyvoVel
         private void BackgroundWorker_Write_Completed(object sender, RunWorkerCompletedEventArgs e)
         {
             // e.Result is set only when no exception occurs. After an exception it is null, and
-            // this cast throws.
-            GUI.WritingDone((int)e.Result);
+            // zero is reported instead.
+            GUI.WritingDone((e.Error == null && e.Result is int) ? (int)e.Result : 0);
         }
 
         /// <summary>
@@ -1206,7 +1205,7 @@ namespace SyvoVel
                                     // The device always sends '.' as the decimal point. It is
                                     // swapped for the UI culture's separator before the parse, so
                                     // "1.25" still parses under a culture that uses ','.
-                                    case 'I': Gain = decimal.Parse(settings[i].Replace(".", CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator)); break;
+                                    case 'I': Gain = decimal.Parse(settings[i].Replace(".", CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator), CultureInfo.CurrentUICulture); break;
                                     case 'O': Offset = int.Parse(settings[i]); break;
                                     case 'D': DN = uint.Parse(settings[i]); break;
                                     case 'P': PulseValue = uint.Parse(settings[i]); break;
@@ -1323,11 +1322,11 @@ namespace SyvoVel
                                             m = Regex.Match(fields[2], "(?<speed>[0-9.]{1,6})", RegexOptions.Singleline);
                                             if (m.Success && 0 < m.Groups.Count)
                                             {
-                                                speed = decimal.Parse(m.Groups["speed"].Value.Replace(".", CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator));
+                                                speed = decimal.Parse(m.Groups["speed"].Value.Replace(".", CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator), CultureInfo.CurrentUICulture);
                                                 m = Regex.Match(fields[3], "(?<factor>[0-9.]{1,6})", RegexOptions.Singleline);
                                                 if (m.Success && 0 < m.Groups.Count)
                                                 {
-                                                    factor = decimal.Parse(m.Groups["factor"].Value.Replace(".", CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator));
+                                                    factor = decimal.Parse(m.Groups["factor"].Value.Replace(".", CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator), CultureInfo.CurrentUICulture);
                                                     if (kFaktor == null)
                                                     {
                                                         kFaktor = new Dictionary<decimal, decimal>();
@@ -1413,7 +1412,7 @@ namespace SyvoVel
                                     if (m.Success && 0 < m.Groups.Count)
                                     {
                                         string value = m.Groups["value"].Value;
-                                        items.Add(double.Parse(value));
+                                        items.Add(double.Parse(value, CultureInfo.InvariantCulture));
                                     }
                                 }
                             }
