@@ -370,7 +370,7 @@ namespace DorreLia
 				// writePage returned without throwing. An exception stops the replay partway, and
 				// a message box is shown.
 				m_Records = (List<ValidPage>)XMLSerializer.loadObject(file, m_Records.GetType(), MyPageFactory.GetTypes());
-				foreach (ValidPage rec in m_Records)
+				foreach (ValidPage rec in m_Records.ToArray())
 				{
 					writePage(rec);
 					count++;
