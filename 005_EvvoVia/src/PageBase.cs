@@ -281,8 +281,8 @@ namespace EvvoVia
                 if(retPage != null)
                 {
                     bool state = retPage.UnLocked;
-                    state = SetWritable(state);
-                    btnSet.Enabled = state;
+                    MethodInvoker apply = () => { btnSet.Enabled = SetWritable(state); };
+                    if (btnSet.InvokeRequired) btnSet.Invoke(apply); else apply();
                     Locklevel = retPage.LockLevel;
                 }
             }
@@ -319,7 +319,10 @@ namespace EvvoVia
         protected bool WritePage(string page, Control ctrlValue)
         {
             // Sends the control's displayed text, not a typed value.
-            return WritePage(page, ctrlValue.Text);
+            string text = ctrlValue.InvokeRequired
+                ? (string)ctrlValue.Invoke((Func<string>)(() => ctrlValue.Text))
+                : ctrlValue.Text;
+            return WritePage(page, text);
         }
         #endregion
     }

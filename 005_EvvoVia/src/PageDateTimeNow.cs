@@ -123,7 +123,10 @@ namespace EvvoVia
         protected override bool DoWrite()
         {
             // Parsed with the current culture, matching the system formats the pickers display.
-            DateTime dt = Convert.ToDateTime(datePicker.Text + " " + timePicker.Text);
+            string text = datePicker.InvokeRequired
+                ? (string)datePicker.Invoke((Func<string>)(() => datePicker.Text + " " + timePicker.Text))
+                : datePicker.Text + " " + timePicker.Text;
+            DateTime dt = Convert.ToDateTime(text);
             return EvvoViaControl.MBus.setDateTime(dt);
         }
 
