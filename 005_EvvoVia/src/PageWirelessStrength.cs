@@ -21,7 +21,6 @@ namespace EvvoVia
             {
                 if (decimal.TryParse(strVal, out iVal))
                 {
-                    lblUnit.Text = "dBm";
                     // Convert the raw device value to dBm, e.g. raw 60 gives -70 dBm. DoWrite adds
                     // the same 130 back.
                     iVal = iVal - 130;
@@ -29,12 +28,14 @@ namespace EvvoVia
                     // goes through Invoke.
                     if (numValue.InvokeRequired == false)
                     {
+                        lblUnit.Text = "dBm";
                         numValue.Text = iVal.ToString();
                     }
                     else
                     {
                         numValue.Invoke(new MethodInvoker(() =>
                         {
+                            lblUnit.Text = "dBm";
                             numValue.Text = iVal.ToString();
                         }));
                     }
@@ -50,7 +51,9 @@ namespace EvvoVia
         {
             // Undo the read offset so the device gets its raw value, e.g. -70 dBm is written as
             // 60.
-            decimal _offset = numValue.Value + 130;
+            decimal _offset = (numValue.InvokeRequired
+                ? (decimal)numValue.Invoke((System.Func<decimal>)(() => numValue.Value))
+                : numValue.Value) + 130;
             return WritePage(this.Page, _offset.ToString());
         } 
     }
