@@ -296,7 +296,7 @@ namespace aquadataPlugin
         private void setGuiReady()
         {
             Cursor = Cursors.Default;
-            btnParametrizeSystemtime.Enabled = true;
+            btnParametrizeSystemtime.Enabled = _aquadataDeviceParameters == null || !_aquadataDeviceParameters.Sperrbit;
             btnWriteParameters.Enabled = true;
             btnReadParameters.Enabled = true;
             btnExportParameterInformation.Enabled = true;
