@@ -348,8 +348,8 @@ namespace Dradatia.Interfaces.Mbus.Com
                         diffTimeStamp = nextByte.TimeStamp;
                     }
 
-                    // Control characters and the double quote are written as bracketed names. A
-                    // raw CR, LF or quote inside a field would break the CSV rows.
+                    // Control characters, the double quote and the semicolon are written as bracketed
+                    // names. A raw CR, LF, quote or delimiter inside a field would break the CSV rows.
                     string character;
 
                     switch (nextByte.Value)
@@ -452,6 +452,9 @@ namespace Dradatia.Interfaces.Mbus.Com
                             break;
                         case 34:
                             character = "[QUOTE]";
+                            break;
+                        case 59:
+                            character = "[SEMICOLON]";
                             break;
                         case 127:
                             character = "[DEL]";
