@@ -107,7 +107,7 @@ namespace Dradatia.Interfaces.Mbus.Com
                 // The text is decoded lazily and cached. Empty data always returns an empty
                 // string, and the empty string doubles as the "not yet computed" marker.
                 if (_bytData.Length != 0 && _strData == String.Empty)
-                    _strData = System.Text.Encoding.UTF8.GetString(_bytData);
+                    _strData = System.Text.Encoding.GetEncoding("iso-8859-1").GetString(_bytData);
 
                 return _strData;
             }
