@@ -84,7 +84,10 @@ namespace Dradatia.Interfaces.Mbus.Com
                 System.Threading.Thread.Sleep(100);
             }
             if (!IsOpen)
+            {
+                _SerialPort.Close();
                 throw new Exception("The port could not be opened!");
+            }
         }
 
         public override bool IsOpen
