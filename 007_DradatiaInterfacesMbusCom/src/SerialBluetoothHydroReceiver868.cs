@@ -111,6 +111,7 @@ namespace Dradatia.Interfaces.Mbus.Com
 
             if (!IsOpen)
             {
+                _SerialPort.Close();
                 if (portOpenException != null)
                     throw new Exception("The port could not be opened!", portOpenException);
 
