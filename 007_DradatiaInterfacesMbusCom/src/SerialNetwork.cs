@@ -111,6 +111,7 @@ namespace Dradatia.Interfaces.Mbus.Com
                         {
                             ns = Client.GetStream();
                         }
+                        var newBytes = 0;
                         // The do-while keeps reading while more data comes in, so a reply arriving
                         // in parts is collected into one event where possible.
                         if (ns.DataAvailable)
@@ -124,6 +125,7 @@ namespace Dradatia.Interfaces.Mbus.Com
                                     // bufferProcessed bytes are queued.
                                     bufferProcessed = ns.Read(buffer, 0, bufferSize);
                                     if (bufferSize > bufferProcessed) System.Diagnostics.Debug.WriteLine("Strange behaviour");
+                                    newBytes += bufferProcessed;
 
                                     _TimerVariables.resetLastCharacterReceivedTimer();
                                     lock (_messagePump)
@@ -158,12 +160,11 @@ namespace Dradatia.Interfaces.Mbus.Com
                             messagePumpSize = _messagePump.Count;
                         }
 
-                        if (messagePumpSize > 0)
+                        if (messagePumpSize > 0 && newBytes > 0)
                         {
 
-                            // Counts everything still queued, so bytes that no reader has removed
-                            // are counted again on each pass.
-                            if (this.ByteCountingEnabled) BytesReceived += messagePumpSize;
+                            // Only the bytes read from the socket in this pass are counted.
+                            if (this.ByteCountingEnabled) BytesReceived += newBytes;
 
                             byte[] receivedData;
                             lock (_messagePump)
@@ -183,6 +184,7 @@ namespace Dradatia.Interfaces.Mbus.Com
                 // Any exception ends the thread for good; only a new poller started through Open
                 // can receive data again.
                 Console.WriteLine("!!! {0} quit because of Exception: \r\n\r\n{1}", System.Threading.Thread.CurrentThread.Name, e.Message);
+                if (_thrPollingReader == System.Threading.Thread.CurrentThread) _thrPollingReader = null;
             }
         }
 
