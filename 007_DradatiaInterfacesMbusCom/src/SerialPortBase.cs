@@ -401,14 +401,13 @@ namespace Dradatia.Interfaces.Mbus.Com
         {
             try
             {
+                // Restarts the poller if Dispose removed it or it stopped on an exception.
+                if (_thrPollingReader == null)
+                {
+                    enablePollingReader();
+                }
                 if (!_SerialPort.IsOpen)
                 {
-                    // Restarts the poller only if Dispose removed it; a thread that stopped on an
-                    // exception is not replaced because the field is still set.
-                    if (_thrPollingReader == null)
-                    {
-                        enablePollingReader();
-                    }
                     // Open errors, such as a port in use, are only written to the console; callers
                     // must check IsOpen.
                     _SerialPort.Open();
@@ -613,6 +612,7 @@ namespace Dradatia.Interfaces.Mbus.Com
                 {
                     if (_SerialPort.IsOpen)
                     {
+                        int newBytes = 0;
                         do
                         {
                             // BytesToRead is read again on each pass; a zero means nothing is
@@ -625,6 +625,7 @@ namespace Dradatia.Interfaces.Mbus.Com
                                 // bytes are queued.
                                 bufferProcessed = _SerialPort.Read(buffer, 0, bufferSize);
                                 if (bufferSize > bufferProcessed) System.Diagnostics.Debug.WriteLine("Strange behaviour");
+                                newBytes += bufferProcessed;
 
                                 _TimerVariables.resetLastCharacterReceivedTimer();
                                 lock (_messagePump)
@@ -660,12 +661,11 @@ namespace Dradatia.Interfaces.Mbus.Com
                             messagePumpSize = _messagePump.Count;
                         }
 
-                        if (messagePumpSize > 0)
+                        if (messagePumpSize > 0 && newBytes > 0)
                         {
 
-                            // The count covers the whole unread queue, so bytes not yet read are
-                            // counted again on later passes.
-                            if (this._blnByteCountingEnabled) _lngBytesReceived += messagePumpSize;
+                            // Only the bytes read from the port in this pass are counted.
+                            if (this._blnByteCountingEnabled) _lngBytesReceived += newBytes;
 
                             byte[] receivedData;
                             lock (_messagePump)
@@ -682,9 +682,9 @@ namespace Dradatia.Interfaces.Mbus.Com
             }
             catch (Exception e)
             {
-                // Any exception ends the poller; Open does not restart it because the thread field
-                // stays set.
+                // Any exception ends the poller; the thread field is cleared so Open restarts it.
                 Console.WriteLine("!!! {0} quit because of Exception: \r\n\r\n{1}", System.Threading.Thread.CurrentThread.Name, e.Message);
+                if (_thrPollingReader == System.Threading.Thread.CurrentThread) _thrPollingReader = null;
             }
         }
 
