@@ -208,22 +208,35 @@ namespace AquaReader
                 if (checkPassowrd(PointToScreen(new Point((Width - 200) / 2, (Height - 153) / 2)), intAccessLevel) == DialogResult.OK)
 				{
 					Cursor = Cursors.WaitCursor;
-					// The load reports progress from 0 to 3 in steps of 1.
-					CalculatedProgress cpgNew = initProgressBar(0, 3, 1, true);
+					CalculatedProgress cpgNew = null;
+					try
+					{
+						// The load reports progress from 0 to 3 in steps of 1.
+						cpgNew = initProgressBar(0, 3, 1, true);
 
-					Boolean bolDataAvailable = false;
-					int intControlHeigth = 30;
-					
-					bolDataAvailable = _araDevice.loadProtocolData(_intPrimaryAddress, _intSecondaryAddress, arpProtocol, intAccessLevel, _strPassword, cpgNew);
-					setMedium(_araDevice.DeviceMedium);
-					intControlHeigth = addProtocolToGui(bolDataAvailable, tbcProtocol.SelectedTab, arpProtocol, intControlHeigth);
-					
-					// The splitter follows the total height of the stacked value controls plus 25.
-					// It starts at 30, so two 25-high controls give 80 and a distance of 105.
-					spcMainSplitter.SplitterDistance = intControlHeigth + 25;
-
-					cpgNew.Close();
-					Cursor = Cursors.Default;
+						Boolean bolDataAvailable = false;
+						int intControlHeigth = 30;
+						
+						bolDataAvailable = _araDevice.loadProtocolData(_intPrimaryAddress, _intSecondaryAddress, arpProtocol, intAccessLevel, _strPassword, cpgNew);
+						setMedium(_araDevice.DeviceMedium);
+						intControlHeigth = addProtocolToGui(bolDataAvailable, tbcProtocol.SelectedTab, arpProtocol, intControlHeigth);
+						
+						// The splitter follows the total height of the stacked value controls plus 25.
+						// It starts at 30, so two 25-high controls give 80 and a distance of 105.
+						spcMainSplitter.SplitterDistance = intControlHeigth + 25;
+					}
+					catch (Exception exc)
+					{
+						Device_ErrorEvent(10, exc.ToString());
+					}
+					finally
+					{
+						if (cpgNew != null)
+						{
+							cpgNew.Close();
+						}
+						Cursor = Cursors.Default;
+					}
 				}
 			}
 		}
