@@ -412,9 +412,9 @@ namespace AquaReader {
                     }
 
                     if (mbsMBus.APPReceiveTest < 4) {   //answer frame is only a single positive immediate acknowledgement control field (E5).
-                        // Later connections open at the new speed. A rate below 300 falls back to
-                        // 2400.
-                        this.BusSpeed = (300 <= intNewBaudrate) ? (UInt32)intNewBaudrate : 2400;
+                        // Later connections open at the new speed. A rate not in the table falls
+                        // back to 2400.
+                        this.BusSpeed = (UInt32)(300 << (intControl - 184));
                         
                         bolSuccessfull = true;
                     }
@@ -588,6 +588,7 @@ namespace AquaReader {
         /// </summary>
         public void getCameraPicture(Int32 intPrimaryAddress, Int32 intSecondaryAddress, CameraPictureType cptPictureType, AquaReaderProtocolType arpProtocolType, Int32 intRequiredAccessLevel, String strPassword) {
             this._arlPictureData.Clear();
+            this._intMaxPictureWidth = 0;
 
             this._cptPictureType = cptPictureType;
             this._bgwPictureWorker.RunWorkerAsync(new object[] { intPrimaryAddress, intSecondaryAddress, arpProtocolType, intRequiredAccessLevel, strPassword });
@@ -635,6 +636,7 @@ namespace AquaReader {
                         // started, they always finish. Reordering CommunicationState would change
                         // this behaviour.
                         if (this._bgwPictureWorker.CancellationPending && comState < CommunicationState.ChangeToStandardProtocol) {
+                            e.Cancel = true;
                             comState = CommunicationState.ChangeToStandardProtocol;
                         }
 
