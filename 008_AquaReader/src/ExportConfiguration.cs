@@ -128,6 +128,7 @@ namespace AquaReader
             _sfdFileChooser.FilterIndex = 3;
             // The default name is set again before every show, so an address of 5 offers
             // "aquareader_5" instead of the previous choice.
+            string strPreviousFile = _sfdFileChooser.FileName;
             _sfdFileChooser.FileName = "aquareader_" + _intSecondaryAddress.ToString();
 
             if (_sfdFileChooser.ShowDialog() == DialogResult.OK)
@@ -135,6 +136,10 @@ namespace AquaReader
                 // The text box shows only the name, while File returns the full path held by the
                 // dialog.
                 this.tbxFile.Text = Path.GetFileName(_sfdFileChooser.FileName); //display only file name
+            }
+            else
+            {
+                _sfdFileChooser.FileName = strPreviousFile; //keep the earlier choice
             }
         }
         /// <summary>
@@ -145,8 +150,8 @@ namespace AquaReader
         private void InputChanged(object sender, EventArgs e)
         {
             // Complete starts disabled and is enabled here only once a file name is displayed and
-            // a separator item is selected. Nothing in this form disables it again.
-            if (!string.IsNullOrEmpty(this.tbxFile.Text) && !string.IsNullOrEmpty(this.cmbSeparator.SelectedItem.ToString()))
+            // a separator is entered. Nothing in this form disables it again.
+            if (!string.IsNullOrEmpty(this.tbxFile.Text) && !string.IsNullOrEmpty(this.cmbSeparator.Text))
             {
                 this.btnComplete.Enabled = true;
             }
