@@ -411,7 +411,7 @@ namespace ZALRERA.MBus {
         public bool GetValue(int row, int col, out float value) {
             string ans = "";
             if (GetField(row, col, out ans, true)) {
-                FloatPage p = (FloatPage)NewPage(ans);
+                FloatPage p = NewPage(ans) as FloatPage;
                 if (p != null) {
                     value = p.Value;
                     // Value is assigned even when parsing flagged an error, but the result is then
