@@ -270,6 +270,9 @@ namespace ZALRERA.MBus
             // method before any request.
             try
             {
+                // Release a port that is still open on this object before building a new one.
+                if (_mbus != null && IsConnected)
+                    _mbus.APPCloseCom();
                 // COM Object Factory
                 _mbus = new MBUSRACXCTRLLib.MBusRacX();
             }
