@@ -217,7 +217,7 @@ namespace ZALRERA.MBus {
                 try {
                     double val = Convert.ToDouble(value);
                     // "R" keeps enough digits for the value to round-trip.
-                    str = val.ToString("R") + ";";
+                    str = val.ToString("R", CultureInfo.InvariantCulture) + ";";
                 } catch (Exception) { str = "Invalid value"; return false; }
                 return true;
             }
@@ -246,10 +246,10 @@ namespace ZALRERA.MBus {
             public new static bool generateMBusString(object value, out string str) {
                 try {
                     DateTime date = Convert.ToDateTime(value);
-                    // Removes the two characters at index 6. When the short date has the form
-                    // dd.MM.yyyy this drops the century, giving dd.MM.yy. The result depends on
-                    // the current culture's short date format.
-                    str = date.ToShortDateString().Remove("xx.xx.xxxx".Length - 4, 2) + ";";
+                    // Removes the two characters at index 6. As the date is written in the form
+                    // dd.MM.yyyy this drops the century, giving dd.MM.yy, whatever the current
+                    // culture.
+                    str = date.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture).Remove("xx.xx.xxxx".Length - 4, 2) + ";";
                 } catch (Exception) { str = "Invalid value"; return false; }
                 return true;
             }
@@ -362,8 +362,9 @@ namespace ZALRERA.MBus {
             public new static bool generateMBusString(object value, out string str) {
                 try {
                     DateTime time = Convert.ToDateTime(value);
-                    // The format follows the current culture's short time pattern.
-                    str = time.ToShortTimeString() + ";";
+                    // Written as HH:mm, the German short time form used for reading, whatever the
+                    // current culture.
+                    str = time.ToString("HH:mm", CultureInfo.InvariantCulture) + ";";
                 } catch (Exception) { str = "Invalid value"; return false; }
                 return true;
             }
