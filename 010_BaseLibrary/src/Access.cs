@@ -166,6 +166,17 @@ namespace BaseLibrary
                         }
                     }
                 }
+                catch (AbandonedMutexException ex)
+                {
+                    // The wait still succeeded: this thread now owns the mutex.
+                    LastException = ex;
+                    LogException?.Invoke(ex, MethodBase.GetCurrentMethod(), Thread.CurrentThread, $"Mutex.WaitOne({milliseconds})");
+                    lock (Lock)
+                    {
+                        Owner = Thread.CurrentThread;
+                    }
+                    ack = true;
+                }
                 catch (Exception ex)
                 {
                     LastException = ex;
