@@ -79,7 +79,7 @@ namespace BaseLibrary
 				var start = Math.Max(0, startIndex);
 				// Clamps the count to what remains after start, so a too-long length does not run
 				// past the end.
-				var hopeless = length < 0 ? data.Length : Math.Min(data.Length - start, length);
+				var hopeless = length < 0 ? data.Length - start : Math.Min(data.Length - start, length);
 				var combiner = string.IsNullOrEmpty(prefix) ? separator : separator + prefix;
 				return data != null ? data.Length != 0 ? prefix + BitConverter.ToString(data, start, hopeless).Replace("-", combiner) : "" : "NULL";
 			}
@@ -119,7 +119,7 @@ namespace BaseLibrary
 
 		public Binary(byte[] buffer) : this(buffer, true, buffer != null ? buffer.Length : -1) { }
 		public Binary(int defaultLength) : this(null, true, defaultLength) { }
-		public Binary(string text, int length = -1) : this(FromHex(text)) { }
+		public Binary(string text, int length = -1) : this(FromHex(text, length)) { }
 		public Binary(byte[] buffer, bool visible) : this(buffer, visible, buffer != null ? buffer.Length : -1) { }
 		public Binary(byte[] buffer, bool visible, int defaultLength)
 		{
