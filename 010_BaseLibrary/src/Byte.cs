@@ -108,7 +108,9 @@ namespace BaseLibrary
                 {
                     // IndexOf returns -1 when no element is null, which the conversion below
                     // treats as running to the end.
-                    length = System.Array.IndexOf<Byte>(data, null);
+                    int start = Math.Max(0, startIndex);
+                    int nullIndex = start <= data.Length ? System.Array.IndexOf<Byte>(data, null, start) : -1;
+                    length = nullIndex < 0 ? -1 : nullIndex - start;
                 }
 
                 // If an explicit length covers a null element, the conversion yields null and the
