@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 using System.Linq;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Reflection;
@@ -24,6 +25,11 @@ namespace BaseLibrary
         /// Created lazily by the load methods; stays null until one of them runs.
         /// </summary>
         static PrivateFontCollection MyFonts = null;
+
+        /// <summary>
+        /// Unmanaged font memory kept alive while the collection may read it.
+        /// </summary>
+        static readonly List<IntPtr> FontMemory = new List<IntPtr>();
 
         public static bool Initialized
         {
@@ -121,14 +127,14 @@ namespace BaseLibrary
 
                 if (MyFonts == null) MyFonts = new PrivateFontCollection();
 
-                // The memory is released right after registration below, so the collection must
-                // not read it later.
+                // The memory is kept after registration below, since the collection reads it
+                // later.
                 MyFonts.AddMemoryFont(@unsafe, data.Length);
 
                 // The returned handle and font count are not kept.
                 AddFontMemResourceEx(@unsafe, (uint)data.Length, IntPtr.Zero, ref FontNumbers);
 
-                Marshal.FreeCoTaskMem(@unsafe);
+                FontMemory.Add(@unsafe);
 
                 result = true;
             }
