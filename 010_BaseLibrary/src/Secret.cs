@@ -33,7 +33,7 @@ namespace BaseLibrary
 
  var encrypted = encrypt(key, length, variability, random);
 
- if (key.typ != 0 && key.Item2 != null)
+ if (encrypted.Typ != 0 && encrypted.Item2 != null)
  {
  // we assume encrypted and decrypted secret are of same length
  secret.Encrypted = new SecretData.Concealed(new Binary(encrypted.Item2),
