@@ -136,9 +136,9 @@ namespace BaseLibrary
         public bool Activate()
         {
             if (null == Database)
-                Database = new SqlConnection();
+                this.Initialize(Name, Server);
 
-            return (ConnectionState.Open == Database.State || OpenDB());
+            return (IsOpen() || OpenDB());
         }
 
         /// <summary>
@@ -578,6 +578,10 @@ namespace BaseLibrary
                             if (!reader.IsDBNull(j))
                             {
                                 row.Add(reader.GetSqlValue(j).ToString());
+                            }
+                            else
+                            {
+                                row.Add(string.Empty);
                             }
                         }
 
