@@ -155,7 +155,7 @@ namespace BaseLibrary
  int start = Math.Max(0, startIndex);
  // A negative length means up to the end. Otherwise the length is clipped to the bytes remaining
  // after start.
- int len = (length < 0) ? dataLen : Math.Min(dataLen - start, length);
+ int len = (length < 0) ? dataLen - start : Math.Min(dataLen - start, length);
  return (data?.Length > 0) ? BitConverter.ToString(data, start, len).Replace("-", " ") : "";
  }
  return "";
@@ -274,6 +274,7 @@ namespace BaseLibrary
  string filename = sLine.Substring(startPos, endPos - startPos);
  startPos = sLine.IndexOf(' ', endPos) + 1;
  endPos = sLine.IndexOf('.', startPos);
+ if (endPos < 0) endPos = sLine.Length;
  if (0 < startPos && startPos < endPos)
  {
  string lineNo = sLine.Substring(startPos, endPos - startPos);
