@@ -262,7 +262,10 @@ namespace BinaryCommands
                                 string msg = string.Format("{0} ({1}) Command {2}", txt, mb.Name, command.Index);
                                 // The command goes into the result list before ReadyToProceed is
                                 // set, so a caller woken by the signal already finds it there.
-                                ResultList.Add(command);
+                                lock (ResultList)
+                                {
+                                    ResultList.Add(command);
+                                }
                                 ReadyToProceed.Set();
 
                                 if (!string.IsNullOrEmpty(command.Comment))
@@ -550,8 +553,11 @@ namespace BinaryCommands
             byte[] buffer = null;
 
             // Search for the command.
-            IEnumerable<Communication.Command> commands = ResultList.Cast<Communication.Command>()
-                                                                     .Where(command => command.Index == commandId);
+            IEnumerable<Communication.Command> commands;
+            lock (ResultList)
+            {
+                commands = ResultList.Cast<Communication.Command>().Where(command => command.Index == commandId).ToList();
+            }
 
             // Now we use the first one we got. If there are more this is a bug.
             if (0 < commands?.Count())
@@ -694,9 +700,9 @@ namespace BinaryCommands
                         // This function will return to it's caller, as soon as the executor thread is done with the job.
                         bool bResult = !command.WaitForResponse;
 
-                        // Waits with no timeout, so the caller blocks until any command finishes,
-                        // or forever if the executor has stopped.
-                        if (command.WaitForResponse && ReadyToProceed.WaitOne(-1 /* = infinite */))
+                        // Waits until this command is in the result list, or until the executor
+                        // has stopped.
+                        if (command.WaitForResponse && WaitForResult(command))
                         {
                             // Since the job could be in our result list for all eternity, we need to search from end to
                             // the beginning of the list to get the most up to date response of all other responses which might have
@@ -704,7 +710,11 @@ namespace BinaryCommands
 
                             // There might be other jobs in between. What if there are 2 or more job IDs in the lsit? Then we'll get
                             // 2 responses. So we intentionally check for count == 1. If not, this would be an internal integrity error.
-                            IEnumerable<Communication.Command> jobs = ResultList.Cast<Communication.Command>().Where(job => (command.Index == job.Index));
+                            IEnumerable<Communication.Command> jobs;
+                            lock (ResultList)
+                            {
+                                jobs = ResultList.Cast<Communication.Command>().Where(job => (command.Index == job.Index)).ToList();
+                            }
 
                             if (1 < jobs.Count())
                             {
@@ -748,5 +758,31 @@ namespace BinaryCommands
 
             return success;
         } // Do
+
+        /// <summary>
+        /// Waits until the given command is in the result list or the executor is no longer running.
+        /// </summary>
+        private bool WaitForResult(Communication.Command command)
+        {
+            bool done = false;
+            bool alive = true;
+
+            while (!done && alive)
+            {
+                alive = Executor?.IsAlive ?? false;
+
+                if (alive)
+                {
+                    ReadyToProceed.WaitOne(MaxInactivityTime);
+                }
+
+                lock (ResultList)
+                {
+                    done = ResultList.Contains(command);
+                }
+            }
+
+            return done;
+        } // WaitForResult
     } // BusLayer
 } // BinaryCommands

@@ -1300,7 +1300,7 @@ namespace BusLibrary
                                     LogInfo?.Invoke($"{logPrefix} ({methodBase.DeclaringType.Name}.{methodBase.Name}) Job {command?.Index} signaled completion.", null, methodBase, currentThread);
                                 }
                             }
-                            else
+                            if ((false == asynchron) || waiting)
                             {
                                 while ((false == releaseRequired) && (false == ShutdownActive))
                                 {
@@ -1309,9 +1309,8 @@ namespace BusLibrary
                                 waiting = releaseRequired;
                             }
 
-                            // On the asynchronous path ResultList is searched without holding the
-                            // mutex, because the executor adds the command before it sets
-                            // ReadyToProceed.
+                            // On both paths ResultList is searched holding the mutex, because the
+                            // executor may add results of further commands meanwhile.
                             if (waiting)
                             {
                                 // Look for command to get results for
