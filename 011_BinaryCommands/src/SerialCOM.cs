@@ -229,7 +229,15 @@ namespace BinaryCommands
 
                 if (success)
                 {
-                    result = mutex?.WaitOne(millisecondsTimeout) == true;
+                    try
+                    {
+                        result = mutex?.WaitOne(millisecondsTimeout) == true;
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        // The wait still acquired the mutex, left behind by a thread that exited holding it.
+                        result = true;
+                    }
                     success = UpdateWaitingForMutex(false, mutex, threadId, method, mutexName);
                 }
                 context = $"{context}- (Lock Mutex, #{MutexOperationIndex++}) {comment} -> ";
@@ -895,6 +903,11 @@ namespace BinaryCommands
                             catch (Exception ex)
                             {
                                 LastException = ex;
+                                sum += timeout;
+                                if (ShutdownActive && ShutdownTimeout < sum)
+                                {
+                                    break;
+                                }
                             }
                         }
                         if (PortCloseMutex.IsWriterLockHeld)
@@ -1268,7 +1281,7 @@ namespace BinaryCommands
                                 // Since the data event handler can get new data meanwhile.
                                 received = (ReceiveBuffer?.Count ?? 0) - oldCount;
                                 bytesStillToRead = Port.BytesToRead;
-                            } while (!ShutdownActive && ((0 < bytesStillToRead) || ((received < telegramLength || telegramLength < 0) && receiveTime < ReceiveTimeout)));
+                            } while (!ShutdownActive && ((0 < bytesStillToRead && (telegramLength <= 0 || received < telegramLength)) || ((received < telegramLength || telegramLength < 0) && receiveTime < ReceiveTimeout)));
 
                             // Without a known length, any stop of the loop counts as complete.
                             // Only a known length that was not reached is reported as incomplete.
