@@ -74,7 +74,15 @@ namespace BusLibrary
                 {
                     // A null mutex gives false. A negative timeout waits without limit, which the
                     // log below reports as "infinite".
-                    haveMutex = mutex?.WaitOne(millisecondsTimeout) ?? false;
+                    try
+                    {
+                        haveMutex = mutex?.WaitOne(millisecondsTimeout) ?? false;
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        // The wait still acquired the mutex, left behind by a thread that exited holding it.
+                        haveMutex = true;
+                    }
 
                     mutexOK = UpdateWaitingForMutex(false, mutex, threadID, method, mutexName);
                 }
