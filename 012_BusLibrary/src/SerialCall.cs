@@ -812,8 +812,9 @@ SerialCall
                 // The wait is repeated while the buffer holds more bytes than were just taken, so
                 // data that arrived during ReadBuffer is collected in the same call. A timeout
                 // ends the loop.
-                signaled |= SignalResponse.WaitOne(maxWaitForAnswer);
-                if (signaled)
+                bool wakened = SignalResponse.WaitOne(maxWaitForAnswer);
+                signaled |= wakened;
+                if (wakened)
                 {
                   // Reset before reading so that a Set from the receive handler during the read
                   // wakes the next wait instead of being lost.
@@ -821,10 +822,13 @@ SerialCall
                   var response2 = ReadBuffer(readIndex, removeResponse);
                   answer = answer.Add(response2);
                   answerLength = response2?.Length ?? 0;
-                  // Only true when removeResponse left bytes behind or new bytes arrived; with
-                  // removeResponse the taken range is removed, so the count compares against what
-                  // remains.
-                  waiting = (answerLength < ReceiveBuffer?.Count);
+                  // Only true when new bytes arrived after the range just taken, or when the wake
+                  // came from a signal left by earlier bytes and nothing new was taken yet; with
+                  // removeResponse the taken range is removed, so only the start index is kept,
+                  // otherwise the start index moves past the bytes already taken.
+                  int consumed = Math.Max(0, readIndex) + (removeResponse ? 0 : answerLength);
+                  waiting = (0 == answerLength) || (consumed < ReceiveBuffer?.Count);
+                  if (!removeResponse) readIndex = consumed;
                 }
                 else
                   waiting = false;
