@@ -340,7 +340,7 @@ namespace BusLibrary
             int SleepingTime = SleepBeforeRetry;
             int TelegramLength = -1;
             int InWaiting = Port.BytesToRead;
-            // The loop keeps reading while bytes are waiting, or while the telegram length is
+            // The loop keeps reading while bytes are waiting and the telegram is not yet complete, or while the telegram length is
             // still unknown (negative) or not yet reached and the idle time stays below
             // ReceiveTimeout. ShutdownActive ends it at once. After each pass, read is reset to
             // the total of new bytes in the queue since entry, so it is compared against
@@ -384,7 +384,7 @@ namespace BusLibrary
               read = (ReceiveBuffer?.Count ?? 0) - OldRxSize; // Amount of new bytes in the queue.
               InWaiting = Port.BytesToRead; // Check for more bytes; they may have been sent while we were reading.
 
-            } while (!ShutdownActive && ((0 < InWaiting) || ((read < TelegramLength) || (0 > TelegramLength)) && (elapsed < ReceiveTimeout)));
+            } while (!ShutdownActive && (((0 < InWaiting) && ((0 >= TelegramLength) || (read < TelegramLength))) || ((read < TelegramLength) || (0 > TelegramLength)) && (elapsed < ReceiveTimeout)));
 
             // Check for receive timeout.
             MutexIsAlreadyHeld = true;
@@ -479,6 +479,13 @@ namespace BusLibrary
         _thisMethod = MethodInfo.GetCurrentMethod();
         Context = string.Format("[Thread {0:D2}] - ({1}.{2}) ", threadId, _thisMethod.DeclaringType.Name, _thisMethod.Name);
 
+        // PortAccess is taken before the writer lock, in the same order as Send, so both cannot
+        // wait on each other.
+        if (!mutexAlreadyAcquired && !ShutdownActive && !StopOperation)
+        {
+          ObtainedMutex_LockPort = LockPort(MaxWaitForCOM, Task, threadId, _thisMethod);
+        }
+
         try
         {
           // Opening needs the writer lock on PortCloseMutex, so it cannot overlap a read or a
@@ -514,7 +521,7 @@ namespace BusLibrary
           else
           {
             ObtainedMutex_Port_CloseHandle = true;
-            if (ObtainedMutex_LockPort = LockPort(MaxWaitForCOM, Task, threadId, _thisMethod))
+            if (ObtainedMutex_LockPort)
             {
             }
             else
@@ -796,9 +803,9 @@ namespace BusLibrary
 
         using (SerialPort myPort = new SerialPort())
         {
-          // The SerialPort is created with default settings, so the port probed is the default
-          // PortName, not the nr argument. The settable rates are read through reflection from a
-          // private field of the base stream.
+          // The SerialPort is created with default settings and the port name of nr. The settable
+          // rates are read through reflection from a private field of the base stream.
+          myPort.PortName = string.Format("COM{0}", nr);
           myPort.Open();
           if (myPort.IsOpen)
           {
@@ -883,7 +890,15 @@ namespace BusLibrary
         {
           // A thread that already owns the Mutex gets it again at once. Every successful lock then
           // needs its own ReleaseMutex.
-          Result = (null != mutex) && mutex.WaitOne(millisecondsTimeout);
+          try
+          {
+            Result = (null != mutex) && mutex.WaitOne(millisecondsTimeout);
+          }
+          catch (AbandonedMutexException)
+          {
+            // The wait still acquired the mutex, left behind by a thread that exited holding it.
+            Result = true;
+          }
           ok = UpdateWaitingForMutex(addToList: false, mutex, threadId, method, mutexName);
         }
         // MutexOperationIndex is incremented without synchronization. It only numbers log lines,
@@ -1490,6 +1505,7 @@ namespace BusLibrary
       {
         // Initialize replaces Port with a new SerialPort. The event subscription and
         // DataReceivedAssigned of the previous port object are not carried over.
+        DataReceivedAssigned = false;
         Initialize(null, nr, speed); 
         Result = OpenPort(false); 
       }
