@@ -1380,7 +1380,7 @@ namespace BusLibrary
                 if (null != signalResponse)
                 {
                     int waitTime = 0;
-                    int sizeOfBuffer = 0;
+                    int sizeOfBuffer = ReceiveBuffer?.Count ?? 0;
                     bool handleSignalled = false;
 
                     // The wait ends as soon as Receive signals. When it does not, empty slices of
@@ -1397,6 +1397,7 @@ namespace BusLibrary
 
                         if (sizeOfBuffer < (ReceiveBuffer?.Count ?? 0))
                         {
+                            sizeOfBuffer = ReceiveBuffer?.Count ?? 0;
                             waitTime = 0;
 
                             LogInformation(prefix + "Still busy while reading data from port.",
@@ -1609,7 +1610,7 @@ namespace BusLibrary
                             (!TestLibrary.ShutdownActive)
                             &&
                             (
-                                (0 < nrElementsToRead)
+                                ((0 < nrElementsToRead) && ((bytesRead < expectedTelegramSize) || (expectedTelegramSize < 0)))
                                 ||
                                 (
                                     ((bytesRead < expectedTelegramSize) || (expectedTelegramSize < 0))
