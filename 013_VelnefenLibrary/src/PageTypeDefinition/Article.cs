@@ -716,9 +716,12 @@ namespace PageTypeDefinition
                     {
                     }
                 }
+
+                bError = !bRet;
             }
             catch (Exception ex)
             {
+                bError = true;
                 // Message for a failure outside the per-page loop, for example when article is
                 // null.
                 string msg = string.Format("Failed to copy values from article '{0}' to '{1}'.\n{2}", article != null ? article.Number.ToString() : "NULL", Number, ex.ToString());
@@ -726,7 +729,7 @@ namespace PageTypeDefinition
                 Debug.WriteLine(msg);
             }
 
-            return bError;
+            return !bError;
         }
 
         /// <summary>
