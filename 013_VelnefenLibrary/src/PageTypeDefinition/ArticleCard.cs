@@ -370,7 +370,8 @@ namespace PageTypeDefinition
                     }
                     // A subpage is removed only when its layer is 0 or higher; negative layers
                     // mark shared pages that are searched recursively.
-                    if (0 <= subpage.Layer)
+                    if (0 <= subpage.Layer
+                        && (condition || keep != subpage.Layer))
                     {
                         if (removeElements == null)
                         {
