@@ -254,6 +254,10 @@ namespace PageTypeDefinition
                         // becomes the variant (for a deserialised device). Setting Variant also
                         // removes that number from the options.
                         Variant = (ArticleVariant)Options.FirstOrDefault(option => option is ArticleVariant); // for deserialisiertes
+                        if (Variant != null)
+                        {
+                            m_Articles.Add(Variant);
+                        }
                     }
                     catch (Exception e)
                     { }
