@@ -281,8 +281,8 @@ namespace PageTypeDefinition
         }
 
         /// <summary>
-        /// This returns true only when there is nothing to apply, meaning a null or empty list.
-        /// When pages are applied, the result stays false.
+        /// This returns true when there is nothing to apply, meaning a null or empty list,
+        /// and also after the pages have been applied.
         /// </summary>
         private bool CopyParameters(List<(int layer, Page page)> changed)
         {
@@ -302,6 +302,7 @@ namespace PageTypeDefinition
 
                     layerPage.page.IgnoreWriteProtection = false;
                 }
+                success = true;
             }
             else
                 success = true; // No changes means all right.
@@ -1124,7 +1125,11 @@ namespace PageTypeDefinition
             Article added = null;
             LastErrorMessage = "";
             LastException = null;
-            if (article is ArticleDevice)
+            if (article is ArticleFixDevice)
+            {
+                added = AddArticle((ArticleFixDevice)article);
+            }
+            else if (article is ArticleDevice)
             {
                 added = AddArticle((ArticleDevice)article);
             }
@@ -1556,10 +1561,11 @@ namespace PageTypeDefinition
                                 else
                                 {
                                     // If the wanted socket holds a card whose second preference is
-                                    // the other socket, the existing card moves over. Any card in
-                                    // that other socket is overwritten in the local variable.
+                                    // the other socket, and that other socket is empty, the
+                                    // existing card moves over.
                                     if (1 == card.FirstPreferedSlot &&
                                         null != socket1Card &&
+                                        null == socket2Card &&
                                         2 == socket1Card.SecondPreferedSlot)
                                     {
                                         socket2Card = socket1Card;
@@ -1569,6 +1575,7 @@ namespace PageTypeDefinition
                                     else
                                     if (2 == card.FirstPreferedSlot &&
                                         null != socket2Card &&
+                                        null == socket1Card &&
                                         1 == socket2Card.SecondPreferedSlot)
                                     {
                                         socket1Card = socket2Card;
