@@ -1376,10 +1376,9 @@ namespace PageTypeDefinition
                 {
                     merge = false;
 
-                    // Requires source.PageList to be non-null when a match exists, and the
-                    // matching p.PageList to be non-null as well, because the recursive call
-                    // iterates it.
-                    foreach(Page s in source.PageList)
+                    // A null source.PageList merges nothing; the matching p.PageList must be
+                    // non-null when sub pages exist, because the recursive call iterates it.
+                    foreach(Page s in source.PageList ?? new List<Page>())
                     {
                         p.PageList = Page.Merge(s, p.PageList);
                     }
@@ -1797,10 +1796,8 @@ namespace PageTypeDefinition
         /// <returns>Hash code integer</returns>
         public override int GetHashCode()
         {
-            // The hash comes from DebugID, while Equals compares row, column and layer, so equal
-            // pages usually have different hashes and hashed collections will not treat them as
-            // the same.
-            return (int)DebugID;
+            // The hash comes from row, column and layer, the same fields Equals compares.
+            return (Row << 16) ^ (Column << 8) ^ Layer;
         }
 
 
