@@ -351,8 +351,8 @@ namespace PageTypeDefinition
 
                 HighResolutionRest = original.HighResolutionRest;
 
-                // Throws if the original's Unit is null, since ToCharArray is called on it.
-                Unit = new string(original.Unit.ToCharArray());
+                // A null Unit on the original is copied as null.
+                Unit = null == original.Unit ? null : new string(original.Unit.ToCharArray());
 
                 AfterPointDigits = original.AfterPointDigits;
             }
@@ -524,7 +524,7 @@ namespace PageTypeDefinition
         /// <param name="other">Other instance for comparation.</param>
         /// <param name="offline">Flag which indicates that the instance isn't connected to a slave. (Loaded from a file)</param>
         /// <returns>The resulting string.</returns>
-        public virtual
+        public override
         string
         DebugDiff
             (Page other, bool offline)
@@ -663,8 +663,8 @@ namespace PageTypeDefinition
             // Cannot
             else
             {
-                // A null value reaches this branch and throws on value.GetType().
-                LastErrorMessage = string.Format("Data type expected is \'{0}\', but got {1}.", MeterReading.GetType(), value.GetType());
+                // A null value reaches this branch and is reported with an empty type name.
+                LastErrorMessage = string.Format("Data type expected is \'{0}\', but got {1}.", MeterReading.GetType(), value?.GetType());
             }
 
             // Set dirty flag

@@ -270,8 +270,8 @@ namespace PageTypeDefinition
                 // Both limits are copied before the value so the value is clamped against the
                 // original's range, not this page's defaults.
                 UpperLimit = original.UpperLimit;
-                // Throws if the original's Unit is null, since ToCharArray is called on it.
-                Unit = new string(original.Unit.ToCharArray());
+                // A null Unit on the original is copied as null.
+                Unit = null == original.Unit ? null : new string(original.Unit.ToCharArray());
                 // On a read-only page this assignment also resets both limits to the value.
                 Value = original.Value;
             }
@@ -460,7 +460,7 @@ namespace PageTypeDefinition
         /// <param name="other">Other instance for comparation.</param>
         /// <param name="offline">Flag which indicates that the instance isn't connected to a slave. (Loaded from a file)</param>
         /// <returns></returns>
-        public virtual string DebugDiff(Page other, bool offline)
+        public override string DebugDiff(Page other, bool offline)
         {
             // Get base text
             var txt1 = base.DebugDiff(other, offline);
@@ -537,8 +537,8 @@ namespace PageTypeDefinition
             // Cannot
             else
             {
-                // A null value reaches this branch and throws on value.GetType().
-                LastErrorMessage = string.Format("Data type expected is \'{0}\', but got {1}.", Value.GetType(), value.GetType());
+                // A null value reaches this branch and is reported with an empty type name.
+                LastErrorMessage = string.Format("Data type expected is \'{0}\', but got {1}.", Value.GetType(), value?.GetType());
             }
 
             // Set dirty flag

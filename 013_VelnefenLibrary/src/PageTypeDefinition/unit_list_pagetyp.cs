@@ -249,7 +249,7 @@ namespace PageTypeDefinition
             return retVal;
         }
 
-        public virtual string DebugDiff(Page other, bool offline)
+        public override string DebugDiff(Page other, bool offline)
         {
             string st = base.DebugDiff(other, offline);
 
