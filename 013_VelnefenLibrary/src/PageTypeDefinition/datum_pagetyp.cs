@@ -333,7 +333,7 @@ namespace PageTypeDefinition
         /// <param name="other">Other instance for comparation.</param>
         /// <param name="offline">Flag which indicates that the instance isn't connected to a slave. (Loaded from a file)</param>
         /// <returns>The resulting string.</returns>
-        public virtual
+        public override
         string
         DebugDiff
             (Page other, bool offline)
@@ -411,8 +411,8 @@ namespace PageTypeDefinition
             // Cannot
             else
             {
-                // A null value reaches this branch and throws on value.GetType().
-                LastErrorMessage = string.Format("Data type expected is \'{0}\', but got {1}.", Value.GetType(), value.GetType());
+                // A null value reaches this branch and is reported with an empty type name.
+                LastErrorMessage = string.Format("Data type expected is \'{0}\', but got {1}.", Value.GetType(), value?.GetType());
             }
 
             // Set dirty flag
