@@ -308,7 +308,7 @@ namespace PageTypeDefinition
         /// </summary>
         /// <param name="other"></param>
         /// <returns></returns>
-        public virtual string DebugDiff(Page other, bool offline)
+        public override string DebugDiff(Page other, bool offline)
         {
             // Appends only differing fields to the base diff, one line each; equal pages add
             // nothing here.
@@ -376,26 +376,25 @@ namespace PageTypeDefinition
                     arlValues[2] is int)
                 {
                     // Convert and set values: Value, LowerLimit, UpperLimit
-                    Value      = (int)arlValues[0];
-                    // Value is assigned before the new limits, so it is clipped against the old
-                    // limits, not the ones in the same array.
+                    // Value is assigned after the new limits, so it is clipped against the
+                    // limits in the same array.
                     LowerLimit = (int)arlValues[1];
                     UpperLimit = (int)arlValues[2];
+                    Value      = (int)arlValues[0];
                     bResult    = true;
                 }
                 else
                 {
-                    // Reaching this with fewer than three elements throws on arlValues[1] or
-                    // arlValues[2] while building the message.
+                    // Missing or null elements are shown as empty in the message.
                     LastErrorMessage = string.Format("Data type expected are {{'{0}', '{1}', '{2}'}}, but got {{{3}, {4}, {5}}}.",
                                                      Value.GetType(),          LowerLimit.GetType(),   UpperLimit.GetType(),
-                                                     arlValues[0].GetType(),   arlValues[1].GetType(), arlValues[2].GetType());
+                                                     ElementType(arlValues, 0), ElementType(arlValues, 1), ElementType(arlValues, 2));
                 }
             }
             else
             {
-                // A null value throws here when its type is read.
-                LastErrorMessage = string.Format("Data type expected is '{0}', but got {1}.", Value.GetType(), value.GetType());
+                // A null value is shown with an empty type name.
+                LastErrorMessage = string.Format("Data type expected is '{0}', but got {1}.", Value.GetType(), value?.GetType());
             }
 
             // Only ever raises the changed flag; a failed set never clears it.
@@ -427,6 +426,12 @@ namespace PageTypeDefinition
         public static string DataToString(object value)
         {
             return value is int ? $"{value};" : null;
+        }
+
+
+        private static Type ElementType(object[] values, int index)
+        {
+            return index < values.Length ? values[index]?.GetType() : null;
         }
     }
 }
