@@ -141,21 +141,21 @@ namespace PageTypeDefinition
                 // ... otherwise return the layer number
                 return Layer.ToString();
             }
-            // The setter indexes by absolute Value, while the getter indexes by Value -
-            // LowerLimit; they only agree when LowerLimit is 0.
+            // The setter indexes by Value - LowerLimit, matching the getter.
             set
             {
+                int intIndex = Value - LowerLimit;
                 if (LayerList == null)
                 {
                     // Allocated just big enough for the current value; later larger values are
                     // silently ignored by the guard below.
-                    LayerList = new string[Value + 1];
+                    LayerList = new string[intIndex + 1];
                 }
 
-                // A negative Value throws here.
-                if (Value < LayerList.Length)
+                // An index below zero is skipped here.
+                if (0 <= intIndex && intIndex < LayerList.Length)
                 {
-                    LayerList[Value] = value;
+                    LayerList[intIndex] = value;
                 }
             }
         }
@@ -218,13 +218,13 @@ namespace PageTypeDefinition
         /// <param name="original">The page to copy from</param>
         public layer_pagetyp(Page original) : base(original as index_pagetyp)
         {
-            // A layer original with a null LayerList throws here.
+            // A layer original with a null LayerList yields a null LayerList here.
             if (original is layer_pagetyp)
             {
                 var layerPage       = original as layer_pagetyp;
                 SocketRelationship  = layerPage.SocketRelationship;
-                LayerList           = new string[layerPage.LayerList.Length];
-                layerPage.LayerList.CopyTo(LayerList, 0);
+                LayerList           = layerPage.LayerList == null ? null : new string[layerPage.LayerList.Length];
+                layerPage.LayerList?.CopyTo(LayerList, 0);
                 // The copy never keeps the page list of a layer original.
                 PageList            = null;
             }
@@ -273,7 +273,7 @@ namespace PageTypeDefinition
         /// </summary>
         /// <param name="other"></param>
         /// <returns></returns>
-        public virtual string DebugDiff(Page other, bool offline)
+        public override string DebugDiff(Page other, bool offline)
         {
             // Calls the index diff first, which already adds a Type line when other is not an
             // index page.
@@ -293,8 +293,8 @@ namespace PageTypeDefinition
                 // Compares array references, so two lists with equal names still produce a line.
                 if (LayerList != otherPage.LayerList)
                 {
-                    // string.Join throws when either list is null.
-                    strResult += "LayerList".PadLeft(PaddingDebugAttribute) + " : A = [" + string.Join(", ", LayerList) + "] <-> B = [" + string.Join(", ", otherPage.LayerList) + "]\n";
+                    // A null list is shown as empty.
+                    strResult += "LayerList".PadLeft(PaddingDebugAttribute) + " : A = [" + string.Join(", ", LayerList ?? new string[0]) + "] <-> B = [" + string.Join(", ", otherPage.LayerList ?? new string[0]) + "]\n";
                 }
             }
             else
@@ -323,8 +323,9 @@ namespace PageTypeDefinition
             }
             else
             {
-                // Value.GetType() always prints System.Int32; a null value throws.
-                LastErrorMessage = string.Format("Data type expected is '{0}', but got {1}.", Value.GetType(), value.GetType());
+                // Value.GetType() always prints System.Int32; a null value is shown with an empty
+                // type name.
+                LastErrorMessage = string.Format("Data type expected is '{0}', but got {1}.", Value.GetType(), value?.GetType());
             }
 
             HasBeenChanged |= isValueSet;
