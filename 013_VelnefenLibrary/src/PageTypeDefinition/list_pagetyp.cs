@@ -239,8 +239,8 @@ namespace PageTypeDefinition
         [XmlIgnore]
         public string ValueText
         {
-            // A negative Index passes this check and throws on the array access.
-            get => Index < (IdentifierList?.Length ?? 0) ? IdentifierList[Index] : null;
+            // A negative Index gives null.
+            get => Index >= 0 && Index < (IdentifierList?.Length ?? 0) ? IdentifierList[Index] : null;
             private set
             {
                 // Writes into a freshly built array from the getter, so the entry identifier never
@@ -291,9 +291,8 @@ namespace PageTypeDefinition
 
             set
             {
-                // Compares the index against the largest sub-page count, not the entry count; a
-                // negative Index can pass and throw.
-                if ((SubLists != null) && (Index < SubListLength))
+                // Stores only when the index points at an existing entry.
+                if ((SubLists != null) && (Index >= 0) && (Index < SubLists.Count))
                 {
                     SubLists[Index].AdditionalInfo = value;
                 }
@@ -343,7 +342,7 @@ namespace PageTypeDefinition
                 }
 
                 // Set after the entries exist so the range and selectable checks pass.
-                Index = original.Index;
+                Index = original.Index < 0 ? 0 : original.Index;
             }
         }
 
@@ -459,7 +458,7 @@ namespace PageTypeDefinition
         /// </summary>
         /// <param name="other"></param>
         /// <returns></returns>
-        public virtual string DebugDiff(Page other, bool offline)
+        public override string DebugDiff(Page other, bool offline)
         {
             // Only the selected index is compared; the entry names and sub-pages are not.
             string strResult = base.DebugDiff(other, offline);
@@ -515,8 +514,8 @@ namespace PageTypeDefinition
             }
             else
             {
-                // A null value throws here when its type is read.
-                LastErrorMessage = string.Format("Data type expected is '{0}', but got {1}.", Index.GetType(), value.GetType());
+                // A null value is shown with an empty type name.
+                LastErrorMessage = string.Format("Data type expected is '{0}', but got {1}.", Index.GetType(), value?.GetType());
             }
 
             HasBeenChanged |= isValueSet;
