@@ -105,12 +105,12 @@ namespace PageTypeDefinition
 		public nummer_pagetyp(nummer_pagetyp original)
 			: base(original)
 		{
-			// A null original leaves Unit unset; a non-null original with a null Unit throws on
-			// ToCharArray.
+			// A null original leaves Unit unset; a null Unit in the original is copied as
+			// null.
 			if (original != null)
 			{
 				//Load all
-				this.Unit = new string(original.Unit.ToCharArray());
+				this.Unit = original.Unit == null ? null : new string(original.Unit.ToCharArray());
 			}
 		}
 
@@ -179,7 +179,7 @@ namespace PageTypeDefinition
 		/// <param name="other">The page to compare with.</param>
 		/// <param name="offline">Passed on to the base comparison.</param>
 		/// <returns>A readable list of the differences.</returns>
-		public virtual string DebugDiff(Page other, bool offline)
+		public override string DebugDiff(Page other, bool offline)
 		{
 			string res = base.DebugDiff(other, offline);
 			// pad text and add newline if necessary
@@ -193,7 +193,7 @@ namespace PageTypeDefinition
 			{
 				nummer_pagetyp asOther = (nummer_pagetyp)other;
 				// add subclass specific content
-				if (!this.Unit.Trim().Equals(asOther.Unit?.Trim()))
+				if (!string.Equals(this.Unit?.Trim(), asOther.Unit?.Trim()))
 					res += ("Unit").PadLeft(Page.PaddingDebugAttribute) + " : A = '" + (this.Unit) + "' <-> B = '" + (asOther.Unit) + "'\n";
 			}
 			else
