@@ -104,9 +104,9 @@ namespace PageTypeDefinition
         {
             if (null != original)
             {
-                // Copies the characters into a new string; a null Value on the source page throws
-                // here.
-                Value = new string(original.Value.ToCharArray());
+                // Copies the characters into a new string; a null Value on the source page stays
+                // null.
+                Value = (null == original.Value) ? null : new string(original.Value.ToCharArray());
             }
         }
 
@@ -172,7 +172,7 @@ namespace PageTypeDefinition
             return retVal;
         }
 
-        public virtual string DebugDiff(Page other, bool offline)
+        public override string DebugDiff(Page other, bool offline)
         {
             string st = base.DebugDiff(other, offline);
 
@@ -194,7 +194,7 @@ namespace PageTypeDefinition
 
                 // Leading and trailing blanks are ignored when comparing, so "AB " and "AB" count
                 // as equal.
-                if (!this.Value.Trim().Equals(otherPage.Value?.Trim()))
+                if (!string.Equals(this.Value?.Trim(), otherPage.Value?.Trim()))
                 {
                     st += "Value".PadLeft((int)PaddingDebugAttribute) + " : A = '" + Value + "' <-> B = '" + otherPage.Value + "'\n";
                 }
@@ -222,7 +222,7 @@ namespace PageTypeDefinition
             else
             {
                 LastErrorMessage = string.Format("Data type expected is '{0}', but got {1}.",
-                                                        Value.GetType(), value.GetType());
+                                                        ValueType, value?.GetType());
             }
 
             // Only ever raises the change flag; a rejected value never clears an earlier change.
