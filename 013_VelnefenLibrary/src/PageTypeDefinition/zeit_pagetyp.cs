@@ -154,7 +154,7 @@ namespace PageTypeDefinition
                     if(2 <= split.Length)
                     {
                         // Both parts must parse for a value to be set; if either fails, the
-                        // minimum date is stored while the result still counts as success.
+                        // minimum date is stored and the result counts as failure.
                         if (Parse.TryParse(split[0], 00, 00, out int hour) && Parse.TryParse(split[1], 00, 00, out int minute))
                         {
                             if ((0 <= hour) && (0 <= minute))
@@ -168,6 +168,11 @@ namespace PageTypeDefinition
                                 result = false;
                                 LastErrorMessage = $"Invalid format ('{text}')";
                             }
+                        }
+                        else
+                        {
+                            result = false;
+                            LastErrorMessage = $"Invalid format ('{text}')";
                         }
                     }
                     else
@@ -200,7 +205,7 @@ namespace PageTypeDefinition
             return retVal;
         }
 
-        public virtual string DebugDiff(Page other, bool offline)
+        public override string DebugDiff(Page other, bool offline)
         {
             string st = base.DebugDiff(other, offline);
 
@@ -249,7 +254,7 @@ namespace PageTypeDefinition
             else
             {
                 LastErrorMessage = string.Format("Data type expected is '{0}', but got {1}.",
-                                                        Value.GetType(), value.GetType());
+                                                        Value.GetType(), value?.GetType());
             }
 
             HasBeenChanged |= retVal;
