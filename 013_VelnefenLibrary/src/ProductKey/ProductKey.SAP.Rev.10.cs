@@ -427,7 +427,7 @@ namespace ProductKey
         {
             get
             {
-                KeyInfo key = ProductKeySAP20.ModelFunction;
+                KeyInfo key = ModelFunction;
                 return key.Decode(Code);
             }
         }
@@ -441,7 +441,7 @@ namespace ProductKey
             get
             {
                 string retVal = "invalid";
-                KeyInfo key = Value.FirstOrDefault(a => a.Place == Function.Place);
+                KeyInfo key = Value.FirstOrDefault(a => a.Place == ModelFunction.Place);
                 if (key != null)
                 {
                     retVal = key.ArticleText;
