@@ -136,7 +136,7 @@ namespace ProductKey
       {
         // Model and function are decoded together as one two-character token at the Model place,
         // e.g. "1B" gives Standard Flow.
-        KeyInfo model = ProductKeySAP20.ModelFunction;
+        KeyInfo model = ModelFunction;
         Tuple<EnumArticles, string> article = model.Decode(Code);
         return article;
       }

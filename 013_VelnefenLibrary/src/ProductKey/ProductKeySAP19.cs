@@ -201,7 +201,7 @@ namespace ProductKey
         {
             get
             {
-                KeyInfo key = ProductKeySAP20.ModelFunction;
+                KeyInfo key = ModelFunction;
                 Tuple<EnumArticles, string> tuple = key.Decode(Code);
                 return tuple;
             }
