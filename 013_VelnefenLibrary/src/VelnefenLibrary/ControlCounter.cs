@@ -83,7 +83,7 @@ namespace VelnefenLibrary
         /// </summary>
         public override bool HasChanged
         {
-            get => (Value != OriginalValue);
+            get => !float.TryParse(uiCellValue.Text, out float val) || val != OriginalValue;
         }
 
         /// <summary>
@@ -118,8 +118,7 @@ namespace VelnefenLibrary
         /// </summary>
         public float Value
         {
-            // Parses with the current culture; text that is not a number throws, and HasChanged
-            // reads through here.
+            // Parses with the current culture; text that is not a number throws.
             get => float.Parse(uiCellValue.Text);
             set => uiCellValue.Text = value.ToString();
         }
