@@ -315,7 +315,7 @@ namespace VelnefenLibrary.DataTypes
 						{
 							pgaPage = Cell(row, column, ((global::PageTypeDefinition.list_pagetyp)pgaCheckPage).SelectedSubPages);
 						}
-						if(pgaCheckPage.PageList != null &&
+						if(pgaPage == null && pgaCheckPage.PageList != null &&
 							 pgaCheckPage.PageList.Count > 0)
                   {
 							pgaPage = Cell(row,column,pgaCheckPage.PageList);
