@@ -199,7 +199,10 @@ namespace VelnefenLibrary
     /// <returns></returns>
     public bool Initialize(string server, int port, string authenticationToken, RestApiVelnefen restApi)
     {
-      return Initialize(server, port, authenticationToken, "", "");
+      bool rres = Initialize(server, port, authenticationToken, "", "");
+      if (restApi != null)
+        RestApi = restApi;
+      return rres;
     }
 
     /// <summary>
@@ -563,7 +566,7 @@ namespace VelnefenLibrary
 
         string answer = RestClient.GetRequest(Server, Port, path, true, (Dictionary<string, string>)null, context);
 
-        if ( string.IsNullOrEmpty(LastErrorMessage) && LastException == null)
+        if ( string.IsNullOrEmpty(RestClient.LastErrorMessage) && RestClient.LastException == null)
         {
           // This is a plain substring test on the raw answer: serial 12 is reported as existing
           // for an answer that contains "123" or "4120". A null answer counts as not found.
