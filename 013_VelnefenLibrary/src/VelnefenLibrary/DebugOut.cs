@@ -72,7 +72,12 @@ namespace VelnefenLibrary {
 			Debug.WriteLine(unformattedMessage);
 			// Release only if the wait succeeded, otherwise ReleaseMutex would throw for a mutex
 			// not owned.
-			bool mutexResult = WriteToFileMutex.WaitOne();
+			bool mutexResult;
+			try {
+				mutexResult = WriteToFileMutex.WaitOne();
+			} catch(AbandonedMutexException) {
+				mutexResult = true;
+			}
 			try {
 				using(StreamWriter sw = File.AppendText(LogFullName)) {
 					sw.WriteLine(unformattedMessage);
