@@ -408,9 +408,8 @@ namespace VelnefenLibrary
                 case HttpStatusCode.Created:
                     result = answer;
                     Log("\nPOST " + url + "\n" + result, context);
-                    // A success body that isn't a JSON object makes Parse throw; the caller's
-                    // catch then discards the result.
-                    Log(string.Format("Response\n{0}", JObject.Parse(answer)));
+                    // The success body is logged as received, whatever its shape.
+                    Log(string.Format("Response\n{0}", answer));
                     break;
 
                 case HttpStatusCode.BadRequest:
