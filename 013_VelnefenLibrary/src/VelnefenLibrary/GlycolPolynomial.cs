@@ -1529,13 +1529,12 @@ namespace VelnefenLibrary
         } // if
         else // apply Velnefen algorithm ...
         {
-          // With one concentration, the measured freezing point is first compared against its key
-          // of 1.0. The loop below then looks up FreezingTemperature[c] using the real
-          // concentration, which differs from that key.
+          // With one concentration, the measured freezing point is stored under key 1.0 and is
+          // compared against the single stored coefficient.
           if(1 == this.Values.Concentrations.Keys.Count)
           {
             var kv = this.Values.FreezingTemperature.First();
-            kv.Value.SetPolynomialValue(kv.Key, DeviationInfo.To.Input);
+            kv.Value.SetPolynomialValue(this.Coefficients.FreezingPoint[0], DeviationInfo.To.Input);
           }
           // create variable vectors say C [i], T [i]
           int index = 0; // Freezing Point index
@@ -1546,16 +1545,17 @@ namespace VelnefenLibrary
               double value; 
               // calculate polynome ...
               variables      = CalculateVariableVector(c, 0, this.Specification.DegreeFreezingPoint, 0);
-              freezingPoint  = variables * this.Coefficients.FreezingPoint;
+              freezingPoint  = (1 == this.Coefficients.FreezingPoint.Count) ? this.Coefficients.FreezingPoint[0] : variables * this.Coefficients.FreezingPoint;
+              double key     = (1 == this.Values.FreezingTemperature.Count) ? this.Values.FreezingTemperature.Keys.First() : c;
               // update data
-              this.Values.FreezingTemperature[c].SetPolynomialValue(freezingPoint, DeviationInfo.To.Input);
-              var i = this.Values.FreezingTemperature[c];
+              this.Values.FreezingTemperature[key].SetPolynomialValue(freezingPoint, DeviationInfo.To.Input);
+              var i = this.Values.FreezingTemperature[key];
               string M = $"{i.Measured.Input:F4}".PadLeft(10);
               string C = $"{i.Calculated:F4}".PadLeft(10);
               string A = $"{i.Deviation.Absolute:F8}".PadLeft(12);
               string P = $"{i.Deviation.Percent:F8}".PadLeft(12);
               System.Diagnostics.Debug.WriteLine($"Freezing Point({c}%): measured={M}, calculated={C} => Deviation: {A} (absolute), {P} % (relative)");
-              value = this.Values.FreezingTemperature[c].Deviation.Percent;
+              value = this.Values.FreezingTemperature[key].Deviation.Percent;
               if (absoluteExtrema)
               {
                 if (System.Math.Abs(value) < System.Math.Abs(this.Values.MinDeviationFreezingPoint)) { this.Values.MinDeviationFreezingPoint = value; minDeviationFreezingIndex = index; }
