@@ -430,7 +430,7 @@ namespace VelnefenLibrary
 							// The value is split as "<number> <unit>". Only the first two
 							// space-separated parts are read, so in "12.5 k Wh" the unit becomes
 							// "k".
-							string[] u = x.Split(' ');
+							string[] u = x.Trim().Split(' ');
 							// The invariant culture is used so that "12.5" is read the same on
 							// every machine locale. NumberStyles.Float also allows an exponent,
 							// for example "1e-3".
