@@ -151,11 +151,12 @@ namespace VelnefenLibrary.Recording
             // error message.
             if (0x00 != Command && null != Data)
             {
-                // The write goes through the low-level path with Column and Row, which are always
-                // -1 here; the Command byte itself is not passed.
-                bool status = Executor.LL_Write(ref VelnefenSTLibrary.VelnefenST3Production,
-                                                Column, Row, Data,
-                                                Description());
+                // The request sent is the Command byte followed directly by the data bytes.
+                byte[] Req = new byte[1 + Data.Length];
+                Req[0] = Command; Data.CopyTo(Req, 1);
+                bool status = Executor.HLFunction(ref VelnefenSTLibrary.VelnefenST3Production,
+                                                  Req,
+                                                  Description());
                 if (status)
                 {
                     DebugOut.Show("Executed '" + description + "' successfully.", DebugOut.EnumType.DebugInfo, DebugOut.EnumSubject.Device);
@@ -590,11 +591,19 @@ namespace VelnefenLibrary.Recording
                     }
                 }
 
-                // Children run even when the layer switch failed, and their results do not change
-                // the return value.
-                foreach (var item in Actions)
+                // Children run only after a successful layer switch; the first failing child stops
+                // the run and makes the step fail.
+                if (bResult)
                 {
-                    item.Action.Execute(description);
+                    foreach (var item in Actions)
+                    {
+                        if (!item.Action.Execute(description))
+                        {
+                            bResult = false;
+                            LastErrorMessage = $"Failed to execute step {item.Action.Index} in layer {Layer}.";
+                            break;
+                        }
+                    }
                 }
             }
             return bResult;
