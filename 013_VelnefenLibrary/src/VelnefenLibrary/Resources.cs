@@ -53,11 +53,11 @@ namespace VelnefenLibrary
 
         public List<CultureInfo> getSupportedLanguages()
         {
-            string AssemblyName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
-            string NameSpace = MethodBase.GetCurrentMethod().DeclaringType.Namespace;
-            // Unlike Text, the base name here uses this class's namespace and the executing
-            // assembly.
-            ResourceManager resMngr = new ResourceManager(AssemblyName + "." + NameSpace, Assembly.GetExecutingAssembly());
+            string AssemblyName = Assembly.GetAssembly(typeof(Combination)).GetName().Name;
+            string NameSpace = "Text";
+            // As in Text, the base name is the assembly name plus ".Text", in the assembly that
+            // defines Combination.
+            ResourceManager resMngr = new ResourceManager(AssemblyName + "." + NameSpace, Assembly.GetAssembly(typeof(Combination)));
             CultureInfo[] all = CultureInfo.GetCultures(CultureTypes.NeutralCultures);
 
             List<CultureInfo> supportedLanguages = new List<CultureInfo>();
