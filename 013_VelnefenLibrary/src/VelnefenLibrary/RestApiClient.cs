@@ -293,16 +293,16 @@ namespace VelnefenLibrary
                     arguments = $"{arguments}, withAuthentication = {((withAuthentication) ? "yes" : "no")}";
                     arguments = $"{arguments}, IgnoreCode429 = {((IgnoreCode429) ? "yes" : "no")}";
                     location = $"{Class.Location(MethodInfo.GetCurrentMethod(), arguments)}" ?? "";
-                    // The body is encoded as ASCII, and ContentLength below must equal this byte
+                    // The body is encoded as UTF-8, and ContentLength below must equal this byte
                     // count.
-                    buffer = Encoding.ASCII.GetBytes(content);
+                    buffer = Encoding.UTF8.GetBytes(content);
 
                     // The base address already ends with "/", so a leading slash is removed to
                     // avoid "//" in the request URL. The URL is known to be non-empty here because
                     // CheckParameter rejected empty URLs.
                     if ('/' == url[0])
                     {
-                        url = url.Replace("//", "/").Substring(1, url.Length - 1);
+                        url = url.Replace("//", "/").Substring(1);
                     }
 
                     if (DontLogBigContent)
@@ -432,7 +432,7 @@ namespace VelnefenLibrary
                     {
                         if ('/' == url[0])
                         {
-                            url = url.Replace("//", "/").Substring(1, url.Length - 1);
+                            url = url.Replace("//", "/").Substring(1);
                         }
 
                         if (DontLogBigContent)
@@ -584,7 +584,7 @@ namespace VelnefenLibrary
 
                         if ('/' == url[0])
                         {
-                            url = url.Replace("//", "/").Substring(1, url.Length - 1);
+                            url = url.Replace("//", "/").Substring(1);
                         }
 
                         string requestUrl = baseUrl + url;
@@ -681,7 +681,7 @@ namespace VelnefenLibrary
                 RequestResponse = "";
                 NewHttpClientIfServerChanged(server);
 
-                if (CheckParameter(server, url, true, "GET Request"))
+                if (CheckParameter(server, url, withAuthentication, "GET Request"))
                 {
                     if (GetBaseAddress(server, port, withAuthentication, out string baseUrl))
                     {
@@ -696,7 +696,7 @@ namespace VelnefenLibrary
 
                         if ('/' == url[0])
                         {
-                            url = url.Replace("//", "/").Substring(1, url.Length - 1);
+                            url = url.Replace("//", "/").Substring(1);
                         }
 
                         requestURL = baseUrl + url;
@@ -943,10 +943,20 @@ namespace VelnefenLibrary
                 }
                 else
                 {
-                    // After the first call the base address is not changed. A different base URL
-                    // is only checked in debug builds. A server switch is handled by
+                    // A client's base address cannot be changed after its first request, so a
+                    // different base URL gets a new client with the Accept header and stored token
+                    // applied again. A server switch is handled by
                     // NewHttpClientIfServerChanged creating a new client.
-                    Debug.Assert(s_WebClient.BaseAddress.Equals(new Uri(baseUrl)));
+                    if (!s_WebClient.BaseAddress.Equals(new Uri(baseUrl)))
+                    {
+                        s_WebClient = new HttpClient();
+                        s_WebClient.BaseAddress = new Uri(baseUrl);
+                        s_WebClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                        if (null != AuthenticationToken)
+                        {
+                            SetAuthenticationToken(AuthenticationToken.Name, AuthenticationToken.Value);
+                        }
+                    }
                     status = true;
                 }
             }
