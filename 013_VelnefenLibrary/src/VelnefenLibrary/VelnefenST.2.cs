@@ -56,7 +56,7 @@ namespace VelnefenLibrary
         /// <summary>
         /// Always returns the default value, so no cell positions are known for this generation.
         /// </summary>
-        virtual public CellInfo GetCellInfo(EnumCellInfo id)
+        override public CellInfo GetCellInfo(EnumCellInfo id)
         {
             var info = default(CellInfo);
             return info;
