@@ -51,10 +51,9 @@ public static class BitmapHelper
             fltResolution);
         using (Graphics g = Graphics.FromImage(bmpReturnValue))
         {
-            // DrawImage at a Point scales by the resolution ratio. If the original's dpi differs
-            // from fltResolution, the drawn image is not pixel for pixel and can be cropped or
-            // leave white margins.
-            g.DrawImage(bmpOriginal, new Point(0, 0));
+            // Drawing into a rectangle of the original pixel size keeps the copy pixel for pixel,
+            // whatever the original's dpi.
+            g.DrawImage(bmpOriginal, new Rectangle(0, 0, bmpOriginal.Width, bmpOriginal.Height));
         }
         return bmpReturnValue;
     }
@@ -188,11 +187,12 @@ public static class BitmapHelper
                 // bytes per pixel.
                 intByteOffset = (intY) * bmd.Stride + (intX) * intBytesPerPixel;
 
-                // Reads bytes in B, G, R order at offsets 0, 1 and 2. For 16, 48 and 64 bit
+                // Reads bytes in B, G, R order at offsets 0, 1 and 2; 16 bit formats have only
+                // offsets 0 and 1, so offset 1 also stands in for R. For 16, 48 and 64 bit
                 // formats these bytes are not 8-bit color channels, so the brightness is only
                 // approximate.
                 clrColor = Color.FromArgb(
-                    Marshal.ReadByte(bmd.Scan0, intByteOffset + 2),
+                    Marshal.ReadByte(bmd.Scan0, intByteOffset + Math.Min(2, intBytesPerPixel - 1)),
                     Marshal.ReadByte(bmd.Scan0, intByteOffset + 1),
                     Marshal.ReadByte(bmd.Scan0, intByteOffset));
                 // The new 1bpp bitmap starts with every bit zero, so only bright pixels need
