@@ -2870,7 +2870,7 @@ namespace BRIBEVIO.Helper
                         int ordinalDegDTs = reader.GetOrdinal(cDegreeDensityTColumnName);
                         int ordinalDegECs = reader.GetOrdinal(cDegreeEnthalpyCColumnName);
                         int ordinalDegETs = reader.GetOrdinal(cDegreeEnthalpyTName);
-                        int ordinalDegFCs = reader.GetOrdinal(cDegreeEnthalpyCColumnName);
+                        int ordinalDegFCs = reader.GetOrdinal(cDegreeFreezingCColumnName);
                         int ordinalCreated = reader.GetOrdinal(cCreatedColumnName);
                         int ordinalAauthor = reader.GetOrdinal(cAuthorColumnName);
 
