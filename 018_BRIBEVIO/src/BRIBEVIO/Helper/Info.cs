@@ -369,7 +369,7 @@ namespace BRIBEVIO.Helper
             // check for available cast;
             else if ((item != null) && !(item is DBNull))
             {
-                text = (String.IsNullOrEmpty(format)) ? Info.Value<T>(item).ToString() : (String.Format(format, Info.Value<T>(item)));
+                text = (String.IsNullOrEmpty(format)) ? Convert.ToString(Info.Value<T>(item)) : (String.Format(format, Info.Value<T>(item)));
             }
 
             // return the converted value
