@@ -57,8 +57,8 @@ namespace BRIBEVIO.Helper
                     reader.ReadStartElement("value");
                     TValue value = (TValue)valueSerializer.Deserialize(reader);
                     reader.ReadEndElement();
-                    // Add throws on a duplicate key; the catch below then swallows it and leaves a
-                    // partly filled dictionary with the reader mid-element.
+                    // Add throws on a duplicate key; the catch below logs it and passes it on to
+                    // the caller.
                     Add(key, value);
                     reader.ReadEndElement();
                     // Skips whitespace so the loop sees the next item or the closing element.
@@ -71,6 +71,7 @@ namespace BRIBEVIO.Helper
             catch (Exception exception)
             {
                 Debug.WriteLine(exception.ToString());
+                throw;
             }
         }
 
@@ -103,6 +104,7 @@ namespace BRIBEVIO.Helper
             catch (Exception exception)
             {
                 Debug.WriteLine(exception.ToString());
+                throw;
             }
         }
     }
