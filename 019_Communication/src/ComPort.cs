@@ -123,7 +123,7 @@ namespace Communication
             try
             {
                 modes = new List<EnumBaudrates>();
-                using(SerialPort sp = new SerialPort())
+                using(SerialPort sp = new SerialPort($"COM{nr}"))
                 {
                     sp.Open();
                     if(sp.IsOpen)
@@ -438,6 +438,7 @@ namespace Communication
                         if(null == ReceivingThread && 1 > ReceiveBuffer.Count)
                         {
                             MessageAdd("ReceivingThread is NULL -> has not been started yet", System.Reflection.MethodBase.GetCurrentMethod());
+                            break;
                         }
                         else if(eventSet)
                         {
@@ -566,16 +567,18 @@ namespace Communication
                                 {
                                     string error = "ReceiveBuffer is " + (null == ReceiveBuffer ? "NULL" : "empty, but signal has been set");
                                     ErrorsAdd(error, method);
+                                    isBusy = !ConcurrencyGuard.ReleaseMutex(true);
                                 }
                             }
                         }
                         else
                         {
                             // No active reader during a timeout means no data has arrived yet, so
-                            // the loop keeps waiting.
-                            if((null == ReceivingThread) || !Receiving)
+                            // the loop stops waiting.
+                            if(null == ReceivingThread)
                             {
                                 MessageAdd("ReceivingThread is NULL -> has not been started yet", method);
+                                break;
                             }
                             else if(null == IsValidBinary)
                             {
@@ -662,6 +665,7 @@ namespace Communication
                         Serial = new SerialPort($"COM{Number}", baud);
                         Serial.DataReceived += new SerialDataReceivedEventHandler(On_DataReceived);
                     }
+                    Serial.BaudRate = baud;
                     Serial.DataBits = dataBits;
                     Serial.StopBits = stopBits;
                     Serial.Parity = parity;
@@ -963,11 +967,14 @@ namespace Communication
             if(cleanBuffer)
                 ActiveRequestId = Peripheral.INVALID_REQUEST_ID;
             // ReceivingThread is cleared before SignalResponse is set. A requester woken by the
-            // signal then already sees that no reader is active. The signal is set on every exit
-            // path, errors included, so a waiting Request is never left blocked until its timeout
-            // just because the handler failed.
-            ReceivingThread = null;
-            SignalResponse?.Set();
+            // signal then already sees that no reader is active. The handler holding the reader
+            // claim sets the signal on every exit path, errors included, so a waiting Request is
+            // never left blocked until its timeout just because the handler failed.
+            if(current == ReceivingThread)
+            {
+                ReceivingThread = null;
+                SignalResponse?.Set();
+            }
             MessageAdd(handling + " Finished reading incoming data", method, request);
         }
         /// <summary>
