@@ -231,6 +231,7 @@ namespace Communication
 				{
 					peripheral.Occupied = occupy;
 					result = true;
+					AccessPeripherals.ReleaseMutex(true);
 				}
 			}
 			else
@@ -697,7 +698,7 @@ namespace Communication
 										// is claimed for incoming data.
 										ActiveRequestId = INVALID_REQUEST_ID;
 
-										valid = Request(asText.Output, asText.Topic);
+										valid &= Request(asText.Output, asText.Topic);
 									}
 	
 									request.Executed = true;
@@ -737,7 +738,7 @@ namespace Communication
 									{
 										ActiveRequestId = INVALID_REQUEST_ID;
 
-										valid = Request(asBinary.Output, asBinary.Topic);
+										valid &= Request(asBinary.Output, asBinary.Topic);
 									}
 
 									request.Executed = true;
