@@ -116,6 +116,8 @@ namespace Communication
             /// <returns></returns>
             public AddressMode Init(AddressMode mode, int adr)
             {
+                if (AddressMode.Primary == mode)
+                    return Init(mode, (byte)adr);
                 Type = AddressMode.Secondary;
                 m_SecondaryAdr = adr;
                 return Type;
@@ -194,10 +196,10 @@ namespace Communication
             try
             {
                 m_RacDCOM = null;
+                m_CI_BYTE = "51";
                 // Every non-digit is stripped, so "COM12" gives 12. A string with no digits makes
                 // Parse throw, and the catch then leaves the port at 0 rather than the default of
-                // 1. The type argument is not used, and the CI byte stays null in this
-                // constructor.
+                // 1. The type argument is not used.
                 m_COMPort = uint.Parse(string.Join(null, Regex.Split(port, "[^\\d]")));
                 m_COMSpeed = speed;
             }
@@ -538,15 +540,15 @@ namespace Communication
             {
                 int shift = 0;
                 int mask = 0xff;
-                // The loop emits one low-order byte first per step from INT1 up to the given type,
-                // so INT2 gives two bytes and INT4 four. The enum has INT6 and INT8 right after
-                // INT4, so INT6 yields five bytes and INT8 six. UnitPrecision always yields a
-                // single byte, because the condition then holds only on the first pass.
-                for (DataType i = DataType.INT1; (i <= type && DataType.UnitPrecision != type) || DataType.INT1 == i; ++i)
+                // The loop emits one low-order byte first per step, as many as the type holds,
+                // so INT2 gives two bytes, INT4 four, INT6 six and INT8 eight. UnitPrecision
+                // always yields a single byte.
+                int count = (DataType.UnitPrecision == type) ? 1 : (DataType.INT6 == type) ? 6 : (DataType.INT8 == type) ? 8 : (type - DataType.INT1 + 1);
+                for (int i = 0; i < count; ++i)
                 {
-                    // Once the shift reaches 24, the mask moves into the sign bit, so a negative
-                    // value fills that byte with sign bits.
-                    hex += string.Format("{0:x02}", (value & mask) >> shift);
+                    // The value is widened to long so each step gives exactly one byte, with sign
+                    // bytes above the fourth for a negative value.
+                    hex += string.Format("{0:x02}", ((long)value >> shift) & 0xff);
                     mask <<= 8;
                     shift += 8;
                 }
@@ -554,10 +556,10 @@ namespace Communication
             else if ((DataType.BCD2 <= type) && (type <= DataType.BCD8))
             {
                 int rest = 0;
-                // The loop ignores the requested width and always emits four BCD bytes, eight
-                // digits, with the lowest two digits first. Example: 12345678 gives "78563412".
-                // Digits above eight are dropped.
-                for (DataType i = DataType.BCD2; i <= DataType.BCD8; ++i)
+                // The loop emits one BCD byte, two digits, per step up to the requested width,
+                // with the lowest two digits first. Example: 12345678 as BCD8 gives "78563412".
+                // Digits above the width are dropped.
+                for (DataType i = DataType.BCD2; i <= type; ++i)
                 {
                     // Each step peels two decimal digits into one byte, tens digit in the high
                     // nibble, so the output pairs read as the decimal digits.
@@ -866,13 +868,15 @@ namespace Communication
                     MessageBox.Show(state, "AmbusWin II - COM Port");
 
                 // A reply is awaited even when the port was not open and nothing was sent. In that
-                // case the modal box and debugger break report it as a failed telegram.
+                // case the modal box, and a debugger break when one is attached, report it as a
+                // failed telegram.
                 if (ReceiveTest())
                     rv = (2 < m_RacDCOM.APPRetrieveRawDataHex.Length);
                 else
                 {
                     MessageBox.Show(string.Format("{0}\n  Telegram Count = {1}\n{2}", debugRacDCOMInfo, MBus.s_SENT_COUNT, LastError), "AmbusWin II - Telegram not commited - Execution failed!");
-                    System.Diagnostics.Debugger.Break();
+                    if (System.Diagnostics.Debugger.IsAttached)
+                        System.Diagnostics.Debugger.Break();
                 }
 
             }
@@ -953,7 +957,9 @@ namespace Communication
 
         public bool EndConversation(Connection link)
         {
-            return EndConversation(link.SecondaryAddress);
+            bool rv = EndConversation(link.SecondaryAddress);
+            link.ConversationStarted = false;
+            return rv;
         }
         public bool EndConversation(int adr)
         {
@@ -1133,8 +1139,13 @@ namespace Communication
                     case 4: dataLen = 4; break; // 32 bit Integer
                     case 5: dataLen = 4; break; // 32 bit REAL
                     case 6: dataLen = 6; break; // 48 bit Integer
+                    case 7: dataLen = 8; break; // 64 bit Integer
+                    case 9: dataLen = 1; break; // 2 digit BCD
+                    case 10: dataLen = 2; break; // 4 digit BCD
+                    case 11: dataLen = 3; break; // 6 digit BCD
                     // Code 12 is 8-digit BCD in four bytes.
                     case 12: dataLen = 4; break; // 4 digit BCD
+                    case 14: dataLen = 6; break; // 12 digit BCD
                 }
                 // If we have a datalength extract the value...
                 if (0 < dataLen)
@@ -1297,8 +1308,8 @@ namespace Communication
             if (null == m_RacDCOM)
                 return "";
             // Only the first two hex digits of the generation number are returned. A value below
-            // 0x10 gives a single digit, which makes Substring throw.
-            return m_RacDCOM.APPGenerationNo.ToString("X").Substring(0, 2);
+            // 0x10 is padded with a leading zero.
+            return m_RacDCOM.APPGenerationNo.ToString("X2").Substring(0, 2);
         }
 
         public int GetMedium()
