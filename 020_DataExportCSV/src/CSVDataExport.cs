@@ -253,12 +253,12 @@ namespace DataExportCSV
       string strBuffer = "";
       string strSeperator = _depConfigurator.Separator;
       // Starts at index 2 so that the header row at 0 and the group break added by writeHeader at
-      // 1 are skipped. Rows are gathered in strBuffer and written only when a null group marker
-      // arrives.
+      // 1 are skipped. Rows are gathered in strBuffer and written when a null group marker
+      // arrives or, for the last group, after the final row.
       for (i = 2; i < _arlCollectedData.Count; i++)
       {
-        // Rows with exactly two cells are dropped, as are rows still in the buffer after the last
-        // null marker, which are never written.
+        // Rows with exactly two cells are dropped. Rows still in the buffer after the last null
+        // marker are written after the loop.
         if (_arlCollectedData[i] != null)
         {
           if (_arlCollectedData[i].Length > 2)
@@ -287,6 +287,11 @@ namespace DataExportCSV
           stwStreamWriter.Write(Environment.NewLine);
           strBuffer = "";
         }
+      }
+      if (strBuffer != "")
+      {
+        stwStreamWriter.Write(strBuffer);
+        stwStreamWriter.Write(Environment.NewLine);
       }
 
       stwStreamWriter.Flush();
