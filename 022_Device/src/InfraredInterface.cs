@@ -115,10 +115,9 @@ namespace Device
                             // Suche alle Zähler, die auf dieser Adresse reagieren
                             for (; searchAddress <= intUpperValue && !bgwWorker.CancellationPending; searchAddress++)
                             {
-                                // Each address gets a budget of 50 ms, so the loop below runs
-                                // exactly once: it sleeps 100 ms, drops the budget to -50 and
-                                // polls once. A budget of n ms allows ceil(n / 100) polls.
-                                intTimeout = 50;
+                                // Each address gets a budget of 1000 ms plus the timeout offset.
+                                // A budget of n ms allows ceil(n / 100) polls.
+                                intTimeout = 1000 + intTimeoutOffset;
                                 // Starts at a non-zero value so the wait loop is entered. A stale
                                 // 0 from the previous address would skip the poll and report old
                                 // data.
