@@ -59,7 +59,8 @@ namespace Device {
 
         private void ClosePort(MBUSRACXCTRLLib.MBusRacX mbsMBus)
         {
-            mbsMBus.COMClose(); 
+            if (mbsMBus != null)
+                mbsMBus.COMClose(); 
         }
 
         private DeviceData GetDeviceInfo(MBUSRACXCTRLLib.MBusRacX racX, bool secondarySearch)
@@ -219,9 +220,8 @@ namespace Device {
             int sleepOffset = 100;
 
             MBUSRACXCTRLLib.MBusRacX racX = InitialisePort(port, baudrate, timeoutOffset, useFIFO);
-            // InitialisePort returns null on failure, so this line throws rather than reporting a
-            // failed open.
-            if (racX.APPIsComOpen == 0)
+            // InitialisePort returns null on failure, which is treated like a failed open.
+            if (racX != null && racX.APPIsComOpen == 0)
             {
                 rtnValue = true;
                 bool nextAddress = true;
@@ -277,7 +277,7 @@ namespace Device {
         {
             bool rtnValue = false;
             MBUSRACXCTRLLib.MBusRacX mbsusbRacX = InitialisePort(port, baudrate, timeoutOffset, useFIFO);
-            if (mbsusbRacX.APPIsComOpen == 0)
+            if (mbsusbRacX != null && mbsusbRacX.APPIsComOpen == 0)
             {
                 rtnValue = true;
                 // "04 6D" is a date-and-time record; the indexer on the control turns the
@@ -296,7 +296,7 @@ namespace Device {
             bool rtnValue = false;
             MBUSRACXCTRLLib.MBusRacX mbsusbRacX = InitialisePort(port, baudrate, timeoutOffset, useFIFO);
 
-            if (mbsusbRacX.APPIsComOpen == 0)
+            if (mbsusbRacX != null && mbsusbRacX.APPIsComOpen == 0)
             {
                 rtnValue = true;
                 string setBillingDateMessage = "51";
@@ -324,7 +324,7 @@ namespace Device {
         {
             bool rtnValue = false;
             MBUSRACXCTRLLib.MBusRacX mbsusbRacX = InitialisePort(port, baudrate, timeoutOffset, useFIFO);
-            if (mbsusbRacX.APPIsComOpen == 0)
+            if (mbsusbRacX != null && mbsusbRacX.APPIsComOpen == 0)
             {
                 rtnValue = true;
                 string setBaudrateMessage = "";
@@ -353,8 +353,9 @@ namespace Device {
         {
             bool rtnValue = false;
             MBUSRACXCTRLLib.MBusRacX mbsusbRacX = InitialisePort(port, baudrate, timeoutOffset, useFIFO);
-            mbsusbRacX.OPTFCBFCVoffat255 = 0;
-            if (mbsusbRacX.APPIsComOpen == 0)
+            if (mbsusbRacX != null)
+                mbsusbRacX.OPTFCBFCVoffat255 = 0;
+            if (mbsusbRacX != null && mbsusbRacX.APPIsComOpen == 0)
             {
                 // "50" is sent as the application reset command.
                 mbsusbRacX.APPSNDUDHex(primaryAddress, "50");
