@@ -50,10 +50,7 @@ namespace DeviceDriver
                 int i = 0;
                 do
                 {
-                    if (this.VersionBytes[i].Equals(pli.VersionBytes[i]))
-                    {
-                        equals = true;
-                    }
+                    equals = this.VersionBytes[i].Equals(pli.VersionBytes[i]);
                     i++;
                 }
                 while (i < this.VersionBytes.Length && equals != false);
