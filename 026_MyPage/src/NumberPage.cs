@@ -125,8 +125,9 @@ namespace MyPage
         //Metode som opdaterer eksternt til databasen, samt alle klienter
         public void writeData(string strData)
         {
-            // Order matters: non-digits are stripped first so the range check sees only digits,
-            // e.g. "-12a" becomes "12", which then clamps to the limits.
+            // Order matters: non-digits other than a leading minus sign are stripped first so the
+            // range check sees only a signed number, e.g. "-12a" becomes "-12", which then clamps
+            // to the limits.
             string strCleanData = checkIfNumberIsInRange(checkIfStringIsNumber(strData));
 
             // The local value is set before the write so getMBusData sends the cleaned number.
@@ -142,9 +143,9 @@ namespace MyPage
 
             for (int i = 0; i < strCleanString.Length; i++)
             {
-                // Every non-digit, including a minus sign or decimal point, is dropped, so a
-                // negative value can never be entered here.
-                if (!Char.IsNumber(strCleanString[i]))
+                // Every non-digit, including a decimal point, is dropped; a minus sign is kept
+                // only as the first character so a negative value can be entered here.
+                if (!Char.IsNumber(strCleanString[i]) && !(i == 0 && strCleanString[i] == '-'))
                 {
                     strCleanString = strCleanString.Remove(i, 1);
                     // Stepping back keeps the index on the character that shifted into the removed
@@ -162,7 +163,7 @@ namespace MyPage
             string strChangedNumber = strNumber;
 
             // An input with no digits left is treated as zero before clamping.
-            if (strChangedNumber.Length == 0)
+            if (strChangedNumber.Length == 0 || strChangedNumber == "-")
             {
                 strChangedNumber = "0";
             }
@@ -170,8 +171,7 @@ namespace MyPage
             // unclamped.
             if (this.Loclevel != 0)
             {
-                // A digit string too long for Int32 throws here, is swallowed, and is returned
-                // unclamped, so the later Parse in writeData throws instead.
+                // A number too long for Int32 throws here and is clamped to the limit on its side.
                 try
                 {
                     if (Int32.Parse(strChangedNumber) < _intLowerValue)
@@ -181,6 +181,7 @@ namespace MyPage
                 }
                 catch (Exception)
                 {
+                    strChangedNumber = strChangedNumber.StartsWith("-") ? _intLowerValue.ToString() : _intUpperValue.ToString();
                 }
             }
 
