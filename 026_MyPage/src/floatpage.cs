@@ -270,11 +270,11 @@ namespace MyPage
                 try
                 {
                     // Each limit is sent back exactly as received from the meter, not reformatted.
-                    if (float.Parse(strResult) < float.Parse(_strLowerValue))
+                    if (float.Parse(strResult, System.Globalization.CultureInfo.InvariantCulture) < float.Parse(_strLowerValue, System.Globalization.CultureInfo.InvariantCulture))
                     {
                         strResult = _strLowerValue;
                     }
-                    if (float.Parse(strResult) > float.Parse(_strUpperValue))
+                    if (float.Parse(strResult, System.Globalization.CultureInfo.InvariantCulture) > float.Parse(_strUpperValue, System.Globalization.CultureInfo.InvariantCulture))
                     {
                         strResult = _strUpperValue;
                     }
