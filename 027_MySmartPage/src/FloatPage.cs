@@ -139,13 +139,13 @@ namespace MySmartPage
             {
                 try
                 {
-                    // float.Parse uses the current culture; where ',' is the decimal mark, parsing
-                    // fails and the exception below leaves the value unclamped.
-                    if (float.Parse(strCheck) < float.Parse(this.strLowerValue))
+                    // float.Parse uses the invariant culture, matching the '.' decimal mark of
+                    // the record; unparsable text is caught below and leaves the value unclamped.
+                    if (float.Parse(strCheck, System.Globalization.CultureInfo.InvariantCulture) < float.Parse(this.strLowerValue, System.Globalization.CultureInfo.InvariantCulture))
                     {
                         strCheck = strLowerValue;
                     }
-                    if (float.Parse(strCheck) > float.Parse(this.strUpperValue))
+                    if (float.Parse(strCheck, System.Globalization.CultureInfo.InvariantCulture) > float.Parse(this.strUpperValue, System.Globalization.CultureInfo.InvariantCulture))
                     {
                         strCheck = strUpperValue;
                     }
