@@ -181,6 +181,14 @@ namespace MySmartPage
                 {
                     ipgRetValue = (ctlControl as NumberPageControl).PageData;
                 }
+                else if (tpyType == typeof(ExtendetListPageControl))
+                {
+                    ipgRetValue = (ctlControl as ExtendetListPageControl).PageData;
+                }
+                else if (tpyType == typeof(TimePageControl))
+                {
+                    ipgRetValue = (ctlControl as TimePageControl).PageData;
+                }
                 else
                 {
                     ipgRetValue = (ctlControl as NoPageControl).PageData;
