@@ -155,8 +155,8 @@ namespace MyPage
             // The value is cleaned and clamped before being stored, and it is stored before
             // getMBusData, which reads _intValue.
             string strResult = checkIfNumberIsInRange(checkIfStringIsNumber(strData));
-            // A digit string too long for int passes the range check unchanged, because the parse
-            // error is caught there, and then makes this int.Parse throw.
+            // When Loclevel is not 0, the range check clamps a digit string too long for int to the
+            // upper limit.
             _intValue = int.Parse(strResult);
             executeWritePage(ControlByte, Matrix, Channel, ReadRow, ReadColumn, WriteRow, WriteColumn, getMBusData());
         }
@@ -216,7 +216,9 @@ namespace MyPage
                     }
                 }
                 catch (Exception)
-                { }
+                {
+                    strResult = _intUpperValue.ToString();
+                }
             }
 
             return strResult;

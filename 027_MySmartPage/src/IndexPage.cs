@@ -89,8 +89,7 @@ namespace MySmartPage
         }
         /// <summary>
         /// Empty input becomes "0". Clamping happens only when the lock level is not zero. Input
-        /// too long for int makes int.Parse throw; the catch swallows it, and the caller's own
-        /// int.Parse then throws.
+        /// too long for int makes int.Parse throw; the catch clamps it to the upper limit.
         /// </summary>
         private string checkIfNumberIsInRange(string strNumber)
         {
@@ -115,7 +114,7 @@ namespace MySmartPage
                 }
                 catch (Exception)
                 {
-
+                    strCheck = this.intUpperValue.ToString();
                 }
             }
             return strCheck;
