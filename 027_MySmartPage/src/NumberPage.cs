@@ -62,8 +62,8 @@ namespace MySmartPage
         }
 
         /// <summary>
-        /// The parse after the range check throws on digit strings too long for int, because the
-        /// range check swallows that error.
+        /// The range check turns numbers too long for int into int.MaxValue (int.MinValue if
+        /// negative) before the parse.
         /// </summary>
         public string checkDataCorectness(string strData)
         {
@@ -74,14 +74,14 @@ namespace MySmartPage
             return strChecked;
         }
         /// <summary>
-        /// Strips every non-digit, including '-', so "-5 kg" becomes "5".
+        /// Strips every non-digit except a leading '-', so "-5 kg" becomes "-5".
         /// </summary>
         private string checkIfStringIsNumber(string strUncleanTextBox)
         {
             string strClean = strUncleanTextBox;
             for (int i = 0; i < strClean.Length; i++)
             {
-                if ((strClean[i] < '0') || strClean[i] > '9')
+                if (((strClean[i] < '0') || strClean[i] > '9') && !(i == 0 && strClean[i] == '-'))
                 {
                     strClean = strClean.Remove(i, 1);
                     i--;
@@ -96,9 +96,14 @@ namespace MySmartPage
         private string checkIfNumberIsInRange(string strNumber)
         {
             string strCheck = strNumber;
-            if (strCheck.Length == 0)
+            if (strCheck.Length == 0 || strCheck == "-")
             {
                 strCheck = "0";
+            }
+            int intParsed;
+            if (!int.TryParse(strCheck, out intParsed))
+            {
+                strCheck = strCheck.StartsWith("-") ? int.MinValue.ToString() : int.MaxValue.ToString();
             }
             if (this.m_Locklevel != 0)
             {
