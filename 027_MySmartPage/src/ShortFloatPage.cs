@@ -147,20 +147,20 @@ namespace MySmartPage
                 }
 
             }
-            // Limits are applied only when the page is locked. float.Parse uses the current
+            // Limits are applied only when the page is locked. float.Parse uses the invariant
             // culture, and if any of the three strings fails to parse, the value is kept
             // unclamped.
             if (this.m_Locklevel != 0)
             {
                 try
                 {
-                    if (float.Parse(strAgreedNumber) < float.Parse(strLowerValue))
+                    if (float.Parse(strAgreedNumber, System.Globalization.CultureInfo.InvariantCulture) < float.Parse(strLowerValue, System.Globalization.CultureInfo.InvariantCulture))
                     {
                         // The limit string itself is taken over as the value, with its text
                         // unchanged.
                         strAgreedNumber = strLowerValue;
                     }
-                    if (float.Parse(strAgreedNumber) > float.Parse(strUpperValue))
+                    if (float.Parse(strAgreedNumber, System.Globalization.CultureInfo.InvariantCulture) > float.Parse(strUpperValue, System.Globalization.CultureInfo.InvariantCulture))
                     {
                         strAgreedNumber = strUpperValue;
                     }
