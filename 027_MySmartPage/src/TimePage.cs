@@ -47,9 +47,9 @@ namespace MySmartPage
                     throw new Exception("ValidPage: Zu wenige Parameter:\n" + ASCIIEncoding.Default.GetString(dataMBus) + "\n\n");
                 }
             }
-            catch (System.FormatException)
+            catch (System.FormatException ex)
             {
-
+                throw new Exception("TimePage: Zeit ist keine Zahl:\n" + ASCIIEncoding.Default.GetString(dataMBus) + "\n\n", ex);
             }
             _tpcControl.PageData = this;
         }
