@@ -272,7 +272,7 @@ namespace MySmartPage
       //
       // Letztes Array, welches nicht mit einem Trennzeichen getrennt wurde, hinzufügen
       //
-      if (intLastSplitter < btyTelegram.Length)
+      if (intLastSplitter <= btyTelegram.Length)
       {
         strElementArray[intCounter] = 
                     System.Text.Encoding.Default.GetString(getSubArray(btyTelegram, intLastSplitter, btyTelegram.Length));
