@@ -214,6 +214,8 @@ namespace Tests
             Assert.Equal("9600", value(data().ServiceProtocol, "Baudrate"));
             Assert.True(device().loadProtocolData(15, 90807060, data().StandardProtocol, 3, "", new Steps()));
             Assert.Equal("Error code;00000000;0;0;", point(data().StandardProtocol, "ErrorCode").ToExportString(";"));
+            Assert.True(device().changeBaudrate(15, 90807060, 57600));
+            Assert.Equal(2400u, device().BusSpeed);
         }
 
         // Takes a picture through the camera button, saves it as PNG and raw .dat while the

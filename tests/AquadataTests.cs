@@ -216,6 +216,7 @@ namespace Tests
             RecordingHost.Call(_aqdPlugin, "btnReadParameters_Click", this, EventArgs.Empty);
             Assert.True(device().Sperrbit);
             Assert.False(RecordingHost.Field<Control>(_aqdPlugin, "txtMeterIndex").Enabled);
+            Assert.False(RecordingHost.Field<Control>(_aqdPlugin, "btnParametrizeSystemtime").Enabled);
 
             int intReading = device().Zaehlerstand;
             setText("txtMeterIndex", (1.5).ToString());

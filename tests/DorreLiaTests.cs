@@ -227,6 +227,10 @@ namespace Tests
             enter(ctrLocked, "1.1");
             Assert.Equal("1.002", find<TextBox>(ctrLocked).Text);
             Assert.Equal("1.002", ((FloatPage)pageControl<FloatPageControl>(open(plugin, "Service"), "Calibration factor").Page).strCurrentValue);
+
+            IndexPageControl ctrMemory = pageControl<IndexPageControl>(open(plugin, "MEMORY"), "Memory");
+            enter(ctrMemory, "99999999999");
+            Assert.Equal("2", find<TextBox>(ctrMemory).Text);
         }
 
         // [H] job 4: setting the primary address and the secondary address is reported to the

@@ -107,6 +107,8 @@ namespace Tests
             Assert.Equal("12", value("pageRuntimeError"));
             Assert.Equal("1.234", value("pageFlow"));
             Assert.Equal("12.5", value("pagePower"));
+            float fltValue;
+            Assert.False(EvvoViaControl.MBus.Matrix.GetValue("Energy Pos", out fltValue));
             Assert.True((bool)field<TabControl>("tabControl").TabPages[2].Tag);
             Assert.Equal("", string.Join("\n", _rhsHost.Errors));
         }
@@ -150,6 +152,11 @@ namespace Tests
             pgbName.Value = "";
             Assert.True(pgbName.Read());
             Assert.Equal("HALL-7", pgbName.Value);
+
+            string strDate, strTime;
+            Assert.True(LLMatrixParser.DatePage.generateMBusString(new DateTime(2025, 12, 24, 15, 5, 0), out strDate));
+            Assert.True(LLMatrixParser.TimePage.generateMBusString(new DateTime(2025, 12, 24, 15, 5, 0), out strTime));
+            Assert.Equal(("24.12.25;", "15:05;"), (strDate, strTime));
         }
 
         // job 5: the primary address is changed, and the host's list follows.

@@ -43,6 +43,7 @@ namespace Tests
             Assert.Equal("Default", plugin.DeviceName);
             Assert.Equal("AMT", plugin.ManufacturerCode);
             Assert.Equal(new[] { "XX" }, plugin.VersionBytes);
+            Assert.False(new PluginInfo("AMT", "C0;C1").Equals(new PluginInfo("AMT", "C0;C2")));
 
             PluginInterface.PluginControl ctrl = manager.LoadDeviceDriver("XYZ", "07");
             Assert.Equal("Default.DefaultPlugin", ctrl.GetType().FullName);

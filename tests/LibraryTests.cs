@@ -188,6 +188,8 @@ namespace Tests
 
             Assert.Equal("78 56 34 12", data.ToHex());
             Assert.Equal("56 34", data.ToHex(1, 2));
+            Assert.Equal("34 12", data.ToHex(2, -1));
+            Assert.Equal("34 12", Binary.ToHex(data, 2));
             Assert.Equal("78-56-34-12", data.ToHex("-"));
             Assert.Equal(data, Binary.FromHex("78 56 34 12"));
             Assert.Null(Binary.FromHex(""));

@@ -59,6 +59,8 @@ namespace Tests
             Assert.Equal(10, VelnefenST.GetRange(index).Maximum);
             Assert.True(index.SetValue(7));
             Assert.Equal("7;", index.MBusDataString);
+            Assert.True(index.SetValue(new object[] { 15, 0, 20 }));
+            Assert.Equal((15, 0, 20), (index.Value, index.LowerLimit, index.UpperLimit));
 
             var list = Assert.IsType<ListPage>(Page.Factory(Ascii("B;01;01;02;04;Medium;0;Water\xA2Glycol\xA2Oil;1;")));
             Assert.Equal(new[] { "Water", "Glycol", "Oil" }, list.IdentifierList);
@@ -199,6 +201,10 @@ namespace Tests
             var loaded = JsonConvert.DeserializeObject<VelnefenST3Config>(json, settings);
             Assert.Equal(recording.commands.Select(c => c.key + "=" + c.value), loaded.commands.Select(c => c.key + "=" + c.value));
             Assert.Equal(2, loaded.socket.Length);
+
+            var step = new VelnefenLibrary.Recording.ActionMBusCommand(0x43, new byte[] { 0x01, 0x02 }, "Glycol");
+            Assert.True(step.Execute("Custom glycol"), step.LastErrorMessage);
+            Assert.Equal("[43, 01, 02]", VelnefenSTLibrary.VelnefenST3Production.commands.Last().value);
         }
     }
 }
