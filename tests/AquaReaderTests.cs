@@ -101,7 +101,7 @@ namespace Tests
             public void nextStep() { }
         }
 
-        // [F] job 1: the Standard tab shows its values; with the service password the Service tab
+        // The Standard tab shows its values; with the service password the Service tab
         // shows its values; a wrong password is refused.
         [Fact]
         public void StandardAndServiceTabsShowValuesAndWrongPasswordIsRefused()
@@ -125,7 +125,7 @@ namespace Tests
             Assert.False(device().loadProtocolData(9, 90807060, data().ServiceProtocol, 2, "wrong", new Steps()));
         }
 
-        // [F] job 2: values are changed and saved, and read back changed.
+        // Values are changed and saved, and read back changed.
         [Fact]
         public void SavedValuesReadBackChanged()
         {
@@ -143,7 +143,7 @@ namespace Tests
             Assert.Equal("30.06.2027", ((DateTimePicker)valueControl(point(data().StandardProtocol, "DueDate"))).Value.ToString("dd.MM.yyyy"));
         }
 
-        // [F] job 3: the CSV export writes the values to a file.
+        // The CSV export writes the values to a file.
         [Fact]
         public void CsvExportWritesTheValues()
         {
@@ -165,7 +165,7 @@ namespace Tests
             Assert.Contains("Firmware version;17;", strLines);
         }
 
-        // [F] job 4: change primary address, baud rate and password, and reset: each reaches the
+        // Change primary address, baud rate and password, and reset: each reaches the
         // meter, and the host follows the address.
         [Fact]
         public void AddressBaudratePasswordAndResetReachTheMeter()
@@ -248,7 +248,7 @@ namespace Tests
             }
         }
 
-        // [F] job 5: camera 1 and camera 2 pictures are fetched, shown, and saved as PNG and .dat.
+        // Camera 1 and camera 2 pictures are fetched, shown, and saved as PNG and .dat.
         [Fact]
         public void CameraPicturesAreFetchedAndSaved()
         {

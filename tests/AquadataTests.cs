@@ -154,7 +154,7 @@ namespace Tests
             return RecordingHost.Field<aquadataPlugin.AquadataContainer>(_aqdPlugin, "_aquadataDeviceParameters");
         }
 
-        // [E] job 1: reading shows device data, status flags and the 12-month logger.
+        // Reading shows device data, status flags and the 12-month logger.
         [Fact]
         public void ReadShowsDeviceDataStatusFlagsAndTwelveMonthLogger()
         {
@@ -174,7 +174,7 @@ namespace Tests
             Assert.Equal(12, lsvLogger.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text).Distinct().Count());
         }
 
-        // [E] job 2: addresses, medium, due date, pulse value and reading are written, read back,
+        // Addresses, medium, due date, pulse value and reading are written, read back,
         // and the host's list follows the address change.
         [Fact]
         public void WrittenParametersReadBackAndHostFollowsTheAddress()
@@ -198,7 +198,7 @@ namespace Tests
             Assert.Equal(new[] { 3, 30405060, 17, 11223344 }, Assert.Single(_rhsHost.Changes));
         }
 
-        // [E] job 3: the meter clock is set to the system's standard time.
+        // The meter clock is set to the system's standard time.
         [Fact]
         public void SystemTimeButtonSetsTheMeterClock()
         {
@@ -208,7 +208,7 @@ namespace Tests
             Assert.InRange(device().SystemWinterzeit.Subtract(device().DatumUhrzeit).TotalMinutes, -2.5, 2.5);
         }
 
-        // [E] job 4: the write-protect bit is set; afterwards reading, due date and pulse value stay.
+        // The write-protect bit is set; afterwards reading, due date and pulse value stay.
         [Fact]
         public void WriteProtectionLocksTheMeter()
         {
@@ -225,7 +225,7 @@ namespace Tests
             Assert.Equal(intReading, device().Zaehlerstand);
         }
 
-        // [E] job 5: the text report is exported to a file.
+        // The text report is exported to a file.
         [Fact]
         public void ExportWritesTheTextReport()
         {
@@ -252,7 +252,7 @@ namespace Tests
             public void nextStep() { Count++; }
         }
 
-        // [E] 001: the AMBUS IS communicator reads all parameters and writes medium, reading and
+        // The AMBUS IS communicator reads all parameters and writes medium, reading and
         // primary address.
         [Fact]
         public void AmbusISCommunicatorReadsAndWritesTheMeter()

@@ -157,7 +157,7 @@ namespace Tests
             task.GetAwaiter().GetResult();
         }
 
-        // Job 1: the test dialog sends SND_NKE and shows the meter's answer.
+        // The test dialog sends SND_NKE and shows the meter's answer.
         [Fact]
         public void TestDialogSendsNKEAndShowsAnswer()
         {
@@ -177,7 +177,7 @@ namespace Tests
             });
         }
 
-        // Job 1, no meter: the test dialog shows the failure.
+        // No meter: the test dialog shows the failure.
         [Fact]
         public void TestDialogShowsFailureWithoutMeter()
         {
@@ -193,7 +193,7 @@ namespace Tests
             });
         }
 
-        // Job 2: port, speed and primary addressing are chosen, "Test Connection" tests them, and they are kept.
+        // Port, speed and primary addressing are chosen, "Test Connection" tests them, and they are kept.
         [Fact]
         public void SettingsAreTestedAndKept()
         {
@@ -229,7 +229,7 @@ namespace Tests
             });
         }
 
-        // Job 3: Run Program opens the service tool, which reads the device info and categories through the Coordinator.
+        // Run Program opens the service tool, which reads the device info and categories through the Coordinator.
         [Fact]
         public void RunProgramReadsDeviceInfoAndCategories()
         {
@@ -249,7 +249,7 @@ namespace Tests
             });
         }
 
-        // Job 3, kept secondary addressing: the Coordinator opens the link by the secondary address.
+        // Kept secondary addressing: the Coordinator opens the link by the secondary address.
         [Fact]
         public void RunProgramBySecondaryAddress()
         {
@@ -267,7 +267,7 @@ namespace Tests
             });
         }
 
-        // Job 4: logger select and CSV export, counter reset, unlock refused, debug info, dispose requests.
+        // Logger select and CSV export, counter reset, unlock refused, debug info, dispose requests.
         [Fact]
         public void CoordinatorHandlersWork()
         {
@@ -314,7 +314,7 @@ namespace Tests
             });
         }
 
-        // Job 5: the log panel shows, clears and pauses; About opens.
+        // The log panel shows, clears and pauses; About opens.
         [Fact]
         public void LogPanelAndAbout()
         {

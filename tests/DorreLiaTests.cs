@@ -169,7 +169,7 @@ namespace Tests
             Application.DoEvents();
         }
 
-        // [H] job 1: the infrared search finds the meters the stand-in offers on its infrared link.
+        // The infrared search finds the meters the stand-in offers on its infrared link.
         [Fact]
         public void InfraredSearchFindsTheMetersOnTheInfraredLink()
         {
@@ -187,7 +187,7 @@ namespace Tests
                 arlFound.Select(d => d.PrimaryAddress + " " + d.SecondaryAddress + " " + d.ManufacturerCode + " " + d.Version).ToArray());
         }
 
-        // [H] job 2: the host's driver manager loads DorreLia for the AMT/E0 meter; the page menu
+        // The host's driver manager loads DorreLia for the AMT/E0 meter; the page menu
         // lists the matrix pages and each page shows its values.
         [Fact]
         public void HostLoadsDorreLiaAndThePagesShowTheirValues()
@@ -212,7 +212,7 @@ namespace Tests
             Assert.Equal("m3/h", find<ComboBox>(pnlPages.Controls[3]).Text);
         }
 
-        // [H] job 3: a page value is changed and written and reads back changed; a page above the
+        // A page value is changed and written and reads back changed; a page above the
         // current lock level cannot be changed.
         [Fact]
         public void PageValueIsWrittenAndReadBackButNotAboveTheLockLevel()
@@ -233,7 +233,7 @@ namespace Tests
             Assert.Equal("2", find<TextBox>(ctrMemory).Text);
         }
 
-        // [H] job 4: setting the primary address and the secondary address is reported to the
+        // Setting the primary address and the secondary address is reported to the
         // host, and the meter answers at its new addresses.
         [Fact]
         public void AddressChangesAreReportedToTheHost()
@@ -249,7 +249,7 @@ namespace Tests
             Assert.Equal(55667788, ((NumberPage)pageControl<NumberPageControl>(pnlPages, "Secondary address").Page).intValue);
         }
 
-        // [H] job 5: a macro of writes is recorded, stopped and saved, and replayed onto the meter.
+        // A macro of writes is recorded, stopped and saved, and replayed onto the meter.
         [Fact]
         public void RecordedMacroIsSavedAndReplayed()
         {
@@ -272,7 +272,7 @@ namespace Tests
             Assert.Equal("1.5", ((ShortFloatPage)pageControl<ShortFloatPageControl>(pnlPages, "Low flow").Page).strCurrentValue);
         }
 
-        // [H] job 6: the checked pages are exported as CSV, the MEMORY page once per memory index.
+        // The checked pages are exported as CSV, the MEMORY page once per memory index.
         [Fact]
         public void CheckedPagesAreExportedAsCsv()
         {
@@ -335,7 +335,7 @@ namespace Tests
             Assert.Equal("1;", page.getMBusData());
         }
 
-        // [H] job 7: the progress form shows while the pages are read.
+        // The progress form shows while the pages are read.
         [Fact]
         public void ProgressFormShowsWhilePagesAreRead()
         {

@@ -80,7 +80,7 @@ namespace Tests
             return field<PageBase>(strPage).Value;
         }
 
-        // job 1: each tab (Info, Communication, Reading) reads all its pages and shows their values.
+        // Each tab (Info, Communication, Reading) reads all its pages and shows their values.
         [Fact]
         public void EachTabReadsAllItsPages()
         {
@@ -113,7 +113,7 @@ namespace Tests
             Assert.Equal("", string.Join("\n", _rhsHost.Errors));
         }
 
-        // job 2: the event log reads and lists the events.
+        // The event log reads and lists the events.
         [Fact]
         public void EventLogListsTheEvents()
         {
@@ -124,7 +124,7 @@ namespace Tests
             Assert.Equal("01.12.2026 08:00", dgvEvents.Rows[0].Cells[0].Value);
         }
 
-        // job 3: the data logger reads hourly, daily and monthly records.
+        // The data logger reads hourly, daily and monthly records.
         [Fact]
         public void DataLoggerReadsHourlyDailyAndMonthlyRecords()
         {
@@ -141,7 +141,7 @@ namespace Tests
                 dgrNewest.Cells.Cast<DataGridViewCell>().Skip(1).Select(c => (string)c.Value).ToArray());
         }
 
-        // job 4: a value is edited and written, and reads back changed.
+        // A value is edited and written, and reads back changed.
         [Fact]
         public void EditedValueIsWrittenAndReadsBackChanged()
         {
@@ -159,7 +159,7 @@ namespace Tests
             Assert.Equal(("24.12.25;", "15:05;"), (strDate, strTime));
         }
 
-        // job 5: the primary address is changed, and the host's list follows.
+        // The primary address is changed, and the host's list follows.
         [Fact]
         public void PrimaryAddressChangesAndHostFollows()
         {
@@ -178,7 +178,7 @@ namespace Tests
             Assert.Equal("21", pgbPrim.Value);
         }
 
-        // job 6: the Service lock level is switched on and off.
+        // The Service lock level is switched on and off.
         [Fact]
         public void ServiceLockLevelSwitchesOnAndOff()
         {
@@ -213,7 +213,7 @@ namespace Tests
             Assert.Empty(_rhsHost.Changes);
         }
 
-        // job 7: the export writes parameters, events and logger to the screen and to a file.
+        // The export writes parameters, events and logger to the screen and to a file.
         [Fact]
         public void ExportWritesParametersEventsAndLoggerToScreenAndFile()
         {
@@ -243,7 +243,7 @@ namespace Tests
             }
         }
 
-        // job 8: copy to clipboard.
+        // Copy to clipboard.
         [Fact]
         public void CopyPutsTheEventLogOnTheClipboard()
         {

@@ -24,7 +24,7 @@ namespace Tests
             return path;
         }
 
-        // Job 1: the Default plug-in is found in plugins/<Name>/, listed once even after a reload,
+        // The Default plug-in is found in plugins/<Name>/, listed once even after a reload,
         // and is the fallback driver for a meter no other plug-in claims.
         [Fact]
         public void DeviceDriverManagerLoadsDefaultPluginAndFallsBackToIt()
@@ -49,7 +49,7 @@ namespace Tests
             Assert.Equal("Default.DefaultPlugin", ctrl.GetType().FullName);
         }
 
-        // Job 2: connection settings written by saveConfiguration come back with loadConfiguration,
+        // Connection settings written by saveConfiguration come back with loadConfiguration,
         // and the Connection dialog's OK keeps them.
         [Fact]
         public void ConnectionSettingsSurviveSaveAndLoad()
@@ -87,7 +87,7 @@ namespace Tests
             }
         }
 
-        // Job 3: the language list offers English and German, and German strings differ.
+        // The language list offers English and German, and German strings differ.
         [Fact]
         public void LanguageListOffersEnglishAndGerman()
         {
@@ -112,7 +112,7 @@ namespace Tests
             }
         }
 
-        // Job 5: started with /LOG=ON the host writes PluginServiceLog.txt beside the EXE, listing
+        // Started with /LOG=ON the host writes PluginServiceLog.txt beside the EXE, listing
         // the Default plug-in.
         [Fact]
         public void LogOnWritesPluginServiceLogBesideTheExe()
@@ -144,7 +144,7 @@ namespace Tests
             }
         }
 
-        // Job 6: the language in use when the window closes is the one the next start comes up in.
+        // The language in use when the window closes is the one the next start comes up in.
         [Fact]
         public void SavedConfigurationRestoresLanguage()
         {

@@ -69,7 +69,7 @@ namespace Tests
             task.GetAwaiter().GetResult();
         }
 
-        // Job 1: 012 Communicator against the meter stand-in: SND_NKE -> E5, REQ_UD2 -> whole RSP_UD,
+        // 012 Communicator against the meter stand-in: SND_NKE -> E5, REQ_UD2 -> whole RSP_UD,
         // a silent meter gives a timeout, Shutdown ends the executor.
         [Fact]
         public void CommunicatorTalksToMeterStandIn()
@@ -104,7 +104,7 @@ namespace Tests
             }
         }
 
-        // Job 2: the RSP_UD of the stand-in, through TestLibrary.GetPayload, decodes to the records,
+        // The RSP_UD of the stand-in, through TestLibrary.GetPayload, decodes to the records,
         // values and units the stand-in's data file holds.
         [Fact]
         public void ParserDecodesRecordsOfMeterStandIn()
@@ -180,7 +180,7 @@ namespace Tests
             Assert.Equal(new[] { "NaN", "5" }, telegram.MbusData.DataRecords.Select(r => r.Data.Value));
         }
 
-        // Job 3: hex, BCD and byte-array conversions of 010 on valid and invalid input.
+        // Hex, BCD and byte-array conversions of 010 on valid and invalid input.
         [Fact]
         public void BaseLibraryConvertsHexBcdAndByteArrays()
         {

@@ -154,7 +154,7 @@ namespace Tests
             lock (lstFound) return lstFound.ToList();
         }
 
-        // Job 1: primary search of a range and of a single address lists the meters there with
+        // Primary search of a range and of a single address lists the meters there with
         // address, maker and version; an empty range adds none; Cancel ends a long search.
         [Fact]
         public void PrimarySearchListsMetersAndCancelStopsIt()
@@ -206,7 +206,7 @@ namespace Tests
             }
         }
 
-        // Job 2: secondary search, explicit address and wildcard search: every meter once,
+        // Secondary search, explicit address and wildcard search: every meter once,
         // the collisions of meters sharing digits resolved.
         [Fact]
         public void SecondarySearchFindsEachMeterOnce()
@@ -223,7 +223,7 @@ namespace Tests
             }
         }
 
-        // Job 3: point-to-point M-Bus (address 254) finds the single meter on the line.
+        // Point-to-point M-Bus (address 254) finds the single meter on the line.
         [Fact]
         public void PointToPointSearchFindsTheSingleMeter()
         {
@@ -241,7 +241,7 @@ namespace Tests
             }
         }
 
-        // Job 4: broadcasts to 0xFF: date, billing dates 1 and 2 show in a later read; the new
+        // Broadcasts to 0xFF: date, billing dates 1 and 2 show in a later read; the new
         // baud rate and the application reset show in the stand-in's state.
         [Fact]
         public void BroadcastsReachEveryMeter()
@@ -272,7 +272,7 @@ namespace Tests
             }
         }
 
-        // Job 5: the device list saved as XML comes back in a new manager (after a restart).
+        // The device list saved as XML comes back in a new manager (after a restart).
         [Fact]
         public void DeviceListSurvivesSaveAndLoad()
         {
@@ -329,7 +329,7 @@ namespace Tests
             Raise(Field<DeviceListCtrl>(frmHost, "uiDeviceList"), "On_DeviceSelected", 0);
         }
 
-        // Job 6: choosing a meter loads the Default plug-in (no other claims it), connects and the
+        // Choosing a meter loads the Default plug-in (no other claims it), connects and the
         // status says connected; a meter that does not answer leaves the error in the status, also when
         // the plug-in reports it from Initialize.
         [Fact]
@@ -358,7 +358,7 @@ namespace Tests
             }
         }
 
-        // Job 7: the Default plug-in lists the standard telegram's records with values and units,
+        // The Default plug-in lists the standard telegram's records with values and units,
         // changes the primary address (the meter answers there only, the host's list follows)
         // and exports the list as text.
         [Fact]

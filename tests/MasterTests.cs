@@ -85,7 +85,7 @@ namespace Tests
             return ctrParent.Controls.Find(strName, true)[0];
         }
 
-        // [I] job 1: the page handler reads the matrices, a matrix's rows and a row's pages; each page shows its values in its control,
+        // The page handler reads the matrices, a matrix's rows and a row's pages; each page shows its values in its control,
         // a page that cannot be read its error.
         [Fact]
         public void PageHandlerReadsMatrixRowsAndPagesIntoTheirControls()
@@ -139,7 +139,7 @@ namespace Tests
             pgePage.WritePage += (cb, m, ch, rr, rc, wr, wc, data) => pghHandler.writePage(ch, wr, wc, data);
         }
 
-        // [I] job 2: a page written through the page handler reads back changed; the lock-level rule hides editing.
+        // A page written through the page handler reads back changed; the lock-level rule hides editing.
         [Fact]
         public void WrittenPageReadsBackAndLockLevelHidesEditing()
         {
@@ -201,7 +201,7 @@ namespace Tests
             return File.ReadAllText(strFile);
         }
 
-        // [I] job 3: the export wizard writes the chosen rows to a CSV file, row-based and as logger, with the chosen separator.
+        // The export wizard writes the chosen rows to a CSV file, row-based and as logger, with the chosen separator.
         [Fact]
         public void ExportWizardWritesRowBasedAndLoggerCsv()
         {
@@ -238,7 +238,7 @@ namespace Tests
             return objResult;
         }
 
-        // [I] job 4: a recorded macro (.pmf) plays back; a clone file of the device writes back onto the meter.
+        // A recorded macro (.pmf) plays back; a clone file of the device writes back onto the meter.
         [Fact]
         public void MacroPlaysBackAndCloneFileWritesBackOntoTheMeter()
         {
@@ -265,7 +265,7 @@ namespace Tests
             Assert.Empty(_arlErrors);
         }
 
-        // [I] job 5: the page handler changes the meter's primary address and talks to it there.
+        // The page handler changes the meter's primary address and talks to it there.
         [Fact]
         public void PageHandlerChangesThePrimaryAddress()
         {
@@ -384,7 +384,7 @@ namespace Tests
             return all(find(vnmPlugin, "_rpvColumnNavigator")).OfType<IControl>().OrderBy(c => ((Control)c).Top).Select(c => c.PageData).ToList();
         }
 
-        // [J] job 1: the host's driver list gives VELNEFENMaster for AMT/D5; the navigator shows matrices and rows; a row shows its pages per channel.
+        // The host's driver list gives VELNEFENMaster for AMT/D5; the navigator shows matrices and rows; a row shows its pages per channel.
         [Fact]
         public void HostLoadsPluginAndNavigatorShowsMatricesRowsAndChannelPages()
         {
@@ -413,7 +413,7 @@ namespace Tests
             }
         }
 
-        // [J] job 2: a written page reads back; a verification page asks first (seal warning); matrices are added and deleted.
+        // A written page reads back; a verification page asks first (seal warning); matrices are added and deleted.
         [Fact]
         public void PluginWritesPagesWithSealWarningAndAddsAndDeletesMatrices()
         {
@@ -439,7 +439,7 @@ namespace Tests
             }
         }
 
-        // [J] job 3: Export opens the wizard, which writes the CSV file.
+        // Export opens the wizard, which writes the CSV file.
         [Fact]
         public void PluginExportOpensWizardThatWritesCsv()
         {
@@ -462,7 +462,7 @@ namespace Tests
             Assert.Contains("Q1;Flow;12.5;m3/h;", File.ReadAllText(strFile));
         }
 
-        // [J] job 4: the primary address changes through the dialog, and the host is told old and new address.
+        // The primary address changes through the dialog, and the host is told old and new address.
         [Fact]
         public void PluginChangesPrimaryAddressAndTellsTheHost()
         {
@@ -478,7 +478,7 @@ namespace Tests
             }
         }
 
-        // [J] job 5: the main-screen editor takes a page dropped on a tab slot and saves the link page.
+        // The main-screen editor takes a page dropped on a tab slot and saves the link page.
         [Fact]
         public void MainScreenTakesDroppedPageAndSavesLinkPage()
         {
@@ -506,7 +506,7 @@ namespace Tests
             }
         }
 
-        // [J] job 6: record a write, stop into a .pmf file, play it from the macro list with a delay; the list shows the result.
+        // Record a write, stop into a .pmf file, play it from the macro list with a delay; the list shows the result.
         [Fact]
         public void MacroIsRecordedStoppedAndPlayedFromTheList()
         {
@@ -545,7 +545,7 @@ namespace Tests
             }
         }
 
-        // [J] job 7: the connection diagram goes to the printer chosen in the print dialog (here the CUPS PDF file printer).
+        // The connection diagram goes to the printer chosen in the print dialog (here the CUPS PDF file printer).
         [Fact]
         public void ConnectionDiagramIsPrintedToTheFilePrinter()
         {
@@ -562,7 +562,7 @@ namespace Tests
             pump(() => Directory.Exists(strPdf) && Directory.GetFiles(strPdf).Length > intBefore);
         }
 
-        // [J] job 8: the clone dialog writes the device to a clone file and the file back onto the meter.
+        // The clone dialog writes the device to a clone file and the file back onto the meter.
         [Fact]
         public void CloneDialogClonesDeviceToFileAndBack()
         {
@@ -592,7 +592,7 @@ namespace Tests
             }
         }
 
-        // [J] job 9: without licence data calibration stays hidden; behind the check, the calibration commands reach the meter.
+        // Without licence data calibration stays hidden; behind the check, the calibration commands reach the meter.
         [Fact]
         public void CalibrationHiddenWithoutLicenceAndItsCommandsWorkBehindIt()
         {

@@ -135,7 +135,7 @@ namespace Tests
             tmrDialog.Start();
         }
 
-        // Job 1: the point-to-point ASCII search finds the AmfloMAG (maker AMT, version X0), and
+        // The point-to-point ASCII search finds the AmfloMAG (maker AMT, version X0), and
         // the driver chosen for it is the SyvoVel plug-in.
         [Fact]
         public void AsciiSearchFindsAmfloMAGAndLoadsSyvoVel()
@@ -174,7 +174,7 @@ namespace Tests
             Assert.Equal("SyvoVel.AmfloMAGBasic", ctrl.GetType().FullName);
         }
 
-        // Job 2: connect reads the version and the parameters and shows them; only the pulse
+        // Connect reads the version and the parameters and shows them; only the pulse
         // value is open to edit.
         [Fact]
         public void ConnectReadsAndShowsParameters()
@@ -193,7 +193,7 @@ namespace Tests
             Assert.Empty(_rhsHost.Errors);
         }
 
-        // Job 3: an edited parameter is written to the meter and read back changed.
+        // An edited parameter is written to the meter and read back changed.
         [Fact]
         public void EditedPulseValueIsWrittenAndReadBack()
         {
@@ -209,7 +209,7 @@ namespace Tests
             Assert.Empty(_rhsHost.Errors);
         }
 
-        // Job 4: the linearisation table is read from the meter and shown.
+        // The linearisation table is read from the meter and shown.
         [Fact]
         public void LinearisationTableIsReadAndShown()
         {
@@ -223,7 +223,7 @@ namespace Tests
                 table.Items.Cast<ListViewItem>().Select(i => string.Join(" ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))).ToArray());
         }
 
-        // Job 5: the flow chart draws the values the meter streams, and stops with them.
+        // The flow chart draws the values the meter streams, and stops with them.
         [Fact]
         public void FlowChartDrawsStreamedValuesAndStops()
         {
@@ -243,7 +243,7 @@ namespace Tests
             Assert.True(find<Button>(plugin, "uiWrite").Enabled);
         }
 
-        // Job 6: the CSV export writes the parameters and the linearisation table to a file.
+        // The CSV export writes the parameters and the linearisation table to a file.
         [Fact]
         public void CsvExportWritesParametersToFile()
         {
@@ -279,7 +279,7 @@ namespace Tests
             Assert.Contains("2,2.000,1.0000", lines);
         }
 
-        // Job 7: the service code dialog refuses a wrong code: the service fields stay locked.
+        // The service code dialog refuses a wrong code: the service fields stay locked.
         [Fact]
         public void ServiceCodeRefusesWrongCode()
         {
@@ -320,7 +320,7 @@ namespace Tests
             Assert.False(find<TextBox>(plugin, "uiDN").Enabled);
         }
 
-        // Job 8: without a dongle no licence is found: Unlock stays hidden and locked, Admin mode
+        // Without a dongle no licence is found: Unlock stays hidden and locked, Admin mode
         // never comes, and the licence check says why.
         [Fact]
         public void UnlockAndAdminStayLockedWithoutDongle()

@@ -106,7 +106,7 @@ namespace Tests
             Click(view, "uiEditLockLevel_Click");
         }
 
-        // Job 1: the host's plug-in connects by primary address and shows the device info.
+        // The host's plug-in connects by primary address and shows the device info.
         [Fact]
         public void ConnectShowsDeviceInfo()
         {
@@ -126,7 +126,7 @@ namespace Tests
             });
         }
 
-        // Job 2: the categories list; a category shows its cells; a cell written at Service level reads back changed.
+        // The categories list; a category shows its cells; a cell written at Service level reads back changed.
         [Fact]
         public void CategoryShowsCellsAndWrittenCellReadsBack()
         {
@@ -166,7 +166,7 @@ namespace Tests
             });
         }
 
-        // Job 3: wM-Bus and LoRa keys are read, written (at Service level, then back) and read back.
+        // WM-Bus and LoRa keys are read, written (at Service level, then back) and read back.
         [Fact]
         public void WMBusAndLoRaKeysAreReadAndWritten()
         {
@@ -197,7 +197,7 @@ namespace Tests
             });
         }
 
-        // Job 4: the scratchpad text (code page 850) is set and shows in the device info.
+        // The scratchpad text (code page 850) is set and shows in the device info.
         [Fact]
         public void ScratchpadTextIsSet()
         {
@@ -210,7 +210,7 @@ namespace Tests
             });
         }
 
-        // Job 5: primary and secondary address change; secondary addressing then selects the device by its new address.
+        // Primary and secondary address change; secondary addressing then selects the device by its new address.
         [Fact]
         public void AddressesAndAddressingAreChanged()
         {
@@ -237,7 +237,7 @@ namespace Tests
             });
         }
 
-        // Job 6: lock levels Service, Program, Production and User are set, each step as the device allows it.
+        // Lock levels Service, Program, Production and User are set, each step as the device allows it.
         [Fact]
         public void LockLevelsAreSet()
         {
@@ -259,7 +259,7 @@ namespace Tests
             });
         }
 
-        // Job 7: service, short and standard telegram types; REQ_UD2 shows the decoded records and the hex.
+        // Service, short and standard telegram types; REQ_UD2 shows the decoded records and the hex.
         [Fact]
         public void TelegramTypesChangeTheReqUD2Answer()
         {
@@ -286,7 +286,7 @@ namespace Tests
             });
         }
 
-        // Job 8: the state info of device and view shows in the log.
+        // The state info of device and view shows in the log.
         [Fact]
         public void StateInfoShows()
         {
@@ -300,7 +300,7 @@ namespace Tests
             });
         }
 
-        // Job 9: no dongle, so no issuer and no calibration; behind that check the seal telegram sets year and issuer.
+        // No dongle, so no issuer and no calibration; behind that check the seal telegram sets year and issuer.
         [Fact]
         public void NoDongleKeepsCalibrationLocked()
         {
@@ -324,7 +324,7 @@ namespace Tests
             });
         }
 
-        // Job 10: Extras' logger Select and Export Data reach the controller: the records land in the CSV file.
+        // Extras' logger Select and Export Data reach the controller: the records land in the CSV file.
         [Fact]
         public void LoggerIsSelectedAndExported()
         {
