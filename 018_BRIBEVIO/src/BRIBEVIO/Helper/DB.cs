@@ -1526,8 +1526,8 @@ namespace BRIBEVIO.Helper
                 // Missing coefficients are padded with 0, and entries beyond coefficientCount are
                 // ignored. For example, 10 values stored with count 30 give A_0..A_9 from the list
                 // and A_10..A_29 = 0.
-                double measuredValue = i < coefficients.Count ? coefficients[i] : (double)0;
-                cmd.Parameters.Add($"@A_{i}", SqlDbType.Float).Value = measuredValue;
+                double coefficient = i < coefficients.Count ? coefficients[i] : (double)0;
+                cmd.Parameters.Add($"@A_{i}", SqlDbType.Float).Value = coefficient;
             }
 
             cmd.Parameters.Add("@ID", SqlDbType.Int).Direction = ParameterDirection.Output;
@@ -3033,19 +3033,19 @@ namespace BRIBEVIO.Helper
 
                         int ordinalVersion = reader.GetOrdinal(cVersionColumnName);
 
-                        Type ftype2 = reader.GetFieldType(ordinalVersion);
+                        Type fieldTypeVersion = reader.GetFieldType(ordinalVersion);
 
-                        Debug.Assert(typeof(string) == ftype2,
-                            $"Wrong type in column {ordinalVersion} '{cVersionColumnName}' of result set from stored procedure '{dbProcedureName}'. It should be String, but it's {ftype2}");
+                        Debug.Assert(typeof(string) == fieldTypeVersion,
+                            $"Wrong type in column {ordinalVersion} '{cVersionColumnName}' of result set from stored procedure '{dbProcedureName}'. It should be String, but it's {fieldTypeVersion}");
 
                         const string cMatrixIdColumnName = "ID";
 
                         int ordinalMatrixId = reader.GetOrdinal(cMatrixIdColumnName);
 
-                        Type fieldType3 = reader.GetFieldType(ordinalMatrixId);
+                        Type fieldTypeMatrixId = reader.GetFieldType(ordinalMatrixId);
 
-                        Debug.Assert(typeof(int) == fieldType3,
-                            $"Wrong type in column {ordinalMatrixId} '{cMatrixIdColumnName}' of result set from stored procedure '{dbProcedureName}'. It should be String, but it's {fieldType3}");
+                        Debug.Assert(typeof(int) == fieldTypeMatrixId,
+                            $"Wrong type in column {ordinalMatrixId} '{cMatrixIdColumnName}' of result set from stored procedure '{dbProcedureName}'. It should be String, but it's {fieldTypeMatrixId}");
 
                         // Only the first row is used.
                         if (reader.Read())
@@ -3467,7 +3467,7 @@ namespace BRIBEVIO.Helper
             [EditorBrowsable(EditorBrowsableState.Never)]
         public string DebugSQL(string sql)
         {
-            string user = "";
+            string result = "";
             // The error text is cleared before Activate(), so a connection failure leaves it empty
             // unless OpenDB sets a message.
             m_LastError = "";
@@ -3556,7 +3556,7 @@ namespace BRIBEVIO.Helper
 
                 // Rows are joined with ';', and for example 2 rows give "2 result sets:" followed
                 // by both blocks.
-                user = $"{resultSets.Count} result set{(1 != resultSets.Count ? "s" : "")}:\n{String.Join(";", resultSets)}";
+                result = $"{resultSets.Count} result set{(1 != resultSets.Count ? "s" : "")}:\n{String.Join(";", resultSets)}";
             }
             catch (Exception E)
             {
@@ -3564,7 +3564,7 @@ namespace BRIBEVIO.Helper
                 // Something goes wrong while writing
                 //
                 m_LastError = string.Format($"Database {m_DB.Database} on {m_DB.DataSource}:\n" + "DebugSQL - " + E.Message);
-                user = null;
+                result = null;
             }
             finally
             {
@@ -3572,7 +3572,7 @@ namespace BRIBEVIO.Helper
                     reader.Close();
             }
 
-            return user;
+            return result;
         }
 
         /// <summary>
