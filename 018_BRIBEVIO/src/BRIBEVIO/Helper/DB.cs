@@ -4864,8 +4864,7 @@ namespace BRIBEVIO.Helper
         /// </summary>
         private static T Get<T>(SqlDataReader reader, string column)
         {
-            object val = reader.GetSqlValue(reader.GetOrdinal(column));
-            return (T)val;
+            return (T)reader.GetSqlValue(reader.GetOrdinal(column));
         }
 
         /// <summary>

@@ -167,7 +167,7 @@ public class XMLSerializer
       {
         s_LastError = "";
         // A missing file and a null type both end up with the same "File missing" message.
-        if (File.Exists(strFilePath) && ((Type)null != tpyType))
+        if (File.Exists(strFilePath) && (null != tpyType))
         {
           FileStream fs = null;
 
