@@ -387,12 +387,12 @@ namespace Communication
 				// Waits in MaxInactivityTime slices until the guard is obtained, stopping early
 				// once ShutdownActive is set. Without a guard, as during construction, it goes on
 				// at once.
-				var retry = ConcurrencyGuard?.WaitOne(MaxInactivityTime, true) ?? true;
-				while (!retry)
+				var obtained = ConcurrencyGuard?.WaitOne(MaxInactivityTime, true) ?? true;
+				while (!obtained)
 				{
 					if (ShutdownActive) break;
 
-					retry = ConcurrencyGuard?.WaitOne(MaxInactivityTime, true) ?? true;
+					obtained = ConcurrencyGuard?.WaitOne(MaxInactivityTime, true) ?? true;
 				}
 				// Only one request may be active at a time: an id can be set only while the slot
 				// holds INVALID_REQUEST_ID, or to release it by assigning INVALID_REQUEST_ID.
@@ -626,10 +626,10 @@ namespace Communication
 				{
 					// Ids carry the Clear() serial, so an id from before a Clear() does not match
 					// any current request.
-					var test = Requests.Cast<RequestBase>().Where(request => id == request.Id);
-					if (0 < (test?.Count() ?? 0))
+					var matches = Requests.Cast<RequestBase>().Where(request => id == request.Id);
+					if (0 < (matches?.Count() ?? 0))
 					{
-						result = test.First();
+						result = matches.First();
 					}
 				}
 			}
