@@ -820,7 +820,7 @@ namespace Communication
             if ((first < value.Length) && ((first + length) <= value.Length))
             {
                 for (int i = (int)(first + length) - 1; first <= i; --i)
-                    hex += string.Format("{0:x02}", (byte)value[i]);
+                    hex += string.Format("{0:x02}", value[i]);
             }
             return hex;
         }
