@@ -152,7 +152,7 @@ namespace DataExportCSV
         fstStream = File.Open(strPathAndFileName, FileMode.Create);
         // Encoding.Default is the system ANSI code page, so the file's bytes depend on the
         // machine's regional settings.
-        stwStreamWriter = new StreamWriter((Stream)fstStream, Encoding.Default);
+        stwStreamWriter = new StreamWriter(fstStream, Encoding.Default);
 
         if (_depConfigurator.RowBasedFormat)
         {
