@@ -220,36 +220,36 @@ namespace MatrixAdministrator
 
                 //Erst die grundlegenden Informationen aus der Matrix 0 (MatrixInfo) auslesen
                 IData.IPage pagToHandle = null;
-                string[] strMonth = null;
+                string[] strVersionText = null;
 
-                bool bolError = true;
+                bool bolReadOk = true;
 
-                // bolError is true while every read so far returned the expected page type; it is
+                // bolReadOk is true while every read so far returned the expected page type; it is
                 // reassigned by each step, so once one read fails the later reads are skipped and
                 // their outputs stay -1 or null.
-                pagToHandle = (bolError ? this.loadPage(LINKPAGEMATRIX, LINKPAGECHANNEL, INFOPAGEROW, MAXCOLUMSCOLUM) : null);
+                pagToHandle = (bolReadOk ? this.loadPage(LINKPAGEMATRIX, LINKPAGECHANNEL, INFOPAGEROW, MAXCOLUMSCOLUM) : null);
                 // The assignment inside the condition both records whether the page was an
                 // IndexPage and picks the value, so a NoPage or any other page type gives -1 and
                 // stops the chain.
-                intMaxColumns = (bolError = pagToHandle is IndexPage) ? ((IndexPage)pagToHandle).Value : -1;
+                intMaxColumns = (bolReadOk = pagToHandle is IndexPage) ? ((IndexPage)pagToHandle).Value : -1;
                 clpProgress.SubProgressNextStep();
 
-                pagToHandle = (bolError ? this.loadPage(LINKPAGEMATRIX, LINKPAGECHANNEL, INFOPAGEROW, MAXROWSCOLUM) : null);
-                intMaxRows = (bolError = pagToHandle is IndexPage) ? ((IndexPage)pagToHandle).Value : -1;
+                pagToHandle = (bolReadOk ? this.loadPage(LINKPAGEMATRIX, LINKPAGECHANNEL, INFOPAGEROW, MAXROWSCOLUM) : null);
+                intMaxRows = (bolReadOk = pagToHandle is IndexPage) ? ((IndexPage)pagToHandle).Value : -1;
                 clpProgress.SubProgressNextStep();
 
-                pagToHandle = (bolError ? this.loadPage(LINKPAGEMATRIX, LINKPAGECHANNEL, INFOPAGEROW, MAINMENUCOLUM) : null);
-                strMatrices = (bolError = pagToHandle is ListPage) ? ((ListPage)pagToHandle).Elements : null;
+                pagToHandle = (bolReadOk ? this.loadPage(LINKPAGEMATRIX, LINKPAGECHANNEL, INFOPAGEROW, MAINMENUCOLUM) : null);
+                strMatrices = (bolReadOk = pagToHandle is ListPage) ? ((ListPage)pagToHandle).Elements : null;
                 clpProgress.SubProgressNextStep();
 
                 //Dann aus Matrix 0 , Channel 0, Reihe 11 der Spalte 4 die Versionsnummer
-                pagToHandle = (bolError ? this.loadPage(LINKPAGEMATRIX, LINKPAGECHANNEL, SYSTEMROW, VERSINCOLUMN) : null);
-                strMonth = (bolError = pagToHandle is TextPage) ? ((TextPage)pagToHandle).Text : null;
+                pagToHandle = (bolReadOk ? this.loadPage(LINKPAGEMATRIX, LINKPAGECHANNEL, SYSTEMROW, VERSINCOLUMN) : null);
+                strVersionText = (bolReadOk = pagToHandle is TextPage) ? ((TextPage)pagToHandle).Text : null;
 
                 //Check if its a valid result 
-                if (strMonth != null && strMonth.Length >= 1)
+                if (strVersionText != null && strVersionText.Length >= 1)
                 {
-                    string strTmp = strMonth[0];
+                    string strTmp = strVersionText[0];
                     int intIndex = strTmp.IndexOf("V ");
                     if (intIndex >= 0)
                     {
@@ -261,7 +261,7 @@ namespace MatrixAdministrator
 
                 //abschliessend wir über matrix 0, Channel 0-2(alle) Zeile 9 (Primär-Sekundär Adresse) Spalte 1+2 (Infopage)
                 //alle drei Rechenwerksdaten geholt
-                for (int channel = 0; channel < intRecordingWorkCount && bolError; channel++)
+                for (int channel = 0; channel < intRecordingWorkCount && bolReadOk; channel++)
                 {
                     intRecordingWorkCount = this.loadRWData(channel);
                     clpProgress.SubProgressNextStep();
@@ -398,7 +398,7 @@ namespace MatrixAdministrator
         public void getRWDatas(int intChannel, int intRow, int intColumn, ref RW rwsOldRWData, ref RW rwsNewRWData, byte[] btyMBusTelegram)
         {
             int intAdress = -1;
-            string pattern = "";
+            string strDigits = "";
             // The telegram is decoded with the system code page and every non-digit character is
             // dropped, so a telegram such as "12;" gives address 12.
             string strTmp = Encoding.Default.GetString(btyMBusTelegram);
@@ -418,13 +418,13 @@ namespace MatrixAdministrator
                     {
                         if (char.IsNumber(strTmp, i))
                         {
-                            pattern += strTmp[i].ToString();
+                            strDigits += strTmp[i].ToString();
                         }
                     }
 
                     // int.Parse throws when the telegram contains no digit, and also when the
                     // digits overflow an int.
-                    intAdress = int.Parse(pattern);
+                    intAdress = int.Parse(strDigits);
 
                     // rwsNewRWData must already point to an object; this method only fills it in.
                     rwsNewRWData.ManufacturerCode = rwsOldRWData.ManufacturerCode;
