@@ -161,8 +161,7 @@ namespace MatrixAdministrator
       // code page, so the string is always 256 characters long.
       byte[] bytLastError = new byte[256];
       DeviceAdministrator.getLastErrorMessage(bytLastError);
-      string strLastError = System.Text.Encoding.Default.GetString(bytLastError);
-      return strLastError;
+      return System.Text.Encoding.Default.GetString(bytLastError);
     }
   #endregion
 

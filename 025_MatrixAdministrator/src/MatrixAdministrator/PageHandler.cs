@@ -299,7 +299,7 @@ namespace MatrixAdministrator
                 // The cast throws when the read gives a NoPage or another page type; the catch
                 // then marks this RW as having no address.
                 currentPage = (IndexPage)this.loadPage(0, intRWNumber, 9, 1);
-                numberOfChannels = ((ValidPage)currentPage).NumberOfChannels;
+                numberOfChannels = currentPage.NumberOfChannels;
                 _rwsRechenwerk[intRWNumber].PrimaryAddress = currentPage.Value;
                 _rwsRechenwerk[intRWNumber].SecondaryAddress = ((NumberPage)loadPage(0, intRWNumber, 9, 2)).Value;
             }
