@@ -298,10 +298,10 @@ namespace MatrixAdministrator
             {
                 // The cast throws when the read gives a NoPage or another page type; the catch
                 // then marks this RW as having no address.
-                currentPage = (IndexPage)this.loadPage(0, intRWNumber, 9, 1);
+                currentPage = (IndexPage)this.loadPage(0, intRWNumber, BUSADRESSROW, PRIMARYADDRESSCOLUMN);
                 numberOfChannels = currentPage.NumberOfChannels;
                 _rwsRechenwerk[intRWNumber].PrimaryAddress = currentPage.Value;
-                _rwsRechenwerk[intRWNumber].SecondaryAddress = ((NumberPage)loadPage(0, intRWNumber, 9, 2)).Value;
+                _rwsRechenwerk[intRWNumber].SecondaryAddress = ((NumberPage)loadPage(0, intRWNumber, BUSADRESSROW, SECONDARYADDRESSCOLUMN)).Value;
             }
             catch (Exception)
             {
@@ -453,7 +453,7 @@ namespace MatrixAdministrator
 
             // Up to three read attempts with a 40 ms pause after each one, including the
             // successful one. The loop stops as soon as LLRead reports code 0.
-            for (; intHLCode != 0 && intCount < 3; intCount++)
+            for (; intHLCode != 0 && intCount < NUMBEROFMBUSRETRIES; intCount++)
             {
                 // The device call takes column before row, the opposite of this method's parameter
                 // order.
@@ -779,8 +779,8 @@ namespace MatrixAdministrator
         {
             List<IPage> arlPages = new List<IPage>();
 
-            arlPages.Add(this.loadPage(0, 0, 11, 1));
-            arlPages.Add(this.loadPage(0, 0, 11, 2));
+            arlPages.Add(this.loadPage(0, 0, SYSTEMROW, 1));
+            arlPages.Add(this.loadPage(0, 0, SYSTEMROW, 2));
 
             return arlPages;
         }
