@@ -163,7 +163,7 @@ namespace MyPage
 		{
 			// The stored exception is handed to the error dialog, which uses the same "pageerror"
 			// text as its title.
-			NoPageError dummyPageError = new NoPageError(ResourceFormatter.CreateInstance().getString("pageerror"), 
+			NoPageError frmErrorDialog = new NoPageError(ResourceFormatter.CreateInstance().getString("pageerror"), 
 				                                         this._mfpData.Exception);
 
             // Position des Dialogs neu bestimmen
@@ -171,8 +171,8 @@ namespace MyPage
 
             // The dialog's right edge is placed at the details button's left edge. For example, a
             // button at screen x 800 and a dialog 400 wide gives x 400.
-            dummyPageError.SetDesktopLocation(pntDetailsLocation.X - dummyPageError.Width, pntDetailsLocation.Y);
-            dummyPageError.ShowDialog();
+            frmErrorDialog.SetDesktopLocation(pntDetailsLocation.X - frmErrorDialog.Width, pntDetailsLocation.Y);
+            frmErrorDialog.ShowDialog();
 		}
 
 		/// <summary>

@@ -80,7 +80,7 @@ namespace MyPage
                 _intPageType = HexString2Int(Encoding.Default.GetString(arlValidElements[0]));
                 _intLoclevel = HexString2Int(Encoding.Default.GetString(arlValidElements[1]));
                 _intCurrentLoclevel = HexString2Int(Encoding.Default.GetString(arlValidElements[2]));
-                int bolFlowActive = HexString2Int(Encoding.Default.GetString(arlValidElements[3]));
+                int intFlowActive = HexString2Int(Encoding.Default.GetString(arlValidElements[3]));
                 _intMatrix = HexString2Int(Encoding.Default.GetString(arlValidElements[4]));
                 // Column comes before row in the reply, for both read and write. This order
                 // differs from the field declarations, so keep these indexes paired as they are.
@@ -96,7 +96,7 @@ namespace MyPage
                 _strIdentifier = Encoding.Default.GetString(arlValidElements[12]);
 
                 // Any nonzero value counts as active, not only 1.
-                if (bolFlowActive == 0) {
+                if (intFlowActive == 0) {
                     _bolFlowActive = false;
                 } else {
                     _bolFlowActive = true;
