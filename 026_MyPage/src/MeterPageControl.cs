@@ -185,7 +185,7 @@ namespace MyPage
 		{
 			get
 			{
-				return (IPage)_mfpData;
+				return _mfpData;
 			}
 			set
 			{

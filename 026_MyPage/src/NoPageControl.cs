@@ -111,7 +111,7 @@ namespace MyPage
         {
 			get
 			{
-				return (IPage)_mfpData;
+				return _mfpData;
 			}
 			set
 			{

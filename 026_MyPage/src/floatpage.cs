@@ -173,8 +173,7 @@ namespace MyPage
             // The input is cleaned first and then clamped, and the result is stored before
             // getMBusData runs, because getMBusData reads _strCurrentValue. Without that order the
             // old value would be sent to the meter.
-            string strResult = checkIfNumberIsInRange(checkIfStringIsNumber(strData));
-            _strCurrentValue = strResult;
+            _strCurrentValue = checkIfNumberIsInRange(checkIfStringIsNumber(strData));
             executeWritePage(ControlByte, Matrix, Channel, ReadRow, ReadColumn, WriteRow, WriteColumn, getMBusData());
         }
 
