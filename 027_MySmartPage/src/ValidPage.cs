@@ -211,13 +211,13 @@ namespace MySmartPage
         int intZero = System.Convert.ToInt32('0');
 
         c = Char.ToUpper(c);
-        int iOfS = System.Convert.ToInt32(c);
+        int intCharCode = System.Convert.ToInt32(c);
 
         // Accepts 'A' to 'F' after upper-casing, so lowercase digits are accepted as well.
-        if (iOfS >= intUpperCaseA && iOfS < intUpperCaseA + 6)
+        if (intCharCode >= intUpperCaseA && intCharCode < intUpperCaseA + 6)
             return true;
 
-        if (iOfS >= intZero && iOfS < intZero + 10)
+        if (intCharCode >= intZero && intCharCode < intZero + 10)
             return true;
 
         return false;
