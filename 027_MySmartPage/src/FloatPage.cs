@@ -52,8 +52,7 @@ namespace MySmartPage
         }
         public override string ToString()
         {
-            string strBase = base.ToString();
-            return strBase + "\nLower limit:\t" + this.strLowerValue + "\nUpper limit:\t" + this.strUpperValue + "\nValue:\t" + this.strCurrentValue + "\nUnit:\t" + this.strUnit;
+            return base.ToString() + "\nLower limit:\t" + this.strLowerValue + "\nUpper limit:\t" + this.strUpperValue + "\nValue:\t" + this.strCurrentValue + "\nUnit:\t" + this.strUnit;
         }
         public override string ValueToString(char separator)
         {

@@ -45,8 +45,7 @@ namespace MySmartPage
         }
         public override string ToString()
         {
-            string strBase = base.ToString();
-            return strBase + "\nLower limit:\t" + this.intLowerValue.ToString() + "\nUpper limit:\t" + this.intUpperValue.ToString() + "\nValue:\t" + this.intValue.ToString();
+            return base.ToString() + "\nLower limit:\t" + this.intLowerValue.ToString() + "\nUpper limit:\t" + this.intUpperValue.ToString() + "\nValue:\t" + this.intValue.ToString();
         }
 
         public override string ValueToString(char separator)

@@ -63,8 +63,7 @@ namespace MySmartPage
             // Cuts the trailing ", ". With zero elements this strips the opening "[" instead.
             strElementliste = strElementliste.Remove(strElementliste.Length - 2, 2);
             strElementliste += "]";
-            string strBase = base.ToString();
-            return strBase + "\nElementlist:\t" + strElementliste + "\nCurrent element:\t" + intCurrentElement.ToString();
+            return base.ToString() + "\nElementlist:\t" + strElementliste + "\nCurrent element:\t" + intCurrentElement.ToString();
         }
         public override string ValueToString(char separator)
         {

@@ -47,8 +47,7 @@ namespace MySmartPage
         }
         public override string ToString()
         {
-            string strBase = base.ToString();
-            return strBase + "\nMeter reading:\t" + this.strMeterReading + "\nHigh solution rest:\t" + this.strHighSolutionRest + "\nUnit:\t" + this.strUnit;
+            return base.ToString() + "\nMeter reading:\t" + this.strMeterReading + "\nHigh solution rest:\t" + this.strHighSolutionRest + "\nUnit:\t" + this.strUnit;
         }
         public override string ValueToString(char separator)
         {

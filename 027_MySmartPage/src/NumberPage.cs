@@ -47,8 +47,7 @@ namespace MySmartPage
         }
         public override string ToString()
         {
-            string strBase = base.ToString();
-            return strBase + "\nLower limit:\t" + this.intLowerValue.ToString() + "\nUpper limit:\t" + this.intUpperValue.ToString() + "\nValue:\t" + this.intValue.ToString() + "\nUnit:\t" + this.strUnit;
+            return base.ToString() + "\nLower limit:\t" + this.intLowerValue.ToString() + "\nUpper limit:\t" + this.intUpperValue.ToString() + "\nValue:\t" + this.intValue.ToString() + "\nUnit:\t" + this.strUnit;
         }
 
         public override string ValueToString(char separator)
