@@ -79,9 +79,9 @@ namespace BaseLibrary
 				var start = Math.Max(0, startIndex);
 				// Clamps the count to what remains after start, so a too-long length does not run
 				// past the end.
-				var hopeless = length < 0 ? data.Length - start : Math.Min(data.Length - start, length);
+				var count = length < 0 ? data.Length - start : Math.Min(data.Length - start, length);
 				var combiner = string.IsNullOrEmpty(prefix) ? separator : separator + prefix;
-				return data != null ? data.Length != 0 ? prefix + BitConverter.ToString(data, start, hopeless).Replace("-", combiner) : "" : "NULL";
+				return data != null ? data.Length != 0 ? prefix + BitConverter.ToString(data, start, count).Replace("-", combiner) : "" : "NULL";
 			}
 
 			return "";
@@ -89,29 +89,29 @@ namespace BaseLibrary
 
 		public static byte[] HexToArray(string text, char? separator = null)
 		{
-			string ok = null;
-			string[] ko = null;
+			string cleaned = null;
+			string[] tokens = null;
 			byte[] output = null; if (text != null)
 			{
 				char separatorX = ',';
-				ok = text.Trim();
-				ok = ok.Replace("[", "").Replace("]", "");
+				cleaned = text.Trim();
+				cleaned = cleaned.Replace("[", "").Replace("]", "");
 				if (separator != null && separator.HasValue)
 				{
 					separatorX = separator.Value;
 					// If the given separator is absent the result is null, even for a single valid
 					// byte.
-					ko = text.Contains(separatorX) ? ok.Split(separatorX) : null;
+					tokens = text.Contains(separatorX) ? cleaned.Split(separatorX) : null;
 				}
 				else
 				{
 					// With no separator given, a comma anywhere selects comma splitting, otherwise
 					// spaces; a bad token makes byte.Parse throw.
-					ko = text.Contains(",") ? ok.Split(',') : ok.Split(' ');
+					tokens = text.Contains(",") ? cleaned.Split(',') : cleaned.Split(' ');
 				}
 
-				output = ko?.Length > 0 && !string.IsNullOrEmpty(ko[0]) ? new byte[ko.Length] : null; for (int i = 0; i < output?.Length; i++)
-				{ output[i] = byte.Parse(ko[i], NumberStyles.HexNumber, CultureInfo.InvariantCulture); }
+				output = tokens?.Length > 0 && !string.IsNullOrEmpty(tokens[0]) ? new byte[tokens.Length] : null; for (int i = 0; i < output?.Length; i++)
+				{ output[i] = byte.Parse(tokens[i], NumberStyles.HexNumber, CultureInfo.InvariantCulture); }
 			}
 
 			return output;
