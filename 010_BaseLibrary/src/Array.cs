@@ -50,7 +50,7 @@ namespace BaseLibrary
 		/// </summary>
 		public static List<T[]> Split<T>(T[] input, T[] separators)
 		{
-			List<T[]> output = null; if (input?.Length > 0) { var i = new List<T[]> { input }; output = separators?.Length > 0 ? Split(i, separators) : i; }
+			List<T[]> output = null; if (input?.Length > 0) { var pieces = new List<T[]> { input }; output = separators?.Length > 0 ? Split(pieces, separators) : pieces; }
 			return output;
 		}
 
@@ -68,12 +68,12 @@ namespace BaseLibrary
 				foreach (var array in input)
 				{
 					var all = Split(array, separator);
-					var ok = new List<T[]>();
+					var nonEmpty = new List<T[]>();
 					if (all != null)
 						foreach (var item in all)
 							if (item?.Length > 0)
-								ok.Add(item);
-					output.AddRange(Split(ok, separators));
+								nonEmpty.Add(item);
+					output.AddRange(Split(nonEmpty, separators));
 				}
 			}
 
@@ -88,23 +88,23 @@ namespace BaseLibrary
 		{
 			T[][] output = null; if (input?.Length > 0)
 			{
-				var a = new List<T[]>();
-				var j = 0;
+				var pieces = new List<T[]>();
+				var start = 0;
 				int index = 0;
 				for (; index < input.Length; index++)
 				{
 					var value = input[index];
 					if (value.Equals(separator))
 					{
-						if (j < index)
-							a.Add(SubArray(input, j, index - j));
-						j = index + 1;
+						if (start < index)
+							pieces.Add(SubArray(input, start, index - start));
+						start = index + 1;
 					}
 				}
-				if (j < index)
-					a.Add(SubArray(input, j, index - j));
-				if (0 < a.Count)
-					output = a.ToArray();
+				if (start < index)
+					pieces.Add(SubArray(input, start, index - start));
+				if (0 < pieces.Count)
+					output = pieces.ToArray();
 			}
 
 			return output;
@@ -152,8 +152,8 @@ namespace BaseLibrary
 			string output = ""; if (columns?.Count > 0)
 			{
 				// Empty columns print as "{empty}" so they stay visible in the joined text.
-				var a = columns.Cast<byte[]>().Select((array) => { return array.Length > 0 ? Encoding.ASCII.GetString(array) : "{empty}"; });
-				output = String.Join(", ", a);
+				var texts = columns.Cast<byte[]>().Select((array) => { return array.Length > 0 ? Encoding.ASCII.GetString(array) : "{empty}"; });
+				output = String.Join(", ", texts);
 			}
 			else
 			{
