@@ -31,13 +31,13 @@ namespace BaseLibrary
 					{
 						// Characters at 128 and above are skipped and so silently drop out of the
 						// barcode.
-						byte sum = (byte)data[index];
-						if (sum < 128)
+						byte code = (byte)data[index];
+						if (code < 128)
 						{
-							if (sum < 32)
-								output += Convert.ToChar((sum + 64)).ToString();
+							if (code < 32)
+								output += Convert.ToChar((code + 64)).ToString();
 							else
-								output += Convert.ToChar((sum - 32)).ToString();
+								output += Convert.ToChar((code - 32)).ToString();
 						}
 					}
 				}
@@ -61,8 +61,8 @@ namespace BaseLibrary
 						n = (byte)data[index];
 						sum += index * n;
 					}
-					var lowest = (byte)(sum % 103);
-					output = string.Format("{0}", Convert.ToChar(lowest));
+					var checkValue = (byte)(sum % 103);
+					output = string.Format("{0}", Convert.ToChar(checkValue));
 				}
 			}
 			catch (Exception) { }
