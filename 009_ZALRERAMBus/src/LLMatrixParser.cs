@@ -171,8 +171,8 @@ namespace ZALRERA.MBus {
         /// <param name="mbus">MBus-Objekt</param>
         /// <returns>Entdecktes Mapping</returns>
         public static List<llPageMapping> discover(MBusFnc mbus) {
-            List<llPageMapping> notfound = new List<llPageMapping>();
-            string err = "";
+            List<llPageMapping> found = new List<llPageMapping>();
+            string answer = "";
             // Scans at most 255 rows by 255 columns. Each field gets up to three attempts before
             // the row counts as ended at that column.
             for (int row = 0; row < 255; row++) {
@@ -181,18 +181,18 @@ namespace ZALRERA.MBus {
                     bool Break = false;
                     int i;
                     for (i = 0; i < 3; i++) {
-                        err = "";
-                        if (!mbus.Matrix.GetFieldCommand(row, col, out err)) { mbus.Matrix.GetFieldCommand(row, col, out err); }
+                        answer = "";
+                        if (!mbus.Matrix.GetFieldCommand(row, col, out answer)) { mbus.Matrix.GetFieldCommand(row, col, out answer); }
 
-                        if (err != "") {
+                        if (answer != "") {
                             // The field text is the third '|'-separated part of the answer and
                             // arrives in reverse character order, so it is reversed before being
                             // split into ';' cells.
-                            var splits = err.Split(new char[] { '|' });
+                            var splits = answer.Split(new char[] { '|' });
                             if (splits.Length >= 3) {
-                                err = splits[2];
-                                err=Reverse(err);
-                                splits=err.Split(new char[]{';'});
+                                answer = splits[2];
+                                answer=Reverse(answer);
+                                splits=answer.Split(new char[]{';'});
                                 Char chr;
                                 if (Char.TryParse(splits[0], out chr)) {
                                     if (chr == '0') { Break = true; break; } // Datenseite
@@ -205,11 +205,11 @@ namespace ZALRERA.MBus {
                                         // second the lock level and the sixth the identifier. Row
                                         // and column come from the scan position.
                                         llPageMapping n = new llPageMapping(splits[5], chr, Locklevel, row, col);
-                                        notfound.Add(n);
+                                        found.Add(n);
                                         // After each new field, subscribers receive the whole list
                                         // found so far as sender, with null event arguments.
                                         if (Discover != null) {
-                                            Discover(notfound, null);
+                                            Discover(found, null);
                                         }
                                         break;
                                     } else { Break = true; break; } // Invalid
@@ -223,7 +223,7 @@ namespace ZALRERA.MBus {
                 // grid.
                 if (col == 0) { break; } // Empty row
             }
-            return notfound;
+            return found;
         }
         private static string Reverse(string s) {
             char[] charArray = s.ToCharArray();

@@ -293,8 +293,8 @@ namespace ZALRERA.MBus {
                     // Counts the integer digits, treating values below 1 (negatives included) as
                     // one digit. The decimals fill up to eight, e.g. 123.4 has 3 digits and is
                     // sent as "123.40000;", while 0.5 becomes "0.5000000;".
-                    int var = ((int)Math.Log10((int)Math.Max(1.0, val)) + 1);
-                    str = String.Format("{0:F" + (maxSize - var).ToString() + "}", val) + ";";
+                    int integerDigits = ((int)Math.Log10((int)Math.Max(1.0, val)) + 1);
+                    str = String.Format("{0:F" + (maxSize - integerDigits).ToString() + "}", val) + ";";
                     // Cultures that use ',' as the decimal separator still send '.'.
                     str = str.Replace(',', '.');
                 } catch (Exception) { str = "Invalid value"; return false; }
