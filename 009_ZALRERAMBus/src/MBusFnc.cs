@@ -506,7 +506,7 @@ namespace ZALRERA.MBus
             ushort resultLow =  (ushort)(      (ushort)((ushort)(centuries | (day & 31))               //Day 5Bit Day-in-Month Values 0-31
                                                 | (ushort)(((month << 8) & 3840)))              //Month 4Bit MSB Month-in-Year Values 1-12                
                                                 | (ushort)((ushort)((myYear << 5) & 224))       //Year LSB 3Bits of Year (0-99) - Year Bit 0-2 (decimal  0 - 7.)               
-                                                | (ushort)(ushort)((myYear << 9) & 61440));     //Year MSB 4Bits                
+                                                | (ushort)((myYear << 9) & 61440));             //Year MSB 4Bits                
             return resultLow;
         }
 
@@ -528,7 +528,7 @@ namespace ZALRERA.MBus
             // only bit 0 of intDaylightSaving is kept. Example 2024-03-15 14:30 without daylight
             // saving: minute 0x001E, hour 0x0E00, century 1 gives 0x2000, so the low word is
             // 0x2E1E and the result is 0x330F2E1E.
-            int valueCentury = (int)(year - 1900) / 100;        
+            int valueCentury = (year - 1900) / 100;        
             ushort resultLow = (ushort)(  (ushort)((ushort)((ushort)(centuries | (minute & 63)) |         //Minutes  6 bits Minute0-59 Value as binary value 0-59
                                                         (ushort)((hour << 8) & 7936)) |                   //Hour 5bits Hour0-23 Value as binary value 0-23
                                                         (ushort)((ushort)(valueCentury << 13) & 24576)) | //Century 2bits
