@@ -12,8 +12,7 @@ namespace BaseLibrary
 		{
 			var output = ""; if (!string.IsNullOrEmpty(ascii))
 			{
-				var separator = C128_START_B;
-				var data = separator + Azalea.AsciiToC128(ascii);
+				var data = C128_START_B + Azalea.AsciiToC128(ascii);
 				data += Azalea.Mod103CheckDigit(data);
 				output = Azalea.C128ToFont(data);
 			}

@@ -90,7 +90,7 @@ namespace BaseLibrary
 
 		public Bool(bool value)
 		{
-			this.Value = (Bool.Facet)(value ? Bool.Facet.True : Bool.Facet.False);
+			this.Value = value ? Bool.Facet.True : Bool.Facet.False;
 		}
 
 		public override string ToString()
