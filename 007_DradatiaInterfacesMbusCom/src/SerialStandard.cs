@@ -43,7 +43,7 @@ namespace Dradatia.Interfaces.Mbus.Com
 
             // hack for faster data handling at higher speeds
             // send characters in a block (to mimic other clients)
-            MinimalTimeBeforeNewCharacterSending = (long)(calculateMilisecondsRequiredToSendByte(BaudRate, 7, 1, 1, 1) * 2);
+            MinimalTimeBeforeNewCharacterSending = calculateMilisecondsRequiredToSendByte(BaudRate, 7, 1, 1, 1) * 2;
         }
 
         private SerialStandard()
