@@ -323,17 +323,17 @@ namespace SyvoVel
 				return;
 			}
 
-			int s = 0;
+			int row = 0;
 			
 			uiLinearization.Items.Clear();
 			
-			foreach (KeyValuePair<decimal, decimal> key in Device.LinearizationTable)
+			foreach (KeyValuePair<decimal, decimal> entry in Device.LinearizationTable)
 			{
-				int nr = s++;
+				int nr = row++;
 				ListViewItem item = new ListViewItem(nr.ToString());
 				
-				item.SubItems.Add(new ListViewItem.ListViewSubItem(item, key.Key.ToString()));
-				item.SubItems.Add(new ListViewItem.ListViewSubItem(item, key.Value.ToString()));
+				item.SubItems.Add(new ListViewItem.ListViewSubItem(item, entry.Key.ToString()));
+				item.SubItems.Add(new ListViewItem.ListViewSubItem(item, entry.Value.ToString()));
 
 				uiLinearization.Items.Add(item);
 			}
@@ -1054,13 +1054,13 @@ namespace SyvoVel
 							sw.WriteLine("");
 							sw.WriteLine(T("LinearizationHeader").Replace(';', settings.Separator));
 							
-							int s = 0;
+							int row = 0;
 							
-							foreach (KeyValuePair<decimal, decimal> key in Device.LinearizationTable)
+							foreach (KeyValuePair<decimal, decimal> entry in Device.LinearizationTable)
 							{
 								// Rows are numbered from 0 in table order and use the same
 								// separator and decimal replacement as the parameter line.
-								sw.WriteLine(string.Format("{0};{1};{2}".Replace(';', settings.Separator), s++, key.Key, key.Value).Replace(".", CultureInfo.InstalledUICulture.NumberFormat.NumberDecimalSeparator));
+								sw.WriteLine(string.Format("{0};{1};{2}".Replace(';', settings.Separator), row++, entry.Key, entry.Value).Replace(".", CultureInfo.InstalledUICulture.NumberFormat.NumberDecimalSeparator));
 							}
 						}
 					}
