@@ -328,11 +328,11 @@ namespace aquadataPlugin
         /// Entfernt alle unerwünschten Zeichen aus einem String.
         /// </summary>
         /// <param name="strSearchString">der zu durchsuchende String</param>
-        /// <param name="strReplaceChars">Zeichen, die im zu durchsuchenden String erhalten bleiben sollen</param>
+        /// <param name="strWantedChars">Zeichen, die im zu durchsuchenden String erhalten bleiben sollen</param>
         /// <returns>der bereinigte String</returns>
-        private string extractWantedChars(string strSearchString, string strReplaceChars)
+        private string extractWantedChars(string strSearchString, string strWantedChars)
         {
-            // Each character not in strReplaceChars is removed. i-- makes the loop check the
+            // Each character not in strWantedChars is removed. i-- makes the loop check the
             // character that moved into the freed position. For example, ("a1-2", "12") gives
             // "12".
             string strRetVal = strSearchString;
@@ -340,9 +340,9 @@ namespace aquadataPlugin
             for (int i = 0; i < strRetVal.Length; i++)
             {
                 bolNeedDeleting = true;
-                for (int j = 0; j < strReplaceChars.Length; j++)
+                for (int j = 0; j < strWantedChars.Length; j++)
                 {
-                    if (strRetVal[i] == strReplaceChars[j])
+                    if (strRetVal[i] == strWantedChars[j])
                         bolNeedDeleting = false;
                 }
                 if (bolNeedDeleting)
