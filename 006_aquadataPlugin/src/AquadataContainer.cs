@@ -189,10 +189,10 @@ namespace aquadataPlugin
         
         public double ZaehlerstandM3
         {
-            get { return (double)_lstDateVolumes[0].Volume/(double)1000; }
+            get { return (double)_lstDateVolumes[0].Volume/1000; }
             // Converting m³ to litres truncates. For example, 1.2345 becomes 1234 and 0.0019
             // becomes 1.
-            set { _lstDateVolumes[0].Volume = (int)(value * (double)1000); }
+            set { _lstDateVolumes[0].Volume = (int)(value * 1000); }
         }
 
         public int ZaehlerstandStichtag
@@ -203,7 +203,7 @@ namespace aquadataPlugin
 
 		public double ZaehlerstandM3Stichtag
 		{
-            get { return (double)_lstDateVolumes[1].Volume / (double)1000; }
+            get { return (double)_lstDateVolumes[1].Volume / 1000; }
 		}
 
         public strDateVolumeTupel[] Logger
@@ -350,7 +350,7 @@ namespace aquadataPlugin
         {
             private int _intVolume;
             public int Volume { get { return _intVolume; } set { _intVolume = value; } }
-            public double VolumeM3 { get { return (double)_intVolume / (double)1000; } }
+            public double VolumeM3 { get { return (double)_intVolume / 1000; } }
             private DateTime _dteTimePoint;
             public DateTime TimePoint { get { return _dteTimePoint; } set { _dteTimePoint = value; } }
         }
