@@ -485,8 +485,7 @@ namespace aquadataPlugin
                 // index for the same entry.
                 for (int i = 2; i < _aquadataDeviceParameters.Logger.Length; ++i)
                 {
-                    System.Threading.Thread thread = System.Threading.Thread.CurrentThread;
-                    thread.CurrentCulture.NumberFormat.NumberDecimalDigits = 3;
+                    System.Threading.Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalDigits = 3;
                     // Negated ticks put the newest entry at the top of the list. A duplicate time
                     // stamp throws ArgumentException; the list was already cleared, so it stays
                     // empty.
