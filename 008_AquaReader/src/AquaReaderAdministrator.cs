@@ -277,7 +277,7 @@ namespace AquaReader {
                                 foreach (DataPoint dtpData in arpProtocol.DataPointList) {
                                     // Points with a write access level below 2 are skipped and
                                     // counted as fine without being sent.
-                                    if (dtpData.WriteAccessLevel >= 2) {
+                                    if (dtpData.WriteAccessLevel >= DataPoint.WRITELEVEL) {
                                         Thread.Sleep(this._intTimeoutBetweenRequests);
                                         strRequest = this.getMBusHeader("51", intSecondaryAddress.ToString()) + dtpData.MBusString(ref mbsMBus);
                                         mbsMBus.APPSNDUDHex(intConnection, strRequest);
