@@ -1032,7 +1032,7 @@ namespace AquaReader {
 
         private void riseErrorEvent(int intErrorNumber, String strErrorDescription){
             if (this.ErrorEvent != null){
-                this.ErrorEvent((Int32)intErrorNumber, strErrorDescription);
+                this.ErrorEvent(intErrorNumber, strErrorDescription);
             }
         }
     }
