@@ -617,7 +617,7 @@ namespace AquaReader {
             try {
                 int intPrimaryAddress = (int)((object[])e.Argument)[0];
                 int intSecondaryAddress = (int)((object[])e.Argument)[1];
-                AquaReaderProtocolType arpProtocol = (AquaReaderProtocolType)((object[])e.Argument)[2];
+                AquaReaderProtocolType arpProtocolType = (AquaReaderProtocolType)((object[])e.Argument)[2];
                 int intRequiredAccessLevel = (int)((object[])e.Argument)[3];
                 String strPassword = (String)((object[])e.Argument)[4];
 
@@ -652,7 +652,7 @@ namespace AquaReader {
                                 Thread.Sleep(this._intTimeoutBetweenRequests);
                                 break;
                             case CommunicationState.ChangeToProtocol:
-                                mbsMBus.APPSNDUDHex(intConnection, "50" + arpProtocol.ToString("X").PadLeft(2, '0'));
+                                mbsMBus.APPSNDUDHex(intConnection, "50" + arpProtocolType.ToString("X").PadLeft(2, '0'));
                                 comState = this.waitForAnswerAndChangeState(mbsMBus, CommunicationState.GetPictureData, CommunicationState.ChangeToStandardProtocol);
                                 // Waits a full second after the protocol switch before the first
                                 // data request, not the usual gap between requests.
