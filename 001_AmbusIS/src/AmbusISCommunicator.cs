@@ -161,15 +161,15 @@ namespace AmbusIS
         private string getSecondaryAddress(int intSecondaryAddress)
         {
             String strSecondaryAddress = "";
-            String intHelpSecAddress = "00000000" + intSecondaryAddress.ToString();
+            String strHelpSecAddress = "00000000" + intSecondaryAddress.ToString();
 
             // Same result as getMBusSecondaryAddress, reached by a different loop. Example:
             // 12345678 becomes "78563412".
-            intHelpSecAddress = intHelpSecAddress.Substring(intHelpSecAddress.Length - 8, 8);
+            strHelpSecAddress = strHelpSecAddress.Substring(strHelpSecAddress.Length - 8, 8);
 
-            for (int i = intHelpSecAddress.Length - 2; i >= 0; i = i - 2)
+            for (int i = strHelpSecAddress.Length - 2; i >= 0; i = i - 2)
             {
-                strSecondaryAddress += intHelpSecAddress.Substring(i, 2);
+                strSecondaryAddress += strHelpSecAddress.Substring(i, 2);
             }
 
 
