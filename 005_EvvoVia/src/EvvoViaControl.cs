@@ -574,10 +574,10 @@ namespace EvvoVia
 				{
 					// Code 0 marks the first unused entry, so reading stops there.
 					if (MbusCode == 0) break;
-					string df = MbusCode.ToString();
+					string eventName = MbusCode.ToString();
 					// Codes at or above LoggerEvent.NMB_OF_EVENTS have no name and are shown as the number.
 					if (MbusCode < (int)SelbeRia.LoggerEvent.NMB_OF_EVENTS)
-						df = ((SelbeRia.LoggerEvent)MbusCode).ToString();
+						eventName = ((SelbeRia.LoggerEvent)MbusCode).ToString();
 					DataGridViewRow row = new DataGridViewRow();
 					DataGridViewCellStyle style = new DataGridViewCellStyle();
 					switch ((SelbeRia.LoggerEvent)MbusCode)
@@ -601,7 +601,7 @@ namespace EvvoVia
 							break;
 					}
 					row.DefaultCellStyle = style;
-					row.CreateCells(tableEventLogger, data[2, 0], df);
+					row.CreateCells(tableEventLogger, data[2, 0], eventName);
 					if (tableEventLogger.InvokeRequired)
 						tableEventLogger.Invoke(new MethodInvoker(() => { tableEventLogger.Rows.Add(row); }));
 					else
@@ -903,11 +903,11 @@ namespace EvvoVia
                     if (MBus.selectData(i) && MBus.REQ_UD2(out data) && data.Length == 6 && int.TryParse(data[1, 0], out MbusCode))
                     {
                         if (MbusCode == 0) break;
-                        string df = MbusCode.ToString();
+                        string eventName = MbusCode.ToString();
                         if (MbusCode < (int)SelbeRia.LoggerEvent.NMB_OF_EVENTS)
-                            df = ((SelbeRia.LoggerEvent)MbusCode).ToString();
+                            eventName = ((SelbeRia.LoggerEvent)MbusCode).ToString();
 
-                        AppendExportLogText(data[2, 0] + args.Separator.ToString() + df + Environment.NewLine);
+                        AppendExportLogText(data[2, 0] + args.Separator.ToString() + eventName + Environment.NewLine);
 
                     }
                     if ((sender as System.ComponentModel.BackgroundWorker).CancellationPending)

@@ -51,10 +51,10 @@ namespace EvvoVia
         {
             // Undo the read offset so the device gets its raw value, e.g. -70 dBm is written as
             // 60.
-            decimal _offset = (numValue.InvokeRequired
+            decimal rawValue = (numValue.InvokeRequired
                 ? (decimal)numValue.Invoke((System.Func<decimal>)(() => numValue.Value))
                 : numValue.Value) + 130;
-            return WritePage(this.Page, _offset.ToString());
+            return WritePage(this.Page, rawValue.ToString());
         } 
     }
 }
