@@ -85,7 +85,7 @@ namespace CalveRa
             }
 
             selection = 0;
-            int speedTemp = Convert.ToInt32(2400);
+            int speedTemp = 2400;
             // Tag must stay a boxed int for the (int) unbox in uiSpeed_SelectedIndexChanged.
             int index1 = this.uiSpeed.Items.Add(new ListBoxItem { Text = speedTemp.ToString(), Tag = speedTemp });
             if (speed == speedTemp)
