@@ -578,14 +578,14 @@ namespace Device
 
         private void On_LoadDeviceList(string strPath)
         {
-            Stream streamOut = null;
+            Stream streamIn = null;
             try
             {
-                streamOut = File.Open(strPath, FileMode.Open);
-                if (streamOut != null)
+                streamIn = File.Open(strPath, FileMode.Open);
+                if (streamIn != null)
                 {
                     XmlSerializer xsrlrSerializerIn = new XmlSerializer(typeof(List<DeviceData>));
-                    List<DeviceData> lstMeter = (List<DeviceData>)xsrlrSerializerIn.Deserialize(streamOut);
+                    List<DeviceData> lstMeter = (List<DeviceData>)xsrlrSerializerIn.Deserialize(streamIn);
 
                     DeviceData.Clear();
                     foreach (DeviceData mtrMeter in lstMeter)
@@ -596,9 +596,9 @@ namespace Device
             }
             finally
             {
-                if (streamOut != null)
+                if (streamIn != null)
                 {
-                    streamOut.Close();
+                    streamIn.Close();
                 }
             }
         }

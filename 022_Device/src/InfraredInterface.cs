@@ -86,7 +86,7 @@ namespace Device
             // the native side writes that many bytes into them.
             string version;
             byte[] manufacturerCode = new byte[3];
-            string getManufacturerCode;
+            string manufacturer;
             byte[] rawTelegram = new byte[262];
 
             // starte Suchvorgang
@@ -146,12 +146,12 @@ namespace Device
                                         // Encoding.Default is the system ANSI code page, so the
                                         // result depends on the machine's regional settings.
                                         version = Encoding.Default.GetString(versionByte);
-                                        getManufacturerCode = Encoding.Default.GetString(manufacturerCode);
+                                        manufacturer = Encoding.Default.GetString(manufacturerCode);
 
                                         DeviceData ddtLocalDevice = new DeviceData();
                                         ddtLocalDevice.PrimaryAddress = primaryAddress;
                                         ddtLocalDevice.SecondaryAddress = secondaryAddress;
-                                        ddtLocalDevice.ManufacturerCode = getManufacturerCode;
+                                        ddtLocalDevice.ManufacturerCode = manufacturer;
                                         ddtLocalDevice.Version = version;
                                         ddtLocalDevice.DataPointList = getDataPointList(rawTelegram);
                                         // Hex string with the trailing '0' characters cut off. A
@@ -189,7 +189,7 @@ namespace Device
             byte[] versionByte = new byte[2];
             string version;
             byte[] manufacturerCode = new byte[3];
-            string getManufacturerCode;
+            string manufacturer;
             byte[] rawTelegram = new byte[262];
 
             // starte Suchvorgang
@@ -236,12 +236,12 @@ namespace Device
                         if ((errorCode == 0) && ((lowerValue <= secondaryAddress) && (secondaryAddress <= upperValue)))
                         {
                             version = Encoding.Default.GetString(versionByte);
-                            getManufacturerCode = Encoding.Default.GetString(manufacturerCode);
+                            manufacturer = Encoding.Default.GetString(manufacturerCode);
 
                             DeviceData ddtLocalDevice = new DeviceData();
                             ddtLocalDevice.PrimaryAddress = primaryAddress;
                             ddtLocalDevice.SecondaryAddress = secondaryAddress;
-                            ddtLocalDevice.ManufacturerCode = getManufacturerCode;
+                            ddtLocalDevice.ManufacturerCode = manufacturer;
                             ddtLocalDevice.Version = version;
                             ddtLocalDevice.DataPointList = getDataPointList(rawTelegram);
                             ddtLocalDevice.RawDataset = BitConverter.ToString(rawTelegram).Replace("-", string.Empty).TrimEnd(new char[] { '0' });
