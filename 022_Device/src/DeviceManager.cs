@@ -360,9 +360,7 @@ namespace Device
             byte[] recData = new byte[this.MySerialPort.ReadBufferSize];
             int ret = this.MySerialPort.Read(recData, 0, recData.Length);
 
-            string s = Encoding.ASCII.GetString(recData, 0, ret);
-
-            SerialPortData += s;
+            SerialPortData += Encoding.ASCII.GetString(recData, 0, ret);
         }
 
         private void Thread_EntryPoint_ASCII_Search(object sender, DoWorkEventArgs args)

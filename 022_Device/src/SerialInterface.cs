@@ -234,7 +234,7 @@ namespace Device {
                     // Address 0xFD with a "52" selection frame selects the meter whose secondary
                     // address matches; the trailing "FFFFFFFF" fills the remaining selection
                     // fields.
-                    racX.APPSNDUDHex((int)0xFD, "52" + GetMBusAddress(lowerValue) + "FFFFFFFF");
+                    racX.APPSNDUDHex(0xFD, "52" + GetMBusAddress(lowerValue) + "FFFFFFFF");
                     WaitForAnswer(racX);
                     if ((racX.APPReceiveError & 0x01) == 0)
                     {
