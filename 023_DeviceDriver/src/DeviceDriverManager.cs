@@ -153,10 +153,10 @@ namespace DeviceDriver
                                     Logger.addLine("          ATTRIBUTE: " + attr.ToString(), LoggerIsRunning);
                                     if (attr is MeterAttribute)
                                     {
-                                        MeterAttribute a = (attr as MeterAttribute);
+                                        MeterAttribute meterAttribute = (attr as MeterAttribute);
                                         // A DLL without a file version makes the Version
                                         // constructor throw, and the catch below drops the file.
-                                        this.AddPlugin(new PluginInfo(fileNameDLL, new Version(FileVersionInfo.GetVersionInfo(fileNameDLL).FileVersion), asm.GetName().Name, type.Namespace + "." + type.Name, a.DeviceName, a.DeviceDescription, a.Manufacturercode, a.Versionbytes));
+                                        this.AddPlugin(new PluginInfo(fileNameDLL, new Version(FileVersionInfo.GetVersionInfo(fileNameDLL).FileVersion), asm.GetName().Name, type.Namespace + "." + type.Name, meterAttribute.DeviceName, meterAttribute.DeviceDescription, meterAttribute.Manufacturercode, meterAttribute.Versionbytes));
                                         Logger.addLine("            PLUGIN: " + (attr as MeterAttribute).DeviceName, LoggerIsRunning);
                                     }
                                 }

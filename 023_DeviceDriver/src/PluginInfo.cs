@@ -103,11 +103,11 @@ namespace DeviceDriver
             {
                 // Supported when any device version entry equals any entry listed by this driver.
                 // For example, device "03" matches driver "01;03".
-                for (int deviceVersions = 0; deviceVersions < device.VersionBytes.Length; deviceVersions++)
+                for (int deviceIndex = 0; deviceIndex < device.VersionBytes.Length; deviceIndex++)
                 {
-                    for (int pluginVersions = 0; pluginVersions < this.VersionBytes.Length; pluginVersions++)
+                    for (int pluginIndex = 0; pluginIndex < this.VersionBytes.Length; pluginIndex++)
                     {
-                        if (this.VersionBytes[pluginVersions].Equals(device.VersionBytes[deviceVersions]))
+                        if (this.VersionBytes[pluginIndex].Equals(device.VersionBytes[deviceIndex]))
                         {
                             supported = true;
                         }
