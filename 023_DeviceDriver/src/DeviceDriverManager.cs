@@ -157,7 +157,7 @@ namespace DeviceDriver
                                         // A DLL without a file version makes the Version
                                         // constructor throw, and the catch below drops the file.
                                         this.AddPlugin(new PluginInfo(fileNameDLL, new Version(FileVersionInfo.GetVersionInfo(fileNameDLL).FileVersion), asm.GetName().Name, type.Namespace + "." + type.Name, meterAttribute.DeviceName, meterAttribute.DeviceDescription, meterAttribute.Manufacturercode, meterAttribute.Versionbytes));
-                                        Logger.addLine("            PLUGIN: " + (attr as MeterAttribute).DeviceName, LoggerIsRunning);
+                                        Logger.addLine("            PLUGIN: " + meterAttribute.DeviceName, LoggerIsRunning);
                                     }
                                 }
                             }
