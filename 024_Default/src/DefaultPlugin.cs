@@ -621,9 +621,9 @@ namespace Default
 				intPrimaryAddress = int.Parse(strFieldValue);
 			
 				// to big number, change the value to 250
-				if(intPrimaryAddress > (int)250)
+				if(intPrimaryAddress > 250)
 				{
-					intPrimaryAddress = (int)250;
+					intPrimaryAddress = 250;
 				}
 			}
 			catch(Exception ex)
