@@ -12,7 +12,7 @@ namespace AMBUSWinII {
 		[STAThread]
 		static void Main() {
 			try {
-				DoMagic();
+				RegisterAssemblyResolver();
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(false);
 
@@ -32,7 +32,7 @@ namespace AMBUSWinII {
 		/// requested again by full name during startup resolve to the copy already loaded in this
 		/// domain.
 		/// </summary>
-		public static void DoMagic() {
+		public static void RegisterAssemblyResolver() {
 			AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
 		}
 
