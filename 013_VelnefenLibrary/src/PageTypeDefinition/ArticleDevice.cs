@@ -549,7 +549,7 @@ namespace PageTypeDefinition
 
         public bool GetPageList(out List<DevicePage> allPages)
         {
-            bool known = false;
+            bool success = false;
 
             allPages = new List<DevicePage>();
             try
@@ -628,20 +628,20 @@ namespace PageTypeDefinition
                 }
                 // Returns true even when a page was rejected along the way; only an exception
                 // gives false, with LastErrorMessage set.
-                known = true;
+                success = true;
             }
             catch (Exception e)
             {
                 LastErrorMessage = String.Format("Failed to get pages for device '{0}'.\n{1}", Number.ToString(), e.ToString());
                 Debug.WriteLine(LastErrorMessage);
             }
-            return known;
+            return success;
         }
 
 
         public bool DumpPageList(uint SN, out string dump)
         {
-            bool known = false;
+            bool success = false;
 
             dump = "";
             try
@@ -652,27 +652,27 @@ namespace PageTypeDefinition
                     dump = string.Format("SN : {0}, {1}, {2}\r\n", SN, Name, Variant != null ? Variant.Name : "?");
                     foreach (DevicePage hp in allPages)
                     {
-                        Page zzz = hp.ReferencedPage;
+                        Page referencedPage = hp.ReferencedPage;
                         // A negative Layer means a page without layer, and a negative Function a
                         // page without function. Each case has its own line format. Example: row
                         // 3, column 7, cell 42 gives "[03/07], (00042), ...".
                         if (hp.Layer < 0)
                         {
-                            dump += string.Format("[{0:d2}/{1:d2}], ({2:d5}), '{3}': Value = '{4}'\r\n", zzz.Row, zzz.Column, hp.VirtualCell_ID, zzz.Identifier, zzz.ObjectValue != null ? zzz.ObjectValue.ToString() : "NULL");
+                            dump += string.Format("[{0:d2}/{1:d2}], ({2:d5}), '{3}': Value = '{4}'\r\n", referencedPage.Row, referencedPage.Column, hp.VirtualCell_ID, referencedPage.Identifier, referencedPage.ObjectValue != null ? referencedPage.ObjectValue.ToString() : "NULL");
                         }
                         else
                         {
                             if (hp.Function < 0)
                             {
-                                dump += string.Format("[{0:d2}/{1:d2}], ({2:d5}), Layer {3}, '{4}': Value = '{5}'\r\n", zzz.Row, zzz.Column, hp.VirtualCell_ID, hp.Layer, zzz.Identifier, zzz.ObjectValue != null ? zzz.ObjectValue.ToString() : "NULL");
+                                dump += string.Format("[{0:d2}/{1:d2}], ({2:d5}), Layer {3}, '{4}': Value = '{5}'\r\n", referencedPage.Row, referencedPage.Column, hp.VirtualCell_ID, hp.Layer, referencedPage.Identifier, referencedPage.ObjectValue != null ? referencedPage.ObjectValue.ToString() : "NULL");
                             }
                             else
                             {
-                                dump += string.Format("[{0:d2}/{1:d2}], ({2:d5}), Layer {3}, Function {4}, '{5}': Value = '{6}'\r\n", zzz.Row, zzz.Column, hp.VirtualCell_ID, hp.Layer, hp.Function, zzz.Identifier, zzz.ObjectValue != null ? zzz.ObjectValue.ToString() : "NULL");
+                                dump += string.Format("[{0:d2}/{1:d2}], ({2:d5}), Layer {3}, Function {4}, '{5}': Value = '{6}'\r\n", referencedPage.Row, referencedPage.Column, hp.VirtualCell_ID, hp.Layer, hp.Function, referencedPage.Identifier, referencedPage.ObjectValue != null ? referencedPage.ObjectValue.ToString() : "NULL");
                             }
                         }
                     }
-                    known = true;
+                    success = true;
                 }
             }
             catch (Exception e)
@@ -680,7 +680,7 @@ namespace PageTypeDefinition
                 dump = LastErrorMessage = String.Format("Failed to dump values for device '{0}'.\n{1}", Number.ToString(), e.ToString());
                 Debug.WriteLine(LastErrorMessage);
             }
-            return known;
+            return success;
         }
 
         public ArticleVariant SetVariant(ArticleOption option)
@@ -763,7 +763,7 @@ namespace PageTypeDefinition
 
         public bool RemoveOption(uint number, string shortName = null)
         {
-            bool known = false;
+            bool success = false;
             try
             {
                 String LogText = " - option: ";
@@ -782,7 +782,7 @@ namespace PageTypeDefinition
                     }
                     Debug.WriteLine(LogText);
                     EventArticleListChanged?.Invoke(this, null);
-                    known = true;
+                    success = true;
                 }
                 else
                 {
@@ -804,7 +804,7 @@ namespace PageTypeDefinition
             {
                 LastException = e;
             }
-            return known;
+            return success;
         }
 
         public void RemoveVariantsFromOptions()
@@ -839,13 +839,13 @@ namespace PageTypeDefinition
 
         public bool Socket(int socketNumber, ArticleCard card)
         {
-            bool known = false;
+            bool success = false;
             if (0 < socketNumber && socketNumber <= CardSlots?.Length)
             {
                 CardSlots[socketNumber - 1] = card;
-                known = true;
+                success = true;
             }
-            return known;
+            return success;
         }
 
         public List<Page> GetSocketPageList(int socketNumber)

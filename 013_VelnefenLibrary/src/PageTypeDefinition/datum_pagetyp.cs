@@ -234,7 +234,7 @@ namespace PageTypeDefinition
 
                     // Stays at DateTime.MinValue when the format is invalid, and that value is
                     // then stored as the page value.
-                    var result2 = DateTime.MinValue;
+                    var date = DateTime.MinValue;
 
                     // Check valid data
                     if (splitData?.Length >= 3)
@@ -245,16 +245,16 @@ namespace PageTypeDefinition
                             // A '-' as second last character marks a recurring date; the current
                             // year is used and only day and month are parsed. int.Parse throws on
                             // non-numeric text, which the outer catch turns into an invalid page.
-                            result2 = new DateTime(DateTime.Today.Year,
+                            date = new DateTime(DateTime.Today.Year,
                                 int.Parse(splitData[1]),
                                 int.Parse(splitData[0]));
 
                             // Make date in future if too old
-                            if (result2 < DateTime.Today)
+                            if (date < DateTime.Today)
                             {
                                 // Dates before today roll forward one year, so a recurring date is
                                 // always today or later.
-                                result2 = result2.AddYears(1);
+                                date = date.AddYears(1);
                             }
                         }
                         else
@@ -278,7 +278,7 @@ namespace PageTypeDefinition
 
                             // Two-digit years are mapped into 2000 to 2099, so "15.06.31" gives 15
                             // June 2031.
-                            result2 = new DateTime(year + 2000, month, day);
+                            date = new DateTime(year + 2000, month, day);
                         }
                     }
 
@@ -293,10 +293,10 @@ namespace PageTypeDefinition
                     }
 
                     // Debug text
-                    DebugInitialize?.Invoke(string.Format("[{0:D2}|{1:D2}] Data[{2}] : {3} (\'{4}\')", this.Row, this.Column, idx, result2.ToShortDateString(), data));
+                    DebugInitialize?.Invoke(string.Format("[{0:D2}|{1:D2}] Data[{2}] : {3} (\'{4}\')", this.Row, this.Column, idx, date.ToShortDateString(), data));
 
                     // Save this data
-                    Value = result2;
+                    Value = date;
 
                     // Set return value
                     result = evalResult;
@@ -401,10 +401,10 @@ namespace PageTypeDefinition
             LastErrorMessage = "";
 
             // Try set value
-            if (value is DateTime time)
+            if (value is DateTime date)
             {
                 // The time part is stored as given but dropped when the date is encoded.
-                this.Value = time;
+                this.Value = date;
                 result = true;
             }
 

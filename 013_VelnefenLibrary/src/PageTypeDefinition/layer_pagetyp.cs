@@ -233,14 +233,14 @@ namespace PageTypeDefinition
             if (original is index_pagetyp)
             {
                 // create by the index-page
-                var intex   = original is layer_pagetyp ? 0 : 1;
+                var offset  = original is layer_pagetyp ? 0 : 1;
                 var page    = original as index_pagetyp;
 
                 // UpperLimit is raised before Value so the shifted value is not clipped down;
                 // LowerLimit is set last, so a value below the new lower bound stays unclipped.
-                UpperLimit  = page.UpperLimit + intex;
-                Value       = page.Value + intex;
-                LowerLimit  = page.LowerLimit + intex;
+                UpperLimit  = page.UpperLimit + offset;
+                Value       = page.Value + offset;
+                LowerLimit  = page.LowerLimit + offset;
             }
             // ... or a list-page?
             else if (original is list_pagetyp)

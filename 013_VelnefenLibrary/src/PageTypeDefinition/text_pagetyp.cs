@@ -159,14 +159,14 @@ namespace PageTypeDefinition
             {
                 // Any failure marks the page invalid, which also hides the value from DebugText.
                 CurrentLockLevel = EnumLockLevel.Invalid;
-                string className = new StackTrace().GetFrame(0).GetMethod().Name;
-                LastErrorMessage = className + " : " + ex.Message;
+                string methodName = new StackTrace().GetFrame(0).GetMethod().Name;
+                LastErrorMessage = methodName + " : " + ex.Message;
             }
             catch (Exception ex)
             {
                 CurrentLockLevel = EnumLockLevel.Invalid;
-                string className = new StackTrace().GetFrame(0).GetMethod().Name;
-                LastErrorMessage = className + " : " + ex.Message;
+                string methodName = new StackTrace().GetFrame(0).GetMethod().Name;
+                LastErrorMessage = methodName + " : " + ex.Message;
             }
 
             return retVal;

@@ -192,14 +192,14 @@ namespace PageTypeDefinition
             catch (InvalidDataException ex)
             {
                 CurrentLockLevel = EnumLockLevel.Invalid;
-                string className = new StackTrace().GetFrame(0).GetMethod().Name;
-                LastErrorMessage = className + " : " + ex.Message;
+                string methodName = new StackTrace().GetFrame(0).GetMethod().Name;
+                LastErrorMessage = methodName + " : " + ex.Message;
             }
             catch (Exception ex)
             {
                 CurrentLockLevel = EnumLockLevel.Invalid;
-                string className = new StackTrace().GetFrame(0).GetMethod().Name;
-                LastErrorMessage = className + " : " + ex.Message;
+                string methodName = new StackTrace().GetFrame(0).GetMethod().Name;
+                LastErrorMessage = methodName + " : " + ex.Message;
             }
 
             return retVal;
