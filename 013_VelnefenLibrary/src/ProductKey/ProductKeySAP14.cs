@@ -364,12 +364,12 @@ namespace ProductKey
         KeyInfo found = attribute.KeyFromProductCode(text);
         // These three parts exist only for the trace output; they need text to reach Place +
         // Length, or Substring throws.
-        string a = text.Substring(0, attribute.Place);
-        string aq = text.Substring(attribute.Place, attribute.Length);
-        string b = text.Substring(attribute.Place + attribute.Length, text.Length - (attribute.Place + attribute.Length));
+        string left = text.Substring(0, attribute.Place);
+        string token = text.Substring(attribute.Place, attribute.Length);
+        string right = text.Substring(attribute.Place + attribute.Length, text.Length - (attribute.Place + attribute.Length));
         Debug.WriteLine("  " + attribute.Description);
         // The bracketed part marks the token being decoded, e.g. "A1A3C[A]B1A1B0000" for Socket 1.
-        Debug.WriteLine("  Code " + a + "[" + aq + "]" + b + "      " + aq + " -> " + attribute.Description + " = " + found?.ArticleText);
+        Debug.WriteLine("  Code " + left + "[" + token + "]" + right + "      " + token + " -> " + attribute.Description + " = " + found?.ArticleText);
         Debug.WriteLine("    " + found?.DebugText);
 
         if (null != found)

@@ -171,7 +171,7 @@ namespace ProductKey
         /// </summary>
         public override Dictionary<string, KeyInfo.EnumProductKeyPlaces> MappedKeys()
         {
-            var rpkey = new Dictionary<string, KeyInfo.EnumProductKeyPlaces>
+            var mapped = new Dictionary<string, KeyInfo.EnumProductKeyPlaces>
             {
                 { Tag_00_VER, KeyInfo.EnumProductKeyPlaces.Revision },
                 { Tag_01_MOD, KeyInfo.EnumProductKeyPlaces.Model },
@@ -194,7 +194,7 @@ namespace ProductKey
                 { Tag_18_LOG, KeyInfo.EnumProductKeyPlaces.SpecificLogo },
                 { Tag_19_KMS, KeyInfo.EnumProductKeyPlaces.KeyManagement },
             };
-            return rpkey;
+            return mapped;
         }
 
         public override Tuple<EnumArticles, string> GetModel
