@@ -108,7 +108,7 @@ namespace PageTypeDefinition
                     || m_PreferedSlot.Value == 0)
                 {
                     // Bus cards default to Socket2 and all other categories default to Socket1.
-                    m_PreferedSlot.FirstPreferedSlot = (Byte)(EnumCategoryCard.Bus == value ? (Byte)EnumMBusSlotsVelnefenST3.Socket2 : (Byte)EnumMBusSlotsVelnefenST3.Socket1);
+                    m_PreferedSlot.FirstPreferedSlot = EnumCategoryCard.Bus == value ? (Byte)EnumMBusSlotsVelnefenST3.Socket2 : (Byte)EnumMBusSlotsVelnefenST3.Socket1;
                 }
                 m_Category = value;
             }

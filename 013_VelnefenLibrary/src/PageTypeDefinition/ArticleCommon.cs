@@ -34,8 +34,7 @@ namespace PageTypeDefinition
             {
                 // The hint is the description text; any exception text replaces it as the single
                 // entry.
-                String Hint = Description;
-                list.Add(Hint);
+                list.Add(Description);
             }
             catch (Exception ex)
             {

@@ -473,9 +473,7 @@ namespace PageTypeDefinition
             var hintList = new List<string>();
             try
             {
-                string ff = "";
-
-                hintList.Add(ff);
+                hintList.Add("");
                 for (int n = 0; n < CardSlots?.Length; n++)
                 {
                     hintList.Add(string.Format("Socket {0}: ", n + 1) + (CardSlots[n] != null ? CardSlots[n].Number.ToString() + ", " + CardSlots[n].ShortName : " - "));
@@ -758,7 +756,7 @@ namespace PageTypeDefinition
 
         public bool RemoveOption(ArticleOption option)
         {
-            return RemoveOption(option != null ? (uint)option.Number : 0, option?.ShortName);
+            return RemoveOption(option != null ? option.Number : 0, option?.ShortName);
         }
 
         public bool RemoveOption(uint number, string shortName = null)

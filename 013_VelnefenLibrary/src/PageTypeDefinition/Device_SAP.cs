@@ -354,14 +354,14 @@ namespace PageTypeDefinition
                 {
                     articles = new List<Article>();
                     if (null != Parameter?.Common)
-                        articles.Add((Article)Parameter.Common);
+                        articles.Add(Parameter.Common);
                     if (null != Parameter)
                     {
-                        articles.Add((Article)Parameter);
+                        articles.Add(Parameter);
                         if (null != Parameter.Sensor)
-                            articles.Add((Article)Parameter.Sensor);
+                            articles.Add(Parameter.Sensor);
                         if (null != Parameter.Variant)
-                            articles.Add((Article)Parameter.Variant);
+                            articles.Add(Parameter.Variant);
                         // Devices used by SAP may have fix sockets. 
                         // Not only fix sockets are getting positions in this list,
                         // but the order is the important thing here.
@@ -369,10 +369,10 @@ namespace PageTypeDefinition
                         {
                             ArticleCard card = Parameter.Socket(socket);
                             if (null != card)
-                                articles.Add((Article)card);
+                                articles.Add(card);
                         }
                         foreach (ArticleOption option in Parameter.Options)
-                            articles.Add((Article)option);
+                            articles.Add(option);
                     }
                 }
                 catch (Exception ex)

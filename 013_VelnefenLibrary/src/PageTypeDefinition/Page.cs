@@ -918,12 +918,12 @@ namespace PageTypeDefinition
                         // Through GetPageFunction the recursion level is reset to 0, whereas the
                         // GetCell path raises it; this decides whether case 4 applies to the
                         // target list page.
-                        Page requestedPage = GetPageFunction((byte)row, (byte)column, pagesToBeSearched2);
+                        Page requestedPage = GetPageFunction(row, column, pagesToBeSearched2);
                         returnValue = GetUnit(requestedPage, pagesToBeSearched2, 0, out errorMessage);
                     }
                     else
                     {
-                        Page requestedPage = GetCell((byte)row, (byte)column, -1, pagesToBeSearched2, out errorMessage);
+                        Page requestedPage = GetCell(row, column, -1, pagesToBeSearched2, out errorMessage);
                         // There is no depth limit, so two cells that name each other as unit
                         // source recurse until the stack overflows.
                         returnValue = GetUnit(requestedPage, pagesToBeSearched2, ++level, out errorMessage);
@@ -1371,7 +1371,6 @@ namespace PageTypeDefinition
             // recursively instead of adding a duplicate.
             foreach (Page p in targetPages)
             {
-                var pageList = p.PageList;
                 if (p.Row == source.Row && p.Column == source.Column && p.Layer == source.Layer)
                 {
                     merge = false;

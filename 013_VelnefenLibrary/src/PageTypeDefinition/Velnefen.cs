@@ -250,7 +250,7 @@ namespace PageTypeDefinition
         {
             // Clamps the count to at least 2 and at most ArticleDevice.MAX_SOCKET_COUNT. The two
             // fixed sockets below therefore always exist. For example, 0 gives 2 and 4 gives 4.
-            int count = Math.Max(Math.Min((int)ArticleDevice.MAX_SOCKET_COUNT, socketCount), 2);
+            int count = Math.Max(Math.Min(ArticleDevice.MAX_SOCKET_COUNT, socketCount), 2);
 
             this.socket = new VelnefenSocket[count];
 

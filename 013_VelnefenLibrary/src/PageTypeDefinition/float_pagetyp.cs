@@ -98,7 +98,7 @@ namespace PageTypeDefinition
                     // limits.
                     LowerLimit =
                     UpperLimit =
-                        (float)Math.Min(value, (float)decimal.MaxValue);
+                        Math.Min(value, (float)decimal.MaxValue);
                     IsValid = true;
                 }
                 else

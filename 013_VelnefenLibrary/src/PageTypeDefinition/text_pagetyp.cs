@@ -76,7 +76,7 @@ namespace PageTypeDefinition
                     }
                     // Appended only while the page is not locked as invalid, so a failed parse
                     // shows no stale value.
-                    st += "Value".PadLeft((int)PaddingDebugAttribute) + " = " + Value;
+                    st += "Value".PadLeft(PaddingDebugAttribute) + " = " + Value;
                 }
 
                 return st;
@@ -196,12 +196,12 @@ namespace PageTypeDefinition
                 // as equal.
                 if (!string.Equals(this.Value?.Trim(), otherPage.Value?.Trim()))
                 {
-                    st += "Value".PadLeft((int)PaddingDebugAttribute) + " : A = '" + Value + "' <-> B = '" + otherPage.Value + "'\n";
+                    st += "Value".PadLeft(PaddingDebugAttribute) + " : A = '" + Value + "' <-> B = '" + otherPage.Value + "'\n";
                 }
             }
             else
             {
-                st += "Type".PadLeft((int)PaddingDebugAttribute) + " : A = " + GetType().Name + " <-> B = " + other?.GetType().Name + "\n";
+                st += "Type".PadLeft(PaddingDebugAttribute) + " : A = " + GetType().Name + " <-> B = " + other?.GetType().Name + "\n";
             }
 
             return st;
@@ -245,7 +245,7 @@ namespace PageTypeDefinition
         {
             // The trailing semicolon ends the field in the written-back data, e.g. "Heizung"
             // becomes "Heizung;".
-            return (value is string) ? string.Format("{0};", (string)value) : null;
+            return (value is string) ? string.Format("{0};", value) : null;
         }
 
         #endregion

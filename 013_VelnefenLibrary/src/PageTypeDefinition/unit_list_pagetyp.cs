@@ -117,7 +117,7 @@ namespace PageTypeDefinition
                             st += '\n';
                         }
                     }
-                    st += "Unit".PadLeft((int)PaddingDebugAttribute) + " = " + Unit + "\n";
+                    st += "Unit".PadLeft(PaddingDebugAttribute) + " = " + Unit + "\n";
                 }
 
                 return st;
@@ -273,12 +273,12 @@ namespace PageTypeDefinition
                 // comparison.
                 if (!this.Unit.Trim().Equals(otherPage.Unit.Trim()))
                 {
-                    st += "Unit".PadLeft((int)PaddingDebugAttribute) + " : A = '" + Unit + "' <-> B = '" + otherPage.Unit + "'\n";
+                    st += "Unit".PadLeft(PaddingDebugAttribute) + " : A = '" + Unit + "' <-> B = '" + otherPage.Unit + "'\n";
                 }
             }
             else
             {
-                st += "Type".PadLeft((int)PaddingDebugAttribute) + " : A = " + GetType().Name + " <-> B = " + other?.GetType().Name + "\n";
+                st += "Type".PadLeft(PaddingDebugAttribute) + " : A = " + GetType().Name + " <-> B = " + other?.GetType().Name + "\n";
             }
 
             return st;

@@ -77,7 +77,7 @@ namespace PageTypeDefinition
                     }
                     // Shows only hours and minutes in the short time format of the current
                     // culture.
-                    st += "Value".PadLeft((int)PaddingDebugAttribute) + " = " + Value.ToShortTimeString();
+                    st += "Value".PadLeft(PaddingDebugAttribute) + " = " + Value.ToShortTimeString();
                 }
 
                 return st;
@@ -228,12 +228,12 @@ namespace PageTypeDefinition
                 // Compares the full DateTime, including the fixed date part.
                 if (0 != DateTime.Compare(this.Value, otherPage.Value))
                 {
-                    st += $"{"Value".PadLeft((int)PaddingDebugAttribute)} : A = {Value} <-> B = {otherPage.Value}\n";
+                    st += $"{"Value".PadLeft(PaddingDebugAttribute)} : A = {Value} <-> B = {otherPage.Value}\n";
                 }
             }
             else
             {
-                st += "Type".PadLeft((int)PaddingDebugAttribute) + " : A = " + GetType().Name + " <-> B = " + other?.GetType().Name + "\n";
+                st += "Type".PadLeft(PaddingDebugAttribute) + " : A = " + GetType().Name + " <-> B = " + other?.GetType().Name + "\n";
             }
 
             return st;
