@@ -74,7 +74,7 @@ namespace PageTypeDefinition
         int m_AbsoluteTempMin = TEMPERATURE_AbsoluteMin;
         int m_AbsoluteTempMax = TEMPERATURE_AbsoluteMax; 
         int m_TempDiffMin = TEMPERATURE_DiffMinimum;
-        int m_TempDiffMax = 200;
+        int m_TempDiffMax = TEMPERATURE_DiffMaximum;
 
         [
             XmlIgnore()

@@ -133,7 +133,7 @@ namespace PageTypeDefinition
             try
             {
                 // Byte 59 is the semicolon; the raw data is a list of semicolon-separated fields.
-                List<byte[]> splitAccumData = BaseLibrary.Array.Split(MBusData, (byte)59);
+                List<byte[]> splitAccumData = BaseLibrary.Array.Split(MBusData, DataDelimiter);
 
                 // The text sits in field 6, so at least seven fields are needed; with fewer the
                 // page keeps its previous Value and the method returns false.

@@ -159,7 +159,7 @@ namespace PageTypeDefinition
 
             try
             {
-                List<byte[]> splitAccumData = BaseLibrary.Array.Split(MBusData, (byte)59);
+                List<byte[]> splitAccumData = BaseLibrary.Array.Split(MBusData, DataDelimiter);
 
                 // Needs fields 7 and 8, so at least nine fields are required; with fewer the
                 // method returns false.

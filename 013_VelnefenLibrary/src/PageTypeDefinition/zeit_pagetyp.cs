@@ -131,7 +131,7 @@ namespace PageTypeDefinition
 
             try
             {
-                List<byte[]> splitAccumData = BaseLibrary.Array.Split(MBusData, (byte)59);
+                List<byte[]> splitAccumData = BaseLibrary.Array.Split(MBusData, DataDelimiter);
 
                 // The time sits in field 6, so at least seven fields are needed.
                 if (6 < splitAccumData?.Count)
