@@ -122,7 +122,7 @@ namespace BusLibrary
         /////////////////////////////////////////////////////////////////////////////
         internal static bool ReleaseMutex(Mutex mutex, string mutexName, MethodBase method, string comment)
         {
-            bool haveMutex = false;
+            bool released = false;
             string logText = "";
             Thread thread  = null;
 
@@ -156,7 +156,7 @@ namespace BusLibrary
 
                     // This is set only after Mutex.ReleaseMutex returned. If the calling thread
                     // does not own the mutex, that call throws, and the catch below returns false.
-                    haveMutex = true;
+                    released = true;
 
                     LogMutex?.Invoke(logText + "Ok, released mutex '" + mutexName + "'.", null, method, thread);
                 }
@@ -168,7 +168,7 @@ namespace BusLibrary
                 LogStaticException?.Invoke(ex, method, thread, logText);
             }
 
-            return haveMutex;
+            return released;
         }
 
         /////////////////////////////////////////////////////////////////////////////

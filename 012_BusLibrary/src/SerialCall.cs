@@ -819,9 +819,9 @@ SerialCall
                   // Reset before reading so that a Set from the receive handler during the read
                   // wakes the next wait instead of being lost.
                   SignalResponse.Reset();
-                  var response2 = ReadBuffer(readIndex, removeResponse);
-                  answer = answer.Add(response2);
-                  answerLength = response2?.Length ?? 0;
+                  var newBytes = ReadBuffer(readIndex, removeResponse);
+                  answer = answer.Add(newBytes);
+                  answerLength = newBytes?.Length ?? 0;
                   // Only true when new bytes arrived after the range just taken, or when the wake
                   // came from a signal left by earlier bytes and nothing new was taken yet; with
                   // removeResponse the taken range is removed, so only the start index is kept,
@@ -852,12 +852,12 @@ SerialCall
             { // 'regular' answer received
               if (verbose)
               {
-                var dump1 = isBinary ? "[" + request.ToHex() + "]" : "'" + ToPrintable(request) + "'";
-                LastMessage = "Send request " + dump1;
-                var dump2 = isBinary ? "[" + answer.ToHex() + "]" : "'" + ToPrintable(answer) + "'";
-                var message = "Response = " + dump2;
+                var requestDump = isBinary ? "[" + request.ToHex() + "]" : "'" + ToPrintable(request) + "'";
+                LastMessage = "Send request " + requestDump;
+                var responseDump = isBinary ? "[" + answer.ToHex() + "]" : "'" + ToPrintable(answer) + "'";
+                var message = "Response = " + responseDump;
                 Log?.Method(message, method, thread, LogHelper.EnumLogLevel.Info);
-                LastMessage = LastMessage + " and received response " + dump2 + ".";
+                LastMessage = LastMessage + " and received response " + responseDump + ".";
               }
               else
                 LastMessage = context;

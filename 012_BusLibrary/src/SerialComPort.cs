@@ -203,14 +203,14 @@ namespace BusLibrary
         // would bring down the process.
         _thisMethod = MethodInfo.GetCurrentMethod();
         threadId = CurThread.ManagedThreadId;
-        string mymethod = string.Format("[Thread {0:D2}] - ({1}.{2}) ", threadId, _thisMethod.DeclaringType.Name, _thisMethod.Name);
+        string prefix = string.Format("[Thread {0:D2}] - ({1}.{2}) ", threadId, _thisMethod.DeclaringType.Name, _thisMethod.Name);
 
-        LogInformation?.Invoke("<data event>\n"+ mymethod + "Thread entered: data event on port " +  Port?.PortName + ".", null, _thisMethod, CurThread);
+        LogInformation?.Invoke("<data event>\n"+ prefix + "Thread entered: data event on port " +  Port?.PortName + ".", null, _thisMethod, CurThread);
 
         // Read telegram to local RxBuffer. Classify telegram and handle contents.
         ReadFromPort();
 
-        LogInformation?.Invoke(mymethod + "Receiving thread leaves now.", null, _thisMethod, CurThread);
+        LogInformation?.Invoke(prefix + "Receiving thread leaves now.", null, _thisMethod, CurThread);
       }
       catch (Exception ex)
       {
@@ -853,15 +853,15 @@ namespace BusLibrary
     /// <returns>Adapted timeout in milliseconds</returns>
     public static int TimeoutBeforeRetry(int milliseconds, int baud)
     {
-      int factor = milliseconds;
+      int timeout = milliseconds;
       switch (baud)
       {
         // Calculate the wait times from the type of communication connection.
-        case 2400: factor = (int)(8 * factor); break;
-        case 9600: factor = (int)(2 * factor); break;
+        case 2400: timeout = (int)(8 * timeout); break;
+        case 9600: timeout = (int)(2 * timeout); break;
         default: break;
       }
-      return factor;
+      return timeout;
     }
 
     #endregion
@@ -1102,7 +1102,7 @@ namespace BusLibrary
     {
       byte[] Result=null;
       bool mySending = (null != data);
-      bool mustUnlockPort = false, mustLockPort = false;
+      bool mustUnlockPort = false, mustReleaseWriterLock = false;
       MethodBase _thisMethod = null;
       Thread CurThread = System.Threading.Thread.CurrentThread;
       int threadId = -1;
@@ -1290,7 +1290,7 @@ namespace BusLibrary
           ReleaseMutex(PortAccess, nameof(PortAccess), _thisMethod, Task);
         }
         // Allow others to close the port.
-        if (mustLockPort)
+        if (mustReleaseWriterLock)
         {
           PortCloseMutex.ReleaseLock();
           LogInfo?.Invoke(string.Format("{0}Released lock '{1}' and allow other threads to close port {2}.", Context, nameof(PortCloseMutex), Nr), null, _thisMethod, CurThread);
@@ -1310,7 +1310,7 @@ namespace BusLibrary
     public bool ClosePort()
     {
       bool Result = false;
-      bool mustLockPort = false;
+      bool mustReleaseWriterLock = false;
       bool mustUnlockPort = false;
       string Task = "Close COM port " + Port?.PortName;
       Thread CurThread = Thread.CurrentThread;
@@ -1343,7 +1343,7 @@ namespace BusLibrary
         // On_DataReceived, has left. Without shutdown it waits without limit. With ShutdownActive
         // it gives up after more than ShutdownTimeout ms, for example 3010 ms with the default of
         // 3000.
-        bool writerLockHeld = mustLockPort = PortCloseMutex.IsWriterLockHeld;
+        bool writerLockHeld = mustReleaseWriterLock = PortCloseMutex.IsWriterLockHeld;
         while (!writerLockHeld)
         {
           try
@@ -1354,7 +1354,7 @@ namespace BusLibrary
             writerLockHeld = PortCloseMutex.IsWriterLockHeld;
             if (writerLockHeld)
             {
-              mustLockPort = true;
+              mustReleaseWriterLock = true;
               LogConcurrency?.Invoke(Context + "Acquiring writer lock on '" + nameof(PortCloseMutex) + "' " + (writerLockHeld ? "succeeded" : "failed") + ".", null, _thisMethod, CurThread);
             }
             else
@@ -1438,7 +1438,7 @@ namespace BusLibrary
         }
 
         // Allow others to close the port.
-        if (mustLockPort)
+        if (mustReleaseWriterLock)
         {
           PortCloseMutex.ReleaseLock();
           LogConcurrency?.Invoke(Context + "Released lock '" + nameof(PortCloseMutex) + "' and allow other threads to access port " + Port?.PortName + ".", null, _thisMethod, CurThread);

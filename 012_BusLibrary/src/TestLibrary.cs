@@ -521,31 +521,31 @@ namespace BusLibrary
                     fieldValues[2] = record.Tariff.ToString();
                     fieldValues[3] = func;
 
-                    string hexValue = record.Data.Value;
-                    string hexBase = record.Data.BaseValue;
+                    string trimmedValue = record.Data.Value;
+                    string trimmedBase = record.Data.BaseValue;
 
                     // Leading zeros are stripped only from values without a decimal separator.
                     // This keeps 0.5 intact but lets 0012 and 12 compare equal.
-                    if (!hexValue.Contains(",") && !hexValue.Contains("."))
+                    if (!trimmedValue.Contains(",") && !trimmedValue.Contains("."))
                     {
-                        hexValue = hexValue.TrimStart('0');
+                        trimmedValue = trimmedValue.TrimStart('0');
                     }
 
-                    if (!hexBase.Contains(",") && !hexBase.Contains("."))
+                    if (!trimmedBase.Contains(",") && !trimmedBase.Contains("."))
                     {
-                        hexBase = hexBase.TrimStart('0');
+                        trimmedBase = trimmedBase.TrimStart('0');
                     }
 
                     // When the scaled and base values agree, only one is shown. Otherwise the base
                     // value follows in brackets.
-                    if (hexValue.Equals(hexBase))
+                    if (trimmedValue.Equals(trimmedBase))
                     {
                         // E.g.: Unit = ""
                         fieldValues[4] = record.Data.BaseValue;
                     }
                     else
                     {
-                        fieldValues[4] = record.Data.Value + " (" + hexBase + ")";
+                        fieldValues[4] = record.Data.Value + " (" + trimmedBase + ")";
                     }
 
                     if (record.Data.Unit.Equals(record.Data.BaseUnit))
@@ -558,7 +558,7 @@ namespace BusLibrary
                         // above.
                         if (String.IsNullOrEmpty(record.Data.BaseUnit))
                         {
-                            fieldValues[4] = hexValue;
+                            fieldValues[4] = trimmedValue;
                             fieldValues[5] = record.Data.Unit;
                         }
                         else
