@@ -1315,7 +1315,6 @@ namespace BusLibrary
                             {
                                 // Look for command to get results for
                                 var found = ResultList
-                                    .Cast<Command>()
                                     .Where(cmd => cmd.Index == command.Index);
                                 if (0 < found?.Count())
                                 {

@@ -763,8 +763,7 @@ SerialCall
           if (verbose)
           {
             string dump = isBinary ? "[" + request.ToHex() + "]" : "'" + ToPrintable(request) + "'";
-            var verbString = "Request = " + dump;
-            Log?.Info(verbString, context, method, thread, LogHelper.EnumLogLevel.Warning);
+            Log?.Info("Request = " + dump, context, method, thread, LogHelper.EnumLogLevel.Warning);
             LastMessage = "Send " + dump + " and " + (mustWaitResponse ? "" : "don't ") + "wait for response.";
           }
           else
@@ -855,8 +854,7 @@ SerialCall
                 var requestDump = isBinary ? "[" + request.ToHex() + "]" : "'" + ToPrintable(request) + "'";
                 LastMessage = "Send request " + requestDump;
                 var responseDump = isBinary ? "[" + answer.ToHex() + "]" : "'" + ToPrintable(answer) + "'";
-                var message = "Response = " + responseDump;
-                Log?.Method(message, method, thread, LogHelper.EnumLogLevel.Info);
+                Log?.Method("Response = " + responseDump, method, thread, LogHelper.EnumLogLevel.Info);
                 LastMessage = LastMessage + " and received response " + responseDump + ".";
               }
               else

@@ -857,8 +857,8 @@ namespace BusLibrary
       switch (baud)
       {
         // Calculate the wait times from the type of communication connection.
-        case 2400: timeout = (int)(8 * timeout); break;
-        case 9600: timeout = (int)(2 * timeout); break;
+        case 2400: timeout = 8 * timeout; break;
+        case 9600: timeout = 2 * timeout; break;
         default: break;
       }
       return timeout;
