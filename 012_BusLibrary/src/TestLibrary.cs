@@ -142,16 +142,16 @@ namespace BusLibrary
             // A null or empty array, or an offset past the end, gives -1.
             if (position < (data?.Length ?? 0))
             {
-                if (0xe5 == data[offset])
+                if ((int)EnumConstants.ResponseOk == data[offset])
                 {
                     length = 1;
                 }
-                else if ((0x68 == data[offset])
+                else if (((int)EnumConstants.LongFrame == data[offset])
                       && ((offset + 4) < data.Length))
                 {
                     // Both length bytes must agree and the second 0x68 must be present. Otherwise
                     // the frame is treated as unknown and -1 is returned.
-                    if ((0x68 == data[offset + 3]) && (data[offset + 1] == data[offset + 2]))
+                    if (((int)EnumConstants.LongFrame == data[offset + 3]) && (data[offset + 1] == data[offset + 2]))
                     {
                         length = 4 + data[offset + 1] + 2;
                     }
