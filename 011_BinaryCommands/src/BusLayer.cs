@@ -556,7 +556,7 @@ namespace BinaryCommands
             IEnumerable<Communication.Command> commands;
             lock (ResultList)
             {
-                commands = ResultList.Cast<Communication.Command>().Where(command => command.Index == commandId).ToList();
+                commands = ResultList.Where(command => command.Index == commandId).ToList();
             }
 
             // Now we use the first one we got. If there are more this is a bug.
@@ -713,7 +713,7 @@ namespace BinaryCommands
                             IEnumerable<Communication.Command> jobs;
                             lock (ResultList)
                             {
-                                jobs = ResultList.Cast<Communication.Command>().Where(job => (command.Index == job.Index)).ToList();
+                                jobs = ResultList.Where(job => (command.Index == job.Index)).ToList();
                             }
 
                             if (1 < jobs.Count())

@@ -118,7 +118,7 @@ namespace BinaryCommands
             count = -1;
             lock (ActiveClients)
             {
-                IEnumerable<Thread> threads = from Thread worker in ActiveClients.Cast<Thread>() where worker.ManagedThreadId == thread.ManagedThreadId select worker;
+                IEnumerable<Thread> threads = from Thread worker in ActiveClients where worker.ManagedThreadId == thread.ManagedThreadId select worker;
                 bool stillListed = 0 < threads?.Count();
                 result = thread != null && ActiveClients != null;
                 if (result)
