@@ -335,7 +335,7 @@ namespace VelnefenLibrary
 		protected bool Initialize(string jsonData)
 		{
 			var isSuccess = default(bool);
-			var classData = MethodBase.GetCurrentMethod();
+			var method = MethodBase.GetCurrentMethod();
 			try
 			{
 				if (!string.IsNullOrEmpty(jsonData))
@@ -606,7 +606,7 @@ namespace VelnefenLibrary
 				{
 					// The previous state is cleared so that stale data from an earlier call is not
 					// kept.
-					LastErrorMessage = BaseLibrary.Class.Location(classData, null) + " - jsonData is NULL.";
+					LastErrorMessage = BaseLibrary.Class.Location(method, null) + " - jsonData is NULL.";
 					JsonData = null;
 					MeasuringPoints = null;
 					Attribute = null;
@@ -615,7 +615,7 @@ namespace VelnefenLibrary
 			catch (Exception ex)
 			{
 				LastException = ex;
-				LastErrorMessage = BaseLibrary.Class.Location(classData, null) + " - Exception caught while loading initializing:\n'" + ex.Message + "'";
+				LastErrorMessage = BaseLibrary.Class.Location(method, null) + " - Exception caught while loading initializing:\n'" + ex.Message + "'";
 			}
 			return isSuccess;
 		}

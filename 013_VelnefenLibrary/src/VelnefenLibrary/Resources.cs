@@ -65,8 +65,8 @@ namespace VelnefenLibrary
             {
                 // The last argument false means no parent-culture fallback, so a culture counts
                 // only if it has its own resource set.
-                var toDoThis = resMngr.GetResourceSet(currentLang, true, false);
-                if (toDoThis != null)
+                var resourceSet = resMngr.GetResourceSet(currentLang, true, false);
+                if (resourceSet != null)
                 {
                     // The invariant culture has an empty name; it holds the default resources,
                     // which are reported as English.

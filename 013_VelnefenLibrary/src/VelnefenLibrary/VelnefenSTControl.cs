@@ -102,8 +102,8 @@ namespace VelnefenLibrary
 
       // The Debug tab is removed unless the user's domain name, upper-cased, contains the token
       // below; the same test enables the wM-Bus Read button.
-      bool displayDebugTab = (false == Environment.UserDomainName.ToUpper().Contains("CORPDOMAIN"));
-      if(displayDebugTab) { uiTabContainer.TabPages.Remove(uiTabDebug); }
+      bool hideDebugTab = (false == Environment.UserDomainName.ToUpper().Contains("CORPDOMAIN"));
+      if(hideDebugTab) { uiTabContainer.TabPages.Remove(uiTabDebug); }
 
       uiReadWMBus.Enabled = Environment.UserDomainName.ToUpper().Contains("CORPDOMAIN");
 
