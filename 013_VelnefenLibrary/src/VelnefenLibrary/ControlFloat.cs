@@ -148,7 +148,7 @@ namespace VelnefenLibrary
 
         private void uiEdit_Click(object sender, EventArgs e)
         {
-            WriteCell((object)(float)uiCellValue.Value);
+            WriteCell((float)uiCellValue.Value);
         }
 
 

@@ -84,7 +84,7 @@ namespace VelnefenLibrary
         public int Value
         {
             get => (int)uiCellValue.Value;
-            set => uiCellValue.Value = (decimal)value;
+            set => uiCellValue.Value = value;
         }
 
         public int Minimum
@@ -94,7 +94,7 @@ namespace VelnefenLibrary
             {
                 uiCellValueMin.Text = value.ToString();
                 // No overflow guard is needed here, since every int fits in a decimal.
-                uiCellValue.Minimum = (decimal)value;
+                uiCellValue.Minimum = value;
             }
         }
 
@@ -104,7 +104,7 @@ namespace VelnefenLibrary
             set
             {
                 uiCellValueMax.Text = value.ToString();
-                uiCellValue.Maximum = (decimal)value;
+                uiCellValue.Maximum = value;
             }
         }
 
@@ -118,7 +118,7 @@ namespace VelnefenLibrary
         private void uiEdit_Click(object sender, EventArgs e)
         {
             // Passed boxed as an int, not as the spinner's decimal.
-            WriteCell((object)(int)uiCellValue.Value);
+            WriteCell((int)uiCellValue.Value);
         }
     }
 }

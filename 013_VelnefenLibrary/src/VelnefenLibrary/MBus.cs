@@ -1515,7 +1515,7 @@ namespace VelnefenLibrary
                 {
                     // Secondly: Write the number of codes the text element contains
                     // into the stream as the first byte at the offset.
-                    int d = (int)offset;
+                    int d = offset;
                     // A text of more than 255 encoded bytes would wrap this byte. That case is
                     // only stopped when the buffer is too small to hold it.
                     byte length = (byte)(cp850.Length);

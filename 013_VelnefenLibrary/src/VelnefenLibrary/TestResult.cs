@@ -141,7 +141,7 @@ namespace VelnefenLibrary
                         {
                             // Each test index re-deserializes the whole JSON inside GetReportData,
                             // so cost grows with the square of the test count.
-                            ard = GetReportData(json, (int)ti2); // arch reading data
+                            ard = GetReportData(json, ti2); // arch reading data
                             testResults.Add(new TestResult()
                             {
                                 Success = body.Test[ti2].Ok,
