@@ -1050,7 +1050,7 @@ namespace VelnefenLibrary
             // The checksum slot is still zero while the sum is taken, and the sum covers C and A
             // only.
             telegram[i++] = (byte)MBus.CalculateChecksum(telegram, length);
-            telegram[i++] = 0x16;
+            telegram[i++] = (byte)EOT;
             return telegram;
         }
 
@@ -1072,7 +1072,7 @@ namespace VelnefenLibrary
             }
             telegram[i++] = primaryAddress;
             telegram[i++] = (byte)MBus.CalculateChecksum(telegram, length);
-            telegram[i++] = 0x16;
+            telegram[i++] = (byte)EOT;
             return telegram;
         }
 

@@ -2888,7 +2888,7 @@ namespace VelnefenLibrary
 			byte[] telegram = GetLowLevelTelegram(Addressing, PrimaryAddress, (byte)LowLevel_ReadRWUID, password);
 			if (SendRequest(telegram, out byte[] answer, comment))
 			{
-				if (229 == answer[0]) // Acknowledge character 0xE5.
+				if ((byte)MBus.OK == answer[0]) // Acknowledge character 0xE5.
 				{
 					success = true;
 				}
