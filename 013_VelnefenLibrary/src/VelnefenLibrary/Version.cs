@@ -214,8 +214,7 @@ namespace VelnefenLibrary
             {
                 // Only the Matrix dictionary is written out, which matches the shape that
                 // DeserializeJson reads back.
-                string matrix = Newtonsoft.Json.JsonConvert.SerializeObject(instance.Matrix, Newtonsoft.Json.Formatting.Indented);
-                json = matrix;
+                json = Newtonsoft.Json.JsonConvert.SerializeObject(instance.Matrix, Newtonsoft.Json.Formatting.Indented);
             }
             catch (Exception ex)
             {
