@@ -1353,12 +1353,12 @@ namespace VelnefenLibrary
           }
           else if(1 < data?.Count)
           {
-            var ans = this.Values.FreezingPoints.Measured.Points();
-            Display(ans, "Freezing Points", true);
+            var measuredPoints = this.Values.FreezingPoints.Measured.Points();
+            Display(measuredPoints, "Freezing Points", true);
             // The one-variable CreateMatrix passes the degree as polynomialDegreeA and zero for B,
             // yet CalculateVariableVector then yields [1, a, ..., a^n] from the a values, meaning
             // concentration.
-            matrix = CreateMatrix(this.Specification.DegreeFreezingPoint, ans, "Freezing Point Polynomial", "C", "B");
+            matrix = CreateMatrix(this.Specification.DegreeFreezingPoint, measuredPoints, "Freezing Point Polynomial", "C", "B");
             if(null != matrix)
             {
               Display(matrix, "Original (Freezing Points)");
