@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 008 AquaReader plug-in against the meter stand-in's AquaReader (stubs/meter/aquareader.py).
+    /// AquaReader plug-in against the meter stand-in's AquaReader (stubs/meter/aquareader.py).
     /// </summary>
     // Runs apart from AquadataTests: both open modal dialogs, which Mono's WinForms keeps apart by thread badly.
     [Collection("MBusRacX plug-ins")]

@@ -108,7 +108,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// 006 aquadata plug-in and 001 AmbusIS communicator against the meter stand-in
+    /// aquadata plug-in and AmbusIS communicator against the meter stand-in
     /// (stubs/meter/aquadata.py, ambusis.py).
     /// </summary>
     [Collection("MBusRacX plug-ins")]
@@ -123,7 +123,7 @@ namespace Tests
 
         public AquadataTests()
         {
-            // as the host does when it loads its settings (022 DeviceManager)
+            // as the host does when it loads its settings (Device DeviceManager)
             Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
             _aqdPlugin.Host = _rhsHost;
             // the host shows the plug-in in its window before it initializes it

@@ -14,12 +14,12 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// CalveRa (016), the Velnefen ST service tool, through its own forms, Program and Coordinator
+    /// CalveRa, the Velnefen ST service tool, through its own forms, Program and Coordinator
     /// against the meter stand-in's Velnefen ST (stubs/meter/velnefenst.py, alone of
     /// stubs/meter/meters.json), linked as COM61 in the working folder. Settings go to a file of
     /// the test's own. The forms are worked through their own click handlers, as their buttons do.
     /// </summary>
-    [Collection("012 Communicator")]
+    [Collection("BusLibrary Communicator")]
     public class CalveRaTests
     {
         private const byte PORT = 61;

@@ -19,8 +19,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// DorreLia plug-in (004) with MySmartPage (027) and Progress (030), and the infrared search
-    /// (022), against the meter stand-in's Valritix MAG Smart (stubs/meter/dorrelia.py) through
+    /// DorreLia plug-in with MySmartPage and Progress, and the infrared search
+    /// (Device), against the meter stand-in's Valritix MAG Smart (stubs/meter/dorrelia.py) through
     /// the DeviceConnection and IrDASearch stand-ins (stubs/DeviceConnection).
     /// </summary>
     [Collection("DeviceConnection")]

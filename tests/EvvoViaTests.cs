@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 005 EvvoVia plug-in through 009 ZALRERA.MBus and the MBusRacX stand-in, against the meter
+    /// EvvoVia plug-in through ZALRERA.MBus and the MBusRacX stand-in, against the meter
     /// stand-in's ZALRERA meter (stubs/meter/zalrera.py, primary address 20, secondary 24681357).
     /// </summary>
     [Collection("MBusRacX plug-ins")]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("012 Communicator")]
+    [Collection("BusLibrary Communicator")]
     public class LibraryTests
     {
         private const int PORT = 41;
@@ -19,7 +19,7 @@ namespace Tests
 
         /// <summary>
         /// The meter stand-in (stubs/meter/meter.py) with the meter of LibraryTests.meters.json, linked
-        /// as COM41 in the working folder, where 012 opens "COM" + number.
+        /// as COM41 in the working folder, where BusLibrary opens "COM" + number.
         /// </summary>
         private sealed class MeterStandIn : IDisposable
         {
@@ -69,7 +69,7 @@ namespace Tests
             task.GetAwaiter().GetResult();
         }
 
-        // 012 Communicator against the meter stand-in: SND_NKE -> E5, REQ_UD2 -> whole RSP_UD,
+        // BusLibrary Communicator against the meter stand-in: SND_NKE -> E5, REQ_UD2 -> whole RSP_UD,
         // a silent meter gives a timeout, Shutdown ends the executor.
         [Fact]
         public void CommunicatorTalksToMeterStandIn()
@@ -133,7 +133,7 @@ namespace Tests
                     Assert.Equal(DifDataField.Bcd8Digit, records[0].DataField);
                     Assert.Equal("84 10", records[3].DIF);
 
-                    // The text table of 012 shows one line per record behind its two header lines.
+                    // The text table of BusLibrary shows one line per record behind its two header lines.
                     Assert.Equal(2 + 8, TestLibrary.DecodeMBusTelegram(payload).Length);
                 });
             }
@@ -180,7 +180,7 @@ namespace Tests
             Assert.Equal(new[] { "NaN", "5" }, telegram.MbusData.DataRecords.Select(r => r.Data.Value));
         }
 
-        // Hex, BCD and byte-array conversions of 010 on valid and invalid input.
+        // Hex, BCD and byte-array conversions of BaseLibrary on valid and invalid input.
         [Fact]
         public void BaseLibraryConvertsHexBcdAndByteArrays()
         {

@@ -58,8 +58,8 @@ namespace Tests
     }
 
     /// <summary>
-    /// The M-Bus jobs of the host (022 DeviceManager, SerialInterface, DeviceListCtrl; 028 form;
-    /// 024 Default plug-in) through the MBusRacX replacement against the meter stand-in.
+    /// The M-Bus jobs of the host (Device DeviceManager, SerialInterface, DeviceListCtrl; AMBUSWinII form;
+    /// Default plug-in) through the MBusRacX replacement against the meter stand-in.
     /// </summary>
     public class MBusTests
     {
@@ -299,7 +299,7 @@ namespace Tests
             Assert.Equal("10", ddtLoaded.Version);
         }
 
-        /// <summary>The host's main form (028, loaded from bin/) with the plug-ins of bin/plugins, its settings in a
+        /// <summary>The host's main form (AMBUSWinII, loaded from bin/) with the plug-ins of bin/plugins, its settings in a
         /// new folder and the connection on the given port.</summary>
         private static Form NewHost(int intPort, int intConnectionType)
         {

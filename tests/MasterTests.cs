@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// VELNEFEN master (014, 020, 021, 025, 026) against the meter stand-in's VELNEFEN master
+    /// VELNEFEN master (VELNEFENMaster, DataExportCSV, DataExportWizzard, MatrixAdministrator, MyPage) against the meter stand-in's VELNEFEN master
     /// (stubs/meter/velnefenmaster.py) through the DeviceConnection stand-in.
     /// The DeviceConnection stand-in holds one connection per process: the classes using it share
     /// the collection "DeviceConnection", so they do not run at the same time.
@@ -277,7 +277,7 @@ namespace Tests
             Assert.Equal(7, idpAddress.Value);
             pghHandler.disconnect();
         }
-        // ---- the plug-in (014) --------------------------------------------------------------
+        // ---- the plug-in (VELNEFENMaster) --------------------------------------------------------------
 
         private class Host : Form, PluginInterface.IPluginHost
         {

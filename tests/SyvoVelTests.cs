@@ -17,8 +17,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 003 SyvoVel plug-in and the host's point-to-point ASCII search (022) against the meter
-    /// stand-in's AmfloMAG (stubs/meter/amflomag.py), behind the licence check (031 Dongle).
+    /// SyvoVel plug-in and the host's point-to-point ASCII search (Device) against the meter
+    /// stand-in's AmfloMAG (stubs/meter/amflomag.py), behind the licence check (SentinelLDK Dongle).
     /// </summary>
     public class SyvoVelTests : IDisposable
     {

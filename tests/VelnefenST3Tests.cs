@@ -13,12 +13,12 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The VelnefenST3 plug-in (017) with 013's VelnefenSTControl and VelnefenSTController against the
+    /// The VelnefenST3 plug-in with VelnefenLibrary's VelnefenSTControl and VelnefenSTController against the
     /// meter stand-in's Velnefen ST III (stubs/meter/velnefenst.py, data VelnefenST3Tests.meters.json),
-    /// linked as COM47 in the working folder, where 012 opens "COM" + number. The view is worked
+    /// linked as COM47 in the working folder, where BusLibrary opens "COM" + number. The view is worked
     /// through its own click handlers, as its buttons do.
     /// </summary>
-    [Collection("012 Communicator")]    // Communicator.Shutdown stops every communicator (static flag)
+    [Collection("BusLibrary Communicator")]    // Communicator.Shutdown stops every communicator (static flag)
     public class VelnefenST3Tests
     {
         private const int PORT = 47;

@@ -1,5 +1,5 @@
 // Stand-in for the chart control (System.Windows.Forms.DataVisualization.Charting), whose Mono
-// build is an empty shell (BeginInit throws, ChartArea has no axes). Only the members 003 SyvoVel
+// build is an empty shell (BeginInit throws, ChartArea has no axes). Only the members SyvoVel
 // uses: one area with axis titles and a dotted grid, line series drawn from their Y values, titles.
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,6 +1,6 @@
 /*
- * Stand-in for the native DeviceConnection.dll (P/Invoke from 004 DorreLia.cs and
- * 025 MatrixAdministrator.cs; getLastErrorMessage also from 022 InfraredInterface.cs).
+ * Stand-in for the native DeviceConnection.dll (P/Invoke from DorreLia DorreLia.cs and
+ * MatrixAdministrator MatrixAdministrator.cs; getLastErrorMessage also from Device InfraredInterface.cs).
  * Own code: speaks M-Bus (EN 13757-2/-3) on the serial link, built by build.sh with gcc
  * to libDeviceConnection.so. libIrDASearch.so (IrDASearch.c) is built with the link
  * functions here.
@@ -33,14 +33,14 @@
  *   Manufacturer commands of the MySmartPage meter (DorreLia, AMT/E0):
  *     02 read page:  data <column> <row>; answer: the page as ASCII fields separated by ';':
  *        type;change lock level;current lock level;column;row;identifier;fields...;
- *        (the first five as hex text, type '0'-'9','A'-'C', see 027 MyPageFactory.cs)
+ *        (the first five as hex text, type '0'-'9','A'-'C', see MySmartPage MyPageFactory.cs)
  *     03 write page: data <column> <row> <length> <ASCII value text, e.g. "12;">;
  *        answer: the page as stored after the write (same layout as 02).
- *   Commands of the VELNEFEN master (025 PageHandler: SYSTEMROW, 8, 15, 24) answer at most
+ *   Commands of the VELNEFEN master (MatrixAdministrator PageHandler: SYSTEMROW, 8, 15, 24) answer at most
  *   20 bytes: PageHandler passes a 20-byte buffer.
  * LLRead(err, answer, matrix, channel, column, row)
  *   = LLFunction command 02 with data <matrix> <channel> <column> <row>;
- *   answer: the page telegram of 026 MyPage (13 ';'-separated hex header fields, ...).
+ *   answer: the page telegram of MyPage (13 ';'-separated hex header fields, ...).
  * LLWrite(err, channel, column, row, data, length)
  *   = LLFunction command 03 with data <channel> <column> <row> <length> <data...>;
  *   the answer (the page as stored) is not handed back.

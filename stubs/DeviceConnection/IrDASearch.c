@@ -1,7 +1,7 @@
 /*
- * Stand-in for the native IrDASearch.dll (P/Invoke from 022 InfraredInterface.cs).
+ * Stand-in for the native IrDASearch.dll (P/Invoke from Device InfraredInterface.cs).
  * Own code, built by build.sh with gcc to libIrDASearch.so together with DeviceConnection.c,
- * whose M-Bus link functions it uses (022 never reads the error text of these functions).
+ * whose M-Bus link functions it uses (Device never reads the error text of these functions).
  *
  * Infrared link
  *   Each meter the meter stand-in offers in front of the optical head is one link named

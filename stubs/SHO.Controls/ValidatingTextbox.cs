@@ -1,4 +1,4 @@
-// Stand-in for the outside control SHO.Controls.ValidatingTextbox (used by 006 aquadataPlugin):
+// Stand-in for the outside control SHO.Controls.ValidatingTextbox (used by aquadataPlugin):
 // a TextBox that refuses characters and values outside its settings, with the members the
 // plug-in sets. Own code, not the original control.
 using System;

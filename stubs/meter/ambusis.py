@@ -1,4 +1,4 @@
-"""AMBUS IS family of the meter stand-in (001 AmbusIS communicator; maker AMT, version 60-6F): an
+"""AMBUS IS family of the meter stand-in (AmbusIS communicator; maker AMT, version 60-6F): an
 M-Bus pulse adapter whose settings live in a small memory the communicator reads and writes.
 
 SND_UD CI=51 (the communicator puts the ID and 8 FF bytes first; the core removes them):

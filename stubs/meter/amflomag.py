@@ -1,4 +1,4 @@
-"""Stand-in for an AmfloMAG Basic/Smart flow meter (SyvoVel plug-in, folder 003), as a line
+"""Stand-in for an AmfloMAG Basic/Smart flow meter (SyvoVel plug-in, folder SyvoVel), as a line
 protocol of the meter stand-in core (meter.py; data file amflomag.json, "protocol": "amflomag"):
 
     python3 stubs/meter/meter.py --port COM5 --data stubs/meter/amflomag.json

@@ -1,4 +1,4 @@
-"""aquadata water meter family of the meter stand-in (006 aquadataPlugin; maker AQD, version 01).
+"""aquadata water meter family of the meter stand-in (aquadataPlugin; maker AQD, version 01).
 
   REQ_UD2 -> RSP_UD with: 04 13 volume [l], 04 6D clock, storage 1 (42 6C / 44 13) the last due
      date and its volume, storage 2..13 the twelve monthly logger dates and volumes, 42 EC 7E next

@@ -1,4 +1,4 @@
-"""AquaReader family of the meter stand-in (008 AquaReader; maker AQR, version 01): a camera
+"""AquaReader family of the meter stand-in (AquaReader; maker AQR, version 01): a camera
 reading head for water meters.
 
 SND_UD CI=51 starts with ID + FF FF FF FF FF 00 00 00 (the core removes ID and 4 FF, this the rest;

@@ -1,4 +1,4 @@
-"""Stand-in for a Valritix MAG Smart flow meter (DorreLia plug-in, folder 004, with 027
+"""Stand-in for a Valritix MAG Smart flow meter (DorreLia plug-in, folder DorreLia, with MySmartPage
 MySmartPage): an M-Bus meter (maker AMT, version byte E0) whose settings are pages of one
 matrix (columns 0-9, rows 0-11; column 0 is the page menu).
 
@@ -6,7 +6,7 @@ M-Bus as the DeviceConnection stand-in speaks it (stubs/DeviceConnection/DeviceC
 the framing, addressing (SND_NKE, selection, CI=51 01 7A new primary address) and REQ_UD2
 answers are those of the VELNEFEN master stand-in (velnefenmaster.py), the manufacturer
 commands (SND_UD CI=51 0F <cmd> ..., answered by the next REQ_UD2 as 0F <answer>) are its own:
-  cmd 02 <column> <row>: the page as 027 MyPageFactory reads it:
+  cmd 02 <column> <row>: the page as MySmartPage MyPageFactory reads it:
      type;lock;current lock;column;row;identifier;fields...;   (header numbers hex)
   cmd 03 <column> <row> <length> <value;>: stores the value (if the meter's current lock level
      reaches the page's lock level) and answers the page as stored. Writing page (1,7) changes

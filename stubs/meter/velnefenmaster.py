@@ -1,4 +1,4 @@
-"""Stand-in for a VELNEFEN master (VELNEFENMaster plug-in, folders 014/025/026): an M-Bus meter
+"""Stand-in for a VELNEFEN master (VELNEFENMaster plug-in, folders VELNEFENMaster/MatrixAdministrator/MyPage): an M-Bus meter
 (maker AMT, version byte D0-DB) whose parameters are shown as pages of matrices.
 
 M-Bus (EN 13757-2/-3) on its link, as the DeviceConnection stand-in speaks it:
@@ -7,7 +7,7 @@ M-Bus (EN 13757-2/-3) on its link, as the DeviceConnection stand-in speaks it:
   SND_UD  CI=51 01 7A <addr>   new primary address -> E5
   SND_UD  CI=51 0F <cmd> ...   manufacturer command -> E5; the next REQ_UD2 answers
           RSP_UD CI=72 <12-byte header> 0F <answer>
-     cmd 02 <matrix> <channel> <column> <row>: the page as 026 MyPage reads it:
+     cmd 02 <matrix> <channel> <column> <row>: the page as MyPage reads it:
         type;lock;current lock;flow;matrix;column;row;write column;write row;channel;
         channels;control byte;identifier;fields...;   (header fields hex, lists joined by A2)
      cmd 03 <channel> <column> <row> <length> <value;...>: writes the parameter at that write

@@ -1,5 +1,5 @@
-"""Stand-in for a Velnefen ST III calculator (VelnefenST3 plug-in, folder 017, and 016 CalveRa; the
-device classes are 013 VelnefenLibrary's VelnefenST*.cs): an M-Bus meter (maker AMT, version byte
+"""Stand-in for a Velnefen ST III calculator (VelnefenST3 plug-in, folder VelnefenST3, and CalveRa; the
+device classes are VelnefenLibrary's VelnefenST*.cs): an M-Bus meter (maker AMT, version byte
 C0..CC) whose parameters are the cells of a page matrix (a row is a category, its column 0 names it).
 
 Family "velnefenst" of the meter stand-in core (meter.py). Besides the standard frames of the core:

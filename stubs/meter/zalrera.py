@@ -1,10 +1,10 @@
-"""Stand-in for the ZALRERA heat meter (EvvoVia plug-in, folder 005, through 009 ZALRERA.MBus):
+"""Stand-in for the ZALRERA heat meter (EvvoVia plug-in, folder EvvoVia, through ZALRERA.MBus):
 an M-Bus meter (maker ZAL, version byte 40) whose settings and values are fields of one matrix.
 The matrix layout (identifier, type, row, column, lock level) is the plug-in's own data-point table
-005_EvvoVia/src/Properties/ZALRERA.csv; the values are the data entry's "fields" (identifier ->
+EvvoVia/src/Properties/ZALRERA.csv; the values are the data entry's "fields" (identifier ->
 the cells after the identifier, without the trailing ';', lists with '|' between their elements).
 
-Commands (SND_UD, CI 51; 009 LLMatrixParser / SelbeRia):
+Commands (SND_UD, CI 51; ZALRERA.MBus LLMatrixParser / SelbeRia):
   0F 02 <column> <row>            read field: answered at once by an RSP_UD with one record
                                   (DIF 0D, VIF 7F) holding the field text, last character first:
                                   type;lock level;current lock level;row;column;identifier;cells...;
@@ -29,7 +29,7 @@ import os
 
 import meter
 
-TABLE = os.path.join(meter.HERE, '..', '..', '005_EvvoVia', 'src', 'Properties', 'ZALRERA.csv')
+TABLE = os.path.join(meter.HERE, '..', '..', 'EvvoVia', 'src', 'Properties', 'ZALRERA.csv')
 # index of the cell (after the identifier) that a write stores, by field type
 VALUE = {'3': 2, '4': 0, '5': 0, '6': 2, '7': 1, '8': 2, '9': 0, 'A': 0, 'B': 1, 'D': 2, 'E': 0}
 SELECT = {0x7E: 'standard', 0x7F: 'service', 0x7C: 'logger', 0x7D: 'event'}

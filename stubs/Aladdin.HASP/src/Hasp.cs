@@ -1,4 +1,4 @@
-// Stand-in for the Sentinel LDK (HASP) dongle API (Aladdin.HASP), only the members 031 SentinelLDK
+// Stand-in for the Sentinel LDK (HASP) dongle API (Aladdin.HASP), only the members SentinelLDK
 // calls. No key is ever present: every login fails with ContainerNotFound, as with no dongle
 // plugged in, and every call on a session that is not logged in fails with InvalidHandle.
 namespace Aladdin.HASP
