@@ -357,9 +357,9 @@ namespace BinaryCommands
             else
             {
                 int start = Math.Max(0, startIndex);
-                // A negative length means the whole array; otherwise the length is clipped to the
-                // bytes left after start. Example: 8 bytes, startIndex 5, length 10 gives len 3.
-                int len = (length < 0) ? data.Length : Math.Min(data.Length - start, length);
+                // A negative length means the rest of the array; otherwise the length is clipped to
+                // the bytes left after start. Example: 8 bytes, startIndex 5, length 10 gives len 3.
+                int len = (length < 0) ? data.Length - start : Math.Min(data.Length - start, length);
 
                 // The data != null branch always holds here, so "NULL" is never returned; an empty
                 // array gives "".

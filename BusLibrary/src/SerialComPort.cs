@@ -688,10 +688,10 @@ namespace BusLibrary
     {
       if (null != data)
       {
-        // A negative startIndex is treated as 0. A negative length takes data.Length from that
-        // index, which is out of range when the index is above 0.
+        // A negative startIndex is treated as 0. A negative length takes the rest of the data
+        // from that index.
         int index = Math.Max(0, startIndex);
-        int count = length < 0 ? data.Length : Math.Min(data.Length - index, length);
+        int count = length < 0 ? data.Length - index : Math.Min(data.Length - index, length);
         // An empty array gives an empty string. A null array also gives an empty string, through
         // the outer else.
         return (null != data) ? ((0 < data.Length) ? BitConverter.ToString(data, index, count).Replace("-", " ") : "") : "NULL";

@@ -743,7 +743,7 @@ namespace BusLibrary
             if (null != data)
             {
                 int index = Math.Max(0, startIndex);
-                int size = (length < 0) ? data.Length : Math.Min(data.Length - index, length);
+                int size = (length < 0) ? data.Length - index : Math.Min(data.Length - index, length);
 
                 hex = ((null != data) && (0 != data.Length)) ? BitConverter.ToString(data, index, size).Replace("-", " ") : "";
             }

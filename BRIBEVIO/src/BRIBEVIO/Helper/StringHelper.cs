@@ -137,9 +137,10 @@ namespace BRIBEVIO.Helper
 
                                 // find line
                                 start = line.IndexOf(' ', end) + 1;
-                                // Line number runs from after the next space to the next '.', so
-                                // text in other languages or formats may be skipped.
+                                // Line number runs from after the next space to the next '.', or
+                                // to the end of the line when no '.' follows.
                                 end = line.IndexOf('.', start);
+                                if (end < 0) end = line.Length;
 
                                 if ((0 < start) && (start < end))
                                 {
