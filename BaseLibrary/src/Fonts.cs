@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using System.Linq;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Reflection;
@@ -25,11 +24,6 @@ namespace BaseLibrary
         /// Created lazily by the load methods; stays null until one of them runs.
         /// </summary>
         static PrivateFontCollection MyFonts = null;
-
-        /// <summary>
-        /// Unmanaged font memory kept alive while the collection may read it.
-        /// </summary>
-        static readonly List<IntPtr> FontMemory = new List<IntPtr>();
 
         public static bool Initialized
         {
@@ -127,14 +121,12 @@ namespace BaseLibrary
 
                 if (MyFonts == null) MyFonts = new PrivateFontCollection();
 
-                // The memory is kept after registration below, since the collection reads it
+                // The memory is never freed after registration below, since the collection reads it
                 // later.
                 MyFonts.AddMemoryFont(@unsafe, data.Length);
 
                 // The returned handle and font count are not kept.
                 AddFontMemResourceEx(@unsafe, (uint)data.Length, IntPtr.Zero, ref FontNumbers);
-
-                FontMemory.Add(@unsafe);
 
                 result = true;
             }
