@@ -91,15 +91,24 @@ namespace Tests
                     var watch = Stopwatch.StartNew();
                     Assert.False(communicator.Request(ShortFrame(0x5B, 77), TestLibrary.AnalyseTelegramFraction, out byte[] none, "REQ_UD2 to nobody", 1000));
                     Assert.Null(none);
-                    Assert.True(watch.ElapsedMilliseconds < 5000);
+                    Assert.InRange(watch.ElapsedMilliseconds, 900, 5000);
 
                     Communicator.Command command = communicator.Execute(ShortFrame(0x40, PRIMARY), "SND_NKE queued", TestLibrary.AnalyseTelegramFraction, null);
                     Assert.NotNull(command);
+                    // debug info of the done command leaves its signal for FetchResult
+                    while (!command.GetDebugInfo().Contains("= signaled")) Thread.Sleep(10);
                     Assert.Equal(new byte[] { 0xE5 }, communicator.FetchResult(command)?.Response);
                     Assert.True(communicator.ExecutorThread.IsAlive);
 
                     communicator.Shutdown();
                     Assert.False(communicator.ExecutorThread.IsAlive);
+
+                    // initialized again, it queues commands; disposed, it closes its kept-alive port
+                    Assert.True(communicator.Initialize((byte)PORT, 2400, true));
+                    Assert.Equal(new byte[] { 0xE5 }, communicator.FetchResult(communicator.Execute(ShortFrame(0x40, PRIMARY), "SND_NKE again", TestLibrary.AnalyseTelegramFraction, null))?.Response);
+                    Assert.True(communicator.IsOnline);
+                    communicator.Dispose();
+                    Assert.False(communicator.IsOnline);
                 });
             }
         }
@@ -192,6 +201,7 @@ namespace Tests
             Assert.Equal("34 12", Binary.ToHex(data, 2));
             Assert.Equal("78-56-34-12", data.ToHex("-"));
             Assert.Equal(data, Binary.FromHex("78 56 34 12"));
+            Assert.Equal(System.Text.Encoding.Default.GetBytes("Zähler"), BaseLibrary.Byte.Array(BaseLibrary.Byte.Array("Zähler"), 0, -1, false));
             Assert.Null(Binary.FromHex(""));
             Assert.Equal(data, BaseLibrary.Byte.Array(BaseLibrary.Byte.ToBCD(12345678), 0, -1));
             Assert.Equal("12345678", new byte[] { 0x12, 0x34, 0x56, 0x78 }.FromBCDtoString());

@@ -151,7 +151,7 @@ namespace BusLibrary
                 result += ws + "ExecutedHandler  = '" + (null == On_Executed ? "NULL" : On_Executed.Method.Name) + "'\n";
                 result += string.Format("{0}{1}            = {2}\n", ws, nameof(Index), Index);
                 result += ws + "Response         = [" + (null == Response ? "NULL" : Response.ToHex()) + "]\n";
-                result += ws + "ReadyToProceed   = " + (null == ReadyToProceed ? "NULL" : (ReadyToProceed.WaitOne(0) ? "" : "not ") + "signaled") + "\n";
+                result += ws + "ReadyToProceed   = " + (null == ReadyToProceed ? "NULL" : (ReadyToProceed.WaitOne(0) && ReadyToProceed.Set() ? "" : "not ") + "signaled") + "\n";
                 result += ws + "Error            = " + (string.IsNullOrEmpty(Error) ? "None" : "'" + Error + "'") + "\n";
                 result += ws + "Exception        = " + (null == Exception ? "None" : "'" + Exception.Message + "'");
                 return result;
@@ -395,8 +395,8 @@ namespace BusLibrary
                 }
                 else
                 {
-                    // A thread that has already run is not replaced, so a second Initialize keeps
-                    // the same Executor object.
+                    // A started thread can't be started again, so a second Initialize replaces
+                    // it once it has ended.
                     if (Executor.IsAlive)
                     {
                         bool joined = Executor.Join(2000);
@@ -405,6 +405,7 @@ namespace BusLibrary
                             Executor.Abort();
                         }
                     }
+                    Executor = new Thread(ThreadEntryPoint_Executor);
                 }
 
                 // Clear shutdown flag from earlier uses!
@@ -453,8 +454,8 @@ namespace BusLibrary
 
 
         /// <summary>
-        /// Disposing only shuts the executor down through the static flags; the port is not closed
-        /// here.
+        /// Disposing closes the port while no shutdown blocks it, then shuts the executor down
+        /// through the static flags and releases the mutex and event handles.
         /// </summary>
         public void Dispose()
         {
@@ -465,7 +466,10 @@ namespace BusLibrary
 
             LogInfo?.Invoke(logPrefix + " Communicator instance is about being disposed.", "", methodBase, currentThread);
 
+            Port?.Close();
             Shutdown();
+            CommandListAccess?.Dispose();
+            NewCommandEntry?.Dispose();
         }
 
 
@@ -972,32 +976,37 @@ namespace BusLibrary
 
                         LogInfo?.Invoke($"{logPrefix} ({methodBase.DeclaringType.Name}.{methodBase.Name}) Executing job #{command?.Index}.", "", methodBase, currentThread);
 
-                        // A handler set on the command temporarily replaces the port's own handler
-                        // for this one Send, and the old one is put back right after.
-                        if (handlerWasOverWritten)
+                        // Synchronous requests run on the calling thread and queued ones on the executor, so
+                        // one command at a time holds the port and its length handler.
+                        lock (Port)
                         {
-                            telegramHandler = Port.GetTelegramLength;
-                            Port.GetTelegramLength = command.GetTelegramLength;
-                        }
+                            // A handler set on the command temporarily replaces the port's own handler
+                            // for this one Send, and the old one is put back right after.
+                            if (handlerWasOverWritten)
+                            {
+                                telegramHandler = Port.GetTelegramLength;
+                                Port.GetTelegramLength = command.GetTelegramLength;
+                            }
 
-                        // Debug ...
-                        LogInfo?.Invoke(command.GetDebugInfo(2, 2), "Debug Output", methodBase, currentThread);
+                            // Debug ...
+                            LogInfo?.Invoke(command.GetDebugInfo(2, 2), "Debug Output", methodBase, currentThread);
 
 
-                        // Port is allowed to open AND close the port - watch out for multiple opening/closing procedures
-                        // in case of KeepAlive == false
+                            // Port is allowed to open AND close the port - watch out for multiple opening/closing procedures
+                            // in case of KeepAlive == false
 
-                        // FlushBeforeStart: drop what is waiting in the input before sending.
-                        if (Command.EnumRequestType.FlushBeforeStart == command.RequestType)
-                        {
-                            Port.Flush();
-                        }
-                        response = Port.Send(command.Request, command.WaitAfterAction, command.WaitForResponse);
+                            // FlushBeforeStart: drop what is waiting in the input before sending.
+                            if (Command.EnumRequestType.FlushBeforeStart == command.RequestType)
+                            {
+                                Port.Flush();
+                            }
+                            response = Port.Send(command.Request, command.WaitAfterAction, command.WaitForResponse);
 
-                        // Restore telegram length handler to standard behaviour
-                        if (handlerWasOverWritten)
-                        {
-                            Port.GetTelegramLength = telegramHandler;
+                            // Restore telegram length handler to standard behaviour
+                            if (handlerWasOverWritten)
+                            {
+                                Port.GetTelegramLength = telegramHandler;
+                            }
                         }
 
                         result = true;
@@ -1005,28 +1014,28 @@ namespace BusLibrary
                         if (null != response)
                         {
                             // An ExpectedAnswerLength of -1 turns this length check off; 0 or more
-                            // makes it compare against the stored response length.
-                            bool answerLengthDidntMatch = 0 <= command.ExpectedAnswerLength && command.ExpectedAnswerLength != command.Response?.Length;
+                            // makes it compare against the length of the response received.
+                            bool answerLengthDidntMatch = 0 <= command.ExpectedAnswerLength && command.ExpectedAnswerLength != response?.Length;
                             if (answerLengthDidntMatch)
                             {
                                 string errMsg;
-                                if (null != command.Response)
+                                if (null != response)
                                 {
-                                    errMsg = $"Expected response length ({command.ExpectedAnswerLength} bytes) doesn't match that of data received ({command.Response.Length} bytes).";
+                                    errMsg = $"Expected response length ({command.ExpectedAnswerLength} bytes) doesn't match that of data received ({response.Length} bytes).";
                                 }
                                 else
                                 {
                                     errMsg = "Response is NULL.";
                                 }
-                                if (string.IsNullOrEmpty(command.Error))
+                                if (string.IsNullOrEmpty(error))
                                 {
-                                    command.Error = errMsg;
+                                    error = errMsg;
                                 }
                                 else
                                 {
                                     // An existing error text is replaced by the new message with a
                                     // leading blank, not appended to it.
-                                    command.Error = " " + errMsg;
+                                    error = " " + errMsg;
                                 }
                             }
                         }

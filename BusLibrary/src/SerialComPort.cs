@@ -1211,9 +1211,9 @@ namespace BusLibrary
             // Repeated communication trials until timeout.
             do
             {
-              // Each wait lasts SleepBeforeRetry ms, but a period without new bytes adds
-              // MaxInactivityTime to elapsedTime. With the defaults at 9600 baud, a wait is 28 ms
-              // and counts as 250 ms, so maxWaitForAnswer 1000 allows about four silent checks.
+              // Each wait lasts SleepBeforeRetry ms, and a period without new bytes adds that wait
+              // to elapsedTime. With the defaults at 9600 baud, a wait is 28 ms, so
+              // maxWaitForAnswer 1000 allows about 36 silent checks.
               SignalOk = SignalResponse.WaitOne(SleepingTime);
               if (SignalOk) { break; } // Reception thread claimed completing telegram fetching.
 
@@ -1224,18 +1224,19 @@ namespace BusLibrary
                 break; // break repeated loop
               }
 
-              // OldRxSize is never updated inside the loop. Once any byte is in the queue, every
-              // check counts as progress, and only the signal or a stop request ends the wait.
+              // Only bytes that arrived since the last check count as progress, so a telegram
+              // that stops short ends in the timeout.
               if (OldRxSize < ReceiveBuffer?.Count)
               {
                 // More data has been received -> keep on waiting.
+                OldRxSize = ReceiveBuffer.Count;
                 elapsedTime = 0;
                 LogReceive?.Invoke(Context + "Reading data from port continues.", null, _thisMethod, CurThread);
               }
               else
               {
                 // Timeout handling - note since last reception
-                elapsedTime += MaxInactivityTime; // In milliseconds
+                elapsedTime += SleepingTime; // In milliseconds
                 LogReceive?.Invoke(Context + "No data received since last check.", null, _thisMethod, CurThread);
               }
 
