@@ -141,6 +141,21 @@ namespace Tests
             bus.Answers.Enqueue(new byte[] { 0xE5 });
             Assert.True(st.SetSecondaryAddress(12345678));
             Assert.Equal("68 09 09 68 53 09 51 0C 79 78 56 34 12 46 16", Hex(bus.Sent.Last()));
+
+            // an empty seal-year cell matches no calibration
+            bus.Answers.Enqueue(Answer("0;01;01;09;04;;"));
+            Assert.False(st.CheckCalibration(2026, "01"));
+
+            // a value keeps its fraction digits in M-Bus text
+            Assert.Equal("2.5000;", VelnefenST.ToMBusString("2.5", 4));
+
+            // commands recorded offline are sent later, each answer stored on its own command
+            var offline = new VelnefenST2(bus, MBus.EnumConnectionType.Primary, 5) { Offline = true };
+            Assert.True(offline.SetPrimaryAddress(5, 9));
+            offline.Offline = false;
+            bus.Answers.Enqueue(new byte[] { 0xE5 });
+            Assert.True(offline.ExecuteCommands());
+            Assert.Contains("Response [E5]", offline.DumpCommands());
         }
 
         [Fact]

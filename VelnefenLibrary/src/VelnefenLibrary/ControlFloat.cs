@@ -42,9 +42,6 @@ namespace VelnefenLibrary
                     this.Minimum = minimum;
                     this.Maximum = Math.Min(maximum, (float)7.9228163e+28);
                 }
-                // The limits are set first because NumericUpDown rejects a value outside them,
-                // which would end in the catch below.
-                this.Value = value;
                 this.Unit = unit;
 
                 // Editing is allowed when the current lock level is at or below the page's level,
@@ -52,6 +49,9 @@ namespace VelnefenLibrary
                 bool accessAllowed = (MatrixPage.CurrentLockLevel <= MatrixPage.AccessLockLevel);
                 uiEdit.Visible = accessAllowed;
                 uiCellValue.Enabled = accessAllowed;
+                // The limits and the lock are set first because NumericUpDown rejects a value
+                // outside them, which would end in the catch below.
+                this.Value = value;
             }
 
             catch (Exception ex)

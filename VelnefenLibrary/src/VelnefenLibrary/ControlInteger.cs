@@ -37,15 +37,14 @@ namespace VelnefenLibrary
                     Minimum = minimum;
                     Maximum = Math.Min(maximum, int.MaxValue);
                 }
-                // The limits must be set first because NumericUpDown rejects a value outside them,
-                // and that exception lands in the catch, titling the cell Error.
-                Value = value;
-
                 // Editing is allowed when the current lock level is at or below the page's level,
                 // so this relies on the enum's order.
                 bool accessAllowed = (MatrixPage.CurrentLockLevel <= MatrixPage.AccessLockLevel);
                 uiEdit.Visible = accessAllowed;
                 uiCellValue.Enabled = accessAllowed;
+                // The limits and the lock must be set first because NumericUpDown rejects a value
+                // outside them, and that exception lands in the catch, titling the cell Error.
+                Value = value;
             }
 
             catch (Exception ex)

@@ -65,15 +65,15 @@ namespace VelnefenLibrary
                     Maximum = Math.Min(maximum, int.MaxValue);
                 }
 
-                // Value comes after the range because NumericUpDown throws outside
-                // Minimum..Maximum (default 0..100); such a value ends in the catch and skips the
-                // unit and lock settings.
-                Value = value;
                 Unit = unit;
                 // Editable only while CurrentLockLevel is at or below AccessLockLevel.
                 var isEditable = MatrixPage.CurrentLockLevel <= MatrixPage.AccessLockLevel;
                 uiEdit.Visible = isEditable;
                 uiCellValue.Enabled = isEditable;
+                // Value comes after the range because NumericUpDown throws outside
+                // Minimum..Maximum (default 0..100), and after the unit and lock settings, so such
+                // a value ends in the catch with the cell still set up.
+                Value = value;
             }
             catch (Exception e)
             {

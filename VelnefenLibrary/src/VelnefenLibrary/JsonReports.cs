@@ -439,8 +439,7 @@ namespace VelnefenLibrary
 							if (!isSuccedds)
 							{
 								// An uncertainty entry that is not numeric is still accepted. In
-								// that case d keeps the value parsed for the previous entry, or 0
-								// for the first one.
+								// that case TryParse has set d to 0.
 								isSuccedds = p.Equals("uncertain");
 							}
 						}

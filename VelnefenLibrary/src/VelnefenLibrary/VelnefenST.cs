@@ -1062,9 +1062,9 @@ namespace VelnefenLibrary
 			{
 				if (0 < afterPointDigits)
 				{
-					// The fraction is padded left to three digits first, so B = 5 becomes "005",
-					// then padded right up to afterPointDigits; for example 2.5 with 4 digits
-					// gives "2.0050;" because the parsed fraction is the integer 5.
+					// The fraction is padded left to three digits first, so B = 5 (from "2.005")
+					// becomes "005", then padded right up to afterPointDigits; for example 2.5
+					// with 4 digits gives "2.5000;", as TryParseFloat reads its fraction as 500.
 					mBusString = string.Format("{0}.{1};", A, B.ToString().PadLeft(3, '0').PadRight(afterPointDigits, '0'));
 				}
 				else
@@ -1108,8 +1108,9 @@ namespace VelnefenLibrary
 						{
 							A = 0;
 						}
-						// Extra fractional digits are cut off rather than rounded.
-						string strB = (afterPointDigits < parts[1].Length) ? parts[1].Substring(0, afterPointDigits) : parts[1];
+						// Extra fractional digits are cut off rather than rounded, missing ones are
+						// filled with zeros, so "5" reads as 500 and "05" as 50.
+						string strB = (afterPointDigits < parts[1].Length) ? parts[1].Substring(0, afterPointDigits) : parts[1].Trim().PadRight(afterPointDigits, '0');
 						if (!uint.TryParse(strB, out B))
 						{
 							B = 0;
@@ -1325,17 +1326,15 @@ namespace VelnefenLibrary
 					success = success && Connection.Request(CommandList[idx].Request, MBus.GetTelegramLength, out answer, CommandList[idx].Comment);
 					if (success)
 					{
-						// AddResponse looks commands up by Command.Index while idx is a list
-						// position; these only agree while Command indices match list positions
-						// for this instance.
-						AddResponse(idx, answer);
+						// AddResponse looks commands up by Command.Index, not by list position.
+						AddResponse(CommandList[idx].Index, answer);
 					}
 					else
 					{
 						var msgError = Connection.LastErrorMessage;
 						var request = CommandList[idx].Request;
 						LastErrorMessage = $"Failed to send request #{idx} [{Byte.ToHex(request, " ")}]: {(String.IsNullOrEmpty(msgError) ? "no details" : msgError)}";
-						AddResponse(idx, LastErrorMessage);
+						AddResponse(CommandList[idx].Index, LastErrorMessage);
 					}
 					CommandIndex = idx;
 				}
@@ -2956,8 +2955,9 @@ namespace VelnefenLibrary
 			// both match the arguments.
 			success = ReadPage( row, column , out PageTypeDefinition.Page page ,
 				comment = $"Read calibration year, cell 'Pb' [{row:D02}|{column:D02}]" );
-			// An empty seal-year cell skips every comparison, so the result stays true.
-			if (success && !(page is NoPage))
+			// An empty seal-year cell matches no calibration year, so the check fails.
+			success = success && !(page is NoPage);
+			if (success)
 			{
 				if (success)
 				{
