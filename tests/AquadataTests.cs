@@ -196,6 +196,12 @@ namespace Tests
             Assert.Equal(25, device().Impulswert);
             Assert.Equal(654321, device().Zaehlerstand);
             Assert.Equal(new[] { 3, 30405060, 17, 11223344 }, Assert.Single(_rhsHost.Changes));
+
+            // a meter that doesn't answer its secondary address fails the write
+            _aqdPlugin.ConnectionType = 2;
+            device().MbusSekundaeradresse = 99999999;
+            setText("txtMbusSecondary", "99999999");
+            Assert.ThrowsAny<Exception>(() => RecordingHost.Call(_aqdPlugin, "writeDeviceParameters"));
         }
 
         // The meter clock is set to the system's standard time.

@@ -382,6 +382,8 @@ namespace aquadataPlugin
             {
                 mbsMBus = initCOMPort(Port, BusSpeed, TimeoutOffset, Timeout, TimeoutByte, Deadtime, Retries);
                 intPrimaryAddress = initConnection(mbsMBus, aicDeviceParameter.MBusAdresse, aicDeviceParameter.MbusSekundaeradresse);
+                if (intPrimaryAddress == -1)
+                    throw new Exception(objRes.getString("MBusKommFehlgeschlagen"));
 
                 // When the lock bit is set, the time is not written and no error is raised.
                 if (!aicDeviceParameter.Sperrbit)
@@ -443,6 +445,8 @@ namespace aquadataPlugin
             {
                 mbsMBus = initCOMPort(Port, BusSpeed, TimeoutOffset, Timeout, TimeoutByte, Deadtime, Retries);
                 intPrimaryAddress = initConnection(mbsMBus, aicDeviceParameter.MBusAdresse, aicDeviceParameter.MbusSekundaeradresse);
+                if (intPrimaryAddress == -1)
+                    throw new Exception(objRes.getString("MBusKommFehlgeschlagen"));
 
                 if (!setLockBit(mbsMBus, intPrimaryAddress,
                         aicDeviceParameter.MbusSekundaeradresse, true))
@@ -473,6 +477,8 @@ namespace aquadataPlugin
             {
                 mbsMBus = initCOMPort(Port, BusSpeed, TimeoutOffset, Timeout, TimeoutByte, Deadtime, Retries);
                 intPrimaryAddress = initConnection(mbsMBus, aicDeviceParameter.MBusAdresse, aicDeviceParameter.MbusSekundaeradresse);
+                if (intPrimaryAddress == -1)
+                    throw new Exception(objRes.getString("MBusKommFehlgeschlagen"));
 
                 // On a locked meter the reading, due date and pulse value are skipped silently.
                 // Medium and addresses are still written below.
