@@ -443,14 +443,13 @@ namespace BaseLibrary
         public static Byte[] Array(string text, bool reverse = false)
         {
             // Encoding.Default is the system ANSI code page on .NET Framework, so the bytes depend
-            // on the machine. The array has one element per character. If the encoding yields more
-            // bytes than characters, only the first text.Length bytes are kept, and with reverse
-            // those come from the end of the encoded sequence.
+            // on the machine. The array has one element per encoded byte, so a character that
+            // takes several bytes gives several elements.
             Byte[] array = null;
             if (string.IsNullOrEmpty(text) == false)
             {
-                array = new Byte[text.Length];
                 var bytes = System.Text.Encoding.Default.GetBytes(text);
+                array = new Byte[bytes.Length];
                 if (reverse)
                 {
                     bytes = ByteArrayExtensions.Reverse(bytes);

@@ -195,9 +195,9 @@ namespace BaseLibrary
  string json = null;
  if (encrypted)
  {
- // The encrypted form always uses the key "Value", so the name is never written. A missing
- // encrypted part gives an empty quoted string.
- json = "\"" + "Value" + "\" : \"" + Encrypted?.Serialized + "\"";
+ // The encrypted form is keyed by the name as the decrypted one, "Value" without a name. A
+ // missing encrypted part gives an empty quoted string.
+ json = "\"" + (string.IsNullOrEmpty(Name) ? "Value" : Name) + "\" : \"" + Encrypted?.Serialized + "\"";
  }else
  {
  if (Decrypted != null )

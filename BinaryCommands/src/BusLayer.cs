@@ -721,9 +721,9 @@ namespace BinaryCommands
                                 LogError?.Invoke($"Job ID {command.Index} found {jobs.Count()} times in result list.", MethodBase.GetCurrentMethod());
                             }
 
-                            // Success means the command is listed exactly once, not that a reply
-                            // was received; the reply is fetched apart with GetResponse.
-                            bResult = (1 == jobs.Count());
+                            // Success means the command is listed exactly once and a reply was
+                            // received; the reply is fetched apart with GetResponse.
+                            bResult = (1 == jobs.Count()) && (null != command.Response);
 
                             LogInfo?.Invoke(string.Format("{0} ({1}) Got answer for job {2} : {3}",
                                                             txt,

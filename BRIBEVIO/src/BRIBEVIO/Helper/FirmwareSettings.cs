@@ -64,9 +64,8 @@ namespace BRIBEVIO.Helper
         /// </summary>
         public string FirmwareVersionString
         {
-            // Only three parts are written, so a revision number is dropped; Build is -1 when the
-            // version had only two parts, giving text such as "2.1.-1".
-            get { return String.Format("{0}.{1}.{2}", _vsnFirmwareVersion.Major, _vsnFirmwareVersion.Minor, _vsnFirmwareVersion.Build); }
+            // Written with as many parts as the version has, so the setter reads it back unchanged.
+            get { return _vsnFirmwareVersion.ToString(); }
             // new Version throws on text that is not a valid two to four part version.
             set { _vsnFirmwareVersion = new Version(value); }
         }
