@@ -2,6 +2,7 @@ using Dongle;
 using PluginInterface;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
@@ -68,7 +69,7 @@ namespace SyvoVel
 		#endregion Class/Struct - WriteDataClass
 
 		#region Members
-		public static string ServicePassword = "SERVICE_PASSWORD";
+		public static string ServicePassword = ConfigurationManager.AppSettings["ServicePassword"];
 
 		/// <summary>
 		/// Looks up strings under "&lt;assembly name&gt;.Text" in this assembly, so each derived
