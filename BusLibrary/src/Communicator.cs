@@ -466,7 +466,7 @@ namespace BusLibrary
 
             LogInfo?.Invoke(logPrefix + " Communicator instance is about being disposed.", "", methodBase, currentThread);
 
-            Port?.Close();
+            Close();
             Shutdown();
             CommandListAccess?.Dispose();
             NewCommandEntry?.Dispose();
